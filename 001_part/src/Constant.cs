@@ -177,6 +177,39 @@ public class Constant : Data
 	public const int 		SS_FAST_RESPAWN 		= 7;
 	public const int 		SS_AVOID_TEAMKILL 		= 8;
 
+	// 방 만들기 (ST_ROOM.TYPE_*, MODE_*, MAP_*)
+	public const int ROOM_TP_SINGLE = ST_ROOM.TYPE_SINGLE;
+	public const int ROOM_TP_TEAM = ST_ROOM.TYPE_TEAM;
+	public const int ROOM_TP_CLAN = ST_ROOM.TYPE_CLAN;
+	public const int ROOM_TP_PRACTICE = ST_ROOM.TYPE_PRACTICE;
+	public const int ROOM_MOD_NORMAL = ST_ROOM.MODE_NORMAL;
+	public const int ROOM_MOD_SNIPER = ST_ROOM.MODE_SNIPER;
+	public const int ROOM_MOD_SHOTGUN = ST_ROOM.MODE_SHOTGUN;
+	public const int ROOM_MOD_PISTOL = ST_ROOM.MODE_PISTOL;
+	public const int ROOM_MOD_KNIFE = ST_ROOM.MODE_KNIFE;
+	public const int ROOM_MOD_GRENADE = ST_ROOM.MODE_GRENADE;
+	public const int ROOM_MAP_F2 = ST_ROOM.MAP_FACTORY2;
+	public const int ROOM_MAP_N2 = ST_ROOM.MAP_NERVEGAS2;
+	public const int ROOM_MAP_S2 = ST_ROOM.MAP_SHANGHAI2;
+	public const int ROOM_MAP_CS3 = ST_ROOM.MAP_SILO2;
+	public const int ROOM_MAP_CS2 = ST_ROOM.MAP_TRAIN;
+	public const int ROOM_MAP_TC1 = ST_ROOM.MAP_TUNNEL;
+	public const int ROOM_MAP_TC2 = ST_ROOM.MAP_FORTRESS;
+	public const int ROOM_MAP_IT = ST_ROOM.MAP_DATAROOM;
+	public const int ROOM_MAP_BW = ST_ROOM.MAP_BUNKER;
+	public const int ROOM_MAP_BA = ST_ROOM.MAP_PARK;
+	public const int ROOM_MAP_H = ST_ROOM.MAP_HARBOR;
+	public const int ROOM_MAP_F = ST_ROOM.MAP_FACTORY;
+	public const int ROOM_MAP_N = ST_ROOM.MAP_NERVEGAS;
+	public const int ROOM_MAP_S = ST_ROOM.MAP_SHANGHAI;
+	public const int ROOM_MAP_CS = ST_ROOM.MAP_SILO;
+	public const int SC_OPEN_MAP_LIST_RANDOM = ST_ROOM.MAP_RANDOM;
+	public const int WEAPON_SNIPER = 2;	// type_weapon
+
+	public class eLOGIN_TYPE {
+		public const LoginType eLT_KAKAO = LoginType.KAKAO;
+	}
+
 	public const float 		ABILITY_SPEED 			= 0.1f;
 	public const float 		ABILITY_DEFENSE 		= 3f;
 	public const float 		ABILITY_HEADSHOT 		= 3f;

@@ -53,11 +53,13 @@ public class IABGoogle : MonoBehaviour
 		pId = itemId;
 		dPayload = developerPayload;
 		Debug.Log ( "IABGoogle purchase :" + itemId + "," + developerPayload );
-		GoogleIAB.purchaseProduct(itemId, developerPayload );
+		purchaseReal( true );
 	}
 
     public static void purchaseReal( bool bNext )
     {
+		toPurchase = bNext;
+		if( bNext ) GoogleIAB.purchaseProduct( pId, dPayload );
     }
 
     /// <summary>

@@ -36,7 +36,7 @@ public class Info_Letter : MonoBehaviour {
 		}else if(instance!=null){
 			Info_Letter_Detail.view(false);
 			Info_Letter_Write.view(false);
-			MessageError.view(false);
+			MessageError.view(false, null);
 			instance.panel.Dismiss();
 			// The instance is destroyed immediately and cleared so a later view(true) builds a
 			// fresh panel.
@@ -113,7 +113,7 @@ public class Info_Letter : MonoBehaviour {
 	
 	public void btn_List(){
 		UI_Main.instance.snd_equip.Play();
-		MessageError.view(false);
+		MessageError.view(false, null);
 		// The clicked control sits inside the list item, so its parent carries the letter data.
 		Transform button = list.LastClickedControl.transform.parent;
 		ST_LETTER letter = button.GetComponent<ST_LETTER>();
@@ -122,13 +122,13 @@ public class Info_Letter : MonoBehaviour {
 	
 	public void btn_Write(){
 		UI_Main.instance.snd_equip.Play();
-		MessageError.view(false);
+		MessageError.view(false, null);
 		Info_Letter_Write.view(true);
 	}
 	
 	public void btn_Gift(){
 		UI_Main.instance.snd_equip.Play();
-		MessageError.view(false);
+		MessageError.view(false, null);
 		Info_Letter_Gift.view(true);
 	}
 	

@@ -35,7 +35,7 @@ public class Item_Lobby : MonoBehaviour
         int type = st_room.TYPE;
         int id = st_room.ID;
         int state = st_room.STATE;
-        int join_player = st_room.CountRoomPlayers;
+        int join_player = st_room.get_CountRoomPlayers();
 
         // TYPE above 0 is a real room. Zero or below is an empty slot, and -1 shows "loading"
         // instead of "make".

@@ -7,5 +7,7 @@ using UnityEngine;
 public enum LoginType
 {
     FACBOOK,
-    GUEST
+    GUEST,
+    KAKAO,
+    GC
 }

@@ -265,7 +265,7 @@ public class Main : MonoBehaviour {
 					
 			} else if (UI_Main.ExitPopupView.Count > 0) {
 				// Only the most recently added exit handler runs, and it is removed after it runs.
-				UI_Main.delegateExitView _sel_func = UI_Main.ExitPopupView[UI_Main.ExitPopupView.Count - 1] ;
+				var _sel_func = UI_Main.ExitPopupView[UI_Main.ExitPopupView.Count - 1] ;
 				if (_sel_func != null) {
 					_sel_func.Invoke();
 					UI_Main.ExitPopupView.Remove (_sel_func);

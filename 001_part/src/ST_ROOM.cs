@@ -34,6 +34,9 @@ public class ST_ROOM : MonoBehaviour {
 	public const int MAP_SILO = 14;
 	public const int MAP_RANDOM = 100;
 
+	// 방 안 플레이어 상태 (status)
+	public enum USER_STATUS { PLAY_NONE = 0, PLAY_INVEN = 3, PLAY_SHOP = 4 }
+
 	public const int MAX_PLAYER = 6;
 
 	public const int JOIN_IMPOSIBLE = 0;

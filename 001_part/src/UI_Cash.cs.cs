@@ -361,9 +361,9 @@ public class UI_Cash : MonoBehaviour
         {
             // Coming back to the room sets the local status and sends it to the server. The -1
             // arguments appear to leave the other room fields unchanged.
-            UI_Room.instance.set_MySatus((int)UserData.ST_ROOM.USER_STATUS.PLAY_NONE);
+            UI_Room.instance.set_MySatus((int)ST_ROOM.USER_STATUS.PLAY_NONE);
             UserData.instance.net.send_RoomInfoChange_Ex(UserData.instance.room_data.ID,
-                -1, -1, -1, -1, (int)UserData.ST_ROOM.USER_STATUS.PLAY_NONE, -1,-1,-1);
+                -1, -1, -1, -1, (int)ST_ROOM.USER_STATUS.PLAY_NONE, -1,-1,-1);
 
             UI_Room.view(true, true);
 
@@ -390,9 +390,9 @@ public class UI_Cash : MonoBehaviour
             Net _net = UserData.instance.net;
 
             // In a room, others are told this player is now in the inventory.
-            UI_Room.instance.set_MySatus((int)UserData.ST_ROOM.USER_STATUS.PLAY_INVEN);
+            UI_Room.instance.set_MySatus((int)ST_ROOM.USER_STATUS.PLAY_INVEN);
             _net.send_RoomInfoChange_Ex(_room_data.ID,
-                -1, -1, -1, -1, (int)UserData.ST_ROOM.USER_STATUS.PLAY_INVEN, -1,-1,-1);
+                -1, -1, -1, -1, (int)ST_ROOM.USER_STATUS.PLAY_INVEN, -1,-1,-1);
         }
     }
 
@@ -413,9 +413,9 @@ public class UI_Cash : MonoBehaviour
             Net _net = UserData.instance.net;
 
             // In a room, others are told this player is now in the normal shop.
-            UI_Room.instance.set_MySatus((int)UserData.ST_ROOM.USER_STATUS.PLAY_SHOP);
+            UI_Room.instance.set_MySatus((int)ST_ROOM.USER_STATUS.PLAY_SHOP);
             _net.send_RoomInfoChange_Ex(_room_data.ID,
-                -1, -1, -1, -1, (int)UserData.ST_ROOM.USER_STATUS.PLAY_SHOP, -1,-1,-1);
+                -1, -1, -1, -1, (int)ST_ROOM.USER_STATUS.PLAY_SHOP, -1,-1,-1);
         }
     }
     

@@ -10,6 +10,9 @@ public class UI_Friend : MonoBehaviour
 	public const int STATE_LOBBY = 200;
 	public const int STATE_CLAN = 300;
 	public const int STATE_KAKAO = 400;
+	public const int STATE_GUILD_SELECT = 500;
+	public const int TYPE_FRIEND = Info_Friend.TYPE_GAME;
+	public const int TYPE_GUILD = ST_LETTER.TYPE_GUILD_INVITE;
 	
 	public UIPanel panel;
 	

@@ -634,7 +634,7 @@ public class UI_Lobby : MonoBehaviour
 		if(is_DisplayPanel()) return;
 		
 		LoadingBar.view(0.2f);
-		UI_Alarm.view(false);
+		UI_Alarm.view(false, 0, null);
 		
 		ui_m.snd_check.Play();
 		UI_Lobby.view(false);

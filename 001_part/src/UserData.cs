@@ -6,6 +6,25 @@ using System.Collections;
 /// catalogs. Reach it through instance.
 /// </summary>
 public class UserData : MonoBehaviour {
+    // 스킬 아이템 (Constant.SS_*)
+    public const int ITEM_PRIMARY_UP = Constant.SS_PRIMARY_BULLET_UP;
+    public const int ITEM_SECONDARY_UP = Constant.SS_SECONDARY_BULLET_UP;
+    public const int ITEM_EXP = Constant.SS_POINT_UP;
+    public const int ITEM_GRENADE_PLUS = Constant.SS_GRENADE_B_UP;
+    public const int ITEM_GRENADE_UP = Constant.SS_GRENADE_POWER_UP;
+    public const int ITEM_HP = Constant.SS_HP_UP;
+    public const int ITEM_KNIFE_UP = Constant.SS_KNIFE_POWER_UP;
+    public const int ITEM_FAST_RESPAWN = Constant.SS_FAST_RESPAWN;
+    public const int ITEM_TEAMKILL = Constant.SS_AVOID_TEAMKILL;
+    // 아이템 사용 가능 방 모드 (ST_ROOM.MODE_*), 연습방은 사용 불가
+    public const int MODE_TEAM = ST_ROOM.MODE_NORMAL;
+    public const int MODE_PERSON = ST_ROOM.MODE_SNIPER;
+    public const int MODE_ESCAPE = ST_ROOM.MODE_SHOTGUN;
+    public const int MODE_SIEGE = ST_ROOM.MODE_PISTOL;
+    public const int MODE_DUEL = ST_ROOM.MODE_KNIFE;
+    public const int MODE_CAPTURE = ST_ROOM.MODE_GRENADE;
+    public const int ROOM_JOIN = ST_ROOM.TYPE_PRACTICE;
+
     public int score_reward;
     public ST_PLAYER my_data;			//자신의 데이터
     public ST_GUILD my_clan;			//클랜 데이터

@@ -1,0 +1,5 @@
+// AdBannerObserver.SetVisibleAdmobView 값
+public class AdViewPosition {
+	public const int TopHidden = 0;
+	public const int Top = 1;
+}

@@ -1,0 +1,3 @@
+public class LOGIN_TYPE {
+	public const LoginType GC = LoginType.GC;
+}

@@ -1,0 +1,3 @@
+public enum P31NetCoreProtocol {
+	RES_USER_INFO_MIN = Net.PK_USERINFO
+}

@@ -1,0 +1,4 @@
+// UI_Popup 타입
+public enum P31NetUserInformationMessage {
+	MSG_DEFAULT = 0
+}

@@ -1,0 +1,95 @@
+// Runs the server stand-in and the program (the start) with scripts of typed commands, as a user would.
+using System.Diagnostics;
+using System.Net.Sockets;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class Server : IDisposable
+{
+	readonly Process process;
+	readonly System.Text.StringBuilder log = new();
+
+	/// What the server stand-in printed so far.
+	public string Log { get { lock (log) return log.ToString(); } }
+
+	public Server() : this(new Dictionary<string, string>()) { }
+
+	/// env: settings of the server stand-in, e.g. GAME_CONFIG_PLAY_TIME.
+	public Server(Dictionary<string, string> env)
+	{
+		process = Start("GameServer.dll", env);
+		process.OutputDataReceived += (_, e) => { lock (log) log.AppendLine(e.Data); };
+		process.ErrorDataReceived += (_, e) => { lock (log) log.AppendLine(e.Data); };
+		process.BeginOutputReadLine();
+		process.BeginErrorReadLine();
+		var end = DateTime.Now.AddSeconds(30);
+		while (!Accepts(35000) || !Accepts(20046) || !Accepts(8080))
+		{
+			if (DateTime.Now > end || process.HasExited) throw new Exception("the server stand-in did not start");
+			Thread.Sleep(100);
+		}
+	}
+
+	static bool Accepts(int port)
+	{
+		try { using var c = new TcpClient("127.0.0.1", port); return true; }
+		catch (SocketException) { return false; }
+	}
+
+	public void Dispose()
+	{
+		if (!process.HasExited) process.Kill(true);
+		process.WaitForExit();
+	}
+
+	internal static Process Start(string dll, Dictionary<string, string> env)
+	{
+		var info = new ProcessStartInfo("dotnet", dll)
+		{
+			WorkingDirectory = AppContext.BaseDirectory,
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		foreach (var kv in env) info.Environment[kv.Key] = kv.Value;
+		var p = Process.Start(info);
+		p.StandardInput.AutoFlush = true;
+		return p;
+	}
+}
+
+public static class Client
+{
+	/// Runs one client per script at the same time and returns what each printed.
+	/// Each client has its own device id and data folder; a folder given again keeps its PlayerPrefs.
+	public static string[] Run(params (string udid, string script)[] clients)
+	{
+		var runs = clients.Select(c =>
+		{
+			var dir = Path.Combine(Path.GetTempPath(), "game-test", c.udid);
+			Directory.CreateDirectory(dir);
+			var file = Path.Combine(dir, "script.txt");
+			File.WriteAllText(file, c.script.Replace("\t", "") + "\nquit\n");
+			var p = Server.Start("Game.dll \"" + file + "\"", new Dictionary<string, string>
+			{
+				["GAME_UDID"] = c.udid, ["GAME_DATA"] = dir, ["GAME_SERVER"] = "127.0.0.1",
+			});
+			var err = p.StandardError.ReadToEndAsync();
+			return (p, output: p.StandardOutput.ReadToEndAsync(), err);
+		}).ToList();
+		return runs.Select(r =>
+		{
+			if (!r.p.WaitForExit(300_000)) r.p.Kill(true);
+			return r.output.Result + r.err.Result;
+		}).ToArray();
+	}
+
+	public static string Run(string udid, string script) => Run((udid, script))[0];
+
+	/// Forgets a device's data folder (a first start).
+	public static void Reset(string udid)
+	{
+		var dir = Path.Combine(Path.GetTempPath(), "game-test", udid);
+		if (Directory.Exists(dir)) Directory.Delete(dir, true);
+	}
+}
