@@ -6,6 +6,9 @@ using System.Net.Sockets;
 
 public sealed class Server : IDisposable
 {
+	/// The address that the server stand-in and the clients use (TEST_SERVER lets runs side by side differ).
+	public static readonly string Address = Environment.GetEnvironmentVariable("TEST_SERVER") ?? "127.0.0.1";
+
 	readonly Process process;
 	readonly System.Text.StringBuilder log = new();
 
@@ -17,6 +20,7 @@ public sealed class Server : IDisposable
 	/// env: settings of the server stand-in, e.g. GAME_CONFIG_PLAY_TIME.
 	public Server(Dictionary<string, string> env)
 	{
+		env["GAME_SERVER"] = Address;
 		process = Start("GameServer.dll", env);
 		process.OutputDataReceived += (_, e) => { lock (log) log.AppendLine(e.Data); };
 		process.ErrorDataReceived += (_, e) => { lock (log) log.AppendLine(e.Data); };
@@ -32,7 +36,7 @@ public sealed class Server : IDisposable
 
 	static bool Accepts(int port)
 	{
-		try { using var c = new TcpClient("127.0.0.1", port); return true; }
+		try { using var c = new TcpClient(Address, port); return true; }
 		catch (SocketException) { return false; }
 	}
 
@@ -62,18 +66,23 @@ public static class Client
 {
 	/// Runs one client per script at the same time and returns what each printed.
 	/// Each client has its own device id and data folder; a folder given again keeps its PlayerPrefs.
-	public static string[] Run(params (string udid, string script)[] clients)
+	public static string[] Run(params (string udid, string script)[] clients) => Run(null, clients);
+
+	/// env: more settings of the clients (e.g. DOTNET_STARTUP_HOOKS).
+	public static string[] Run(Dictionary<string, string> env, params (string udid, string script)[] clients)
 	{
 		var runs = clients.Select(c =>
 		{
-			var dir = Path.Combine(Path.GetTempPath(), "game-test", c.udid);
+			var dir = Folder(c.udid);
 			Directory.CreateDirectory(dir);
 			var file = Path.Combine(dir, "script.txt");
 			File.WriteAllText(file, c.script.Replace("\t", "") + "\nquit\n");
-			var p = Server.Start("Game.dll \"" + file + "\"", new Dictionary<string, string>
+			var e = new Dictionary<string, string>
 			{
-				["GAME_UDID"] = c.udid, ["GAME_DATA"] = dir, ["GAME_SERVER"] = "127.0.0.1",
-			});
+				["GAME_UDID"] = c.udid, ["GAME_DATA"] = dir, ["GAME_SERVER"] = Server.Address,
+			};
+			if (env != null) foreach (var kv in env) e[kv.Key] = kv.Value;
+			var p = Server.Start("Game.dll \"" + file + "\"", e);
 			var err = p.StandardError.ReadToEndAsync();
 			return (p, output: p.StandardOutput.ReadToEndAsync(), err);
 		}).ToList();
@@ -84,12 +93,15 @@ public static class Client
 		}).ToArray();
 	}
 
-	public static string Run(string udid, string script) => Run((udid, script))[0];
+	public static string Run(string udid, string script, Dictionary<string, string> env = null) => Run(env, (udid, script))[0];
+
+	static string Folder(string udid) =>
+		Path.Combine(Path.GetTempPath(), "game-test-" + Environment.ProcessId, udid);
 
 	/// Forgets a device's data folder (a first start).
 	public static void Reset(string udid)
 	{
-		var dir = Path.Combine(Path.GetTempPath(), "game-test", udid);
+		var dir = Folder(udid);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 }

@@ -1,5 +1,5 @@
-// AdBannerObserver.SetVisibleAdmobView 값
+// AdBannerObserver.SetVisibleAdmobView 값 (SampleScene: 0 보임, 4 숨김)
 public class AdViewPosition {
-	public const int TopHidden = 0;
-	public const int Top = 1;
+	public const int TopHidden = 4;
+	public const int Top = 0;
 }

@@ -98,6 +98,7 @@ public class DownLoad : MonoBehaviour {
 			Constant.SHOWAD = Constant.SERVERCONFIG.SHOWAD;
 			if(Constant.SHOWAD && Constant.SERVERCONFIG.ADKEY != null){
 				Constant.ADKEY = Constant.SERVERCONFIG.ADKEY;
+				Constant.loadAd();
 			}
 
 			if(Constant.SERVERCONFIG.DEVUSER != null && PlayerPrefs.HasKey("UDID")){

@@ -36,7 +36,11 @@ public class SpriteRoot : MonoBehaviour
 	public void PlayAnim(string animName) { int i = GetStateIndex(animName); if (i >= 0) PlayAnim(i); }
 }
 
-public class PackedSprite : SpriteRoot { }
+// `show` prints the animation it plays, where it holds named ones.
+public class PackedSprite : SpriteRoot, IHostText
+{
+	public string HostText { get { UVAnimation a = GetCurAnim(); return a == null || IsHidden() ? null : a.name; } }
+}
 
 public class SimpleSprite : SpriteRoot
 {

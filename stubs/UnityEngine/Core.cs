@@ -97,7 +97,11 @@ namespace UnityEngine
 				o.name = name;
 			}
 			else if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject))
-				o = new GameObject(name, true, true);
+			{
+				var go = new GameObject(name, true, true);
+				if (Engine.Fact(path) is string fact) Engine.Carry(go, fact);
+				o = go;
+			}
 			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
 				o = new GameObject(name, true, true).GetComponent(systemTypeInstance);
 			else

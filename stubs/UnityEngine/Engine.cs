@@ -39,6 +39,22 @@ namespace UnityEngine
 			return t;
 		}
 
+		// What a prefab held that no placeholder rule gives, shipped with the game in Resources/Prefabs.txt,
+		// one fact a line: "PATH: Component ..." (the scripts a prefab carries) or "Class.field: N" (an array's length).
+		static Dictionary<string, string> facts;
+		internal static string Fact(string key)
+		{
+			if (facts == null)
+			{
+				facts = new Dictionary<string, string>();
+				string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Prefabs.txt");
+				if (System.IO.File.Exists(file))
+					foreach (string l in System.IO.File.ReadAllLines(file))
+						if (!l.StartsWith("#") && l.IndexOf(':') > 0) facts[l.Substring(0, l.IndexOf(':')).Trim()] = l.Substring(l.IndexOf(':') + 1).Trim();
+			}
+			return facts.TryGetValue(key, out string v) ? v : null;
+		}
+
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 		internal static MethodInfo Method(Type type, string name, bool withArg)
 		{
@@ -134,23 +150,70 @@ namespace UnityEngine
 				if (f.IsInitOnly) continue;
 				Type t = f.FieldType;
 				object v = f.GetValue(c);
+				string fact = Fact(c.GetType().Name + "." + f.Name);
+				string[] at = fact != null && fact.StartsWith(".") ? fact.Split(' ', StringSplitOptions.RemoveEmptyEntries) : null;
 				if (t.IsArray)
 				{
 					Type et = t.GetElementType();
-					var a = (Array)v ?? Array.CreateInstance(et, 0);
-					for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Blank(c, et, f.Name + "[" + i + "]"), i);
+					var a = (Array)v ?? Array.CreateInstance(et, at?.Length ?? (int.TryParse(fact, out int n) ? n : 0));
+					for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(at != null ? At(c, et, at[i]) : Blank(c, et, f.Name + "[" + i + "]"), i);
 					f.SetValue(c, a);
 				}
 				else if (v == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-				else if (v == null) f.SetValue(c, Blank(c, t, f.Name));
+				else if (v == null && at != null)
+				{
+					object o = At(c, t, at[0]);
+					if (o is SpriteRoot s && s.animations.Length == 0) s.animations = at.Skip(1).Select(n => new UVAnimation { name = n }).ToArray();
+					f.SetValue(c, o);
+				}
+				else if (v == null)
+				{
+					object o = Blank(c, t, f.Name);
+					if (fact != null && o is Object x && (x as GameObject ?? (x as Component)?.gameObject) is GameObject g) Carry(g, fact);
+					f.SetValue(c, o);
+				}
 			}
+		}
+		// "Class.field: ./PATH ...": the object a field holds is at PATH from the script's object (".." its parent), one an
+		// element; after the one PATH of a sprite, the animations it holds.
+		static object At(Component c, Type t, string path)
+		{
+			Transform x = c.transform;
+			foreach (string p in path.Split('/')) x = p == "." ? x : p == ".." ? x.parentT : x.Find(p);
+			return t == typeof(GameObject) ? x.gameObject : t == typeof(Transform) ? x : x.gameObject.GetComponent(t);
+		}
+		// "PATH: Script ..." or "Class.field: Script ...": the scripts that a prefab's object ("sub/Script": its child) carries, and no others.
+		internal static void Carry(GameObject go, string fact)
+		{
+			foreach (string s in fact.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+			{
+				int i = s.LastIndexOf('/');
+				GameObject at = i < 0 ? go : go.transform.Find(s.Substring(0, i)).gameObject;
+				Type t = FindType(s.Substring(i + 1));
+				if (t == null) Debug.LogError("AddComponent: no type " + s);
+				else if (!at.components.Any(t.IsInstanceOfType)) Add(at, t);
+				at.closed = true;
+			}
+		}
+		// A new child named after the field, with what it holds.
+		static Transform Place(Component owner, string name)
+		{
+			return Held(owner, name, NewChild(owner.transform, name));
+		}
+		// "Class.field/PATH: Script ...": an object that the field's object holds at PATH, and the scripts it carries.
+		static Transform Held(Component owner, string name, Transform t)
+		{
+			string key = owner.GetType().Name + "." + name + "/";
+			foreach (var kv in facts.Where(k => k.Key.StartsWith(key)).ToList())
+				foreach (string s in kv.Value.Split(' ', StringSplitOptions.RemoveEmptyEntries)) t.Find(kv.Key.Substring(key.Length)).gameObject.AddComponent(s);
+			return t;
 		}
 		static object Blank(Component owner, Type t, string name)
 		{
 			GameObject go = owner.gameObject;
 			if (t == typeof(string)) return "";
-			if (t == typeof(GameObject)) return NewChild(go.transform, name).gameObject;
-			if (t == typeof(Transform)) return NewChild(go.transform, name);
+			if (t == typeof(GameObject)) return Place(owner, name).gameObject;
+			if (t == typeof(Transform)) return Place(owner, name);
 			if (typeof(Component).IsAssignableFrom(t))
 			{
 				if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
@@ -164,7 +227,7 @@ namespace UnityEngine
 				foreach (Component x in filling) if (x.GetType() == t) return x;
 				if (t.GetMember("instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Length > 0 && !go.asset)
 					foreach (GameObject g in Scene()) foreach (Component x in g.components) if (x.GetType() == t) return x;
-				return Add(NewChild(go.transform, name).gameObject, t);
+				return Add(Place(owner, name).gameObject, t);
 			}
 			if (typeof(Object).IsAssignableFrom(t) && !t.IsAbstract)
 			{
@@ -191,6 +254,7 @@ namespace UnityEngine
 		{
 			var g = new GameObject(s.name, s.placeholder, false) { tag = s.tag, layer = s.layer };
 			g.activeSelfFlag = s.activeSelfFlag;
+			g.closed = s.closed;
 			map[s] = g; map[s.transform] = g.transform;
 			g.transform.localPosition = s.transform.localPosition; g.transform.localRotation = s.transform.localRotation; g.transform.localScale = s.transform.localScale;
 			foreach (Component sc in s.components)

@@ -47,7 +47,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelfFlag = true, keep, placeholder, asset;
+		internal bool activeSelfFlag = true, keep, placeholder, asset, closed;
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; private set; }
@@ -93,7 +93,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-			if (placeholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+			if (placeholder && !closed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
 			return null;
 		}
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }

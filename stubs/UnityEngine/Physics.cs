@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		internal Vector3 point, normal;
 		public float distance;
 		public Collider collider;
 		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;

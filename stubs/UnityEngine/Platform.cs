@@ -160,6 +160,9 @@ namespace UnityEngine
 		protected T Answer<T>(string what, string member, object[] args)
 		{
 			Debug.Log("[Android] " + what + " " + name + "." + member + "(" + string.Join(", ", args) + ")");
+			// GCM 등록: 기기는 등록 id 를 UnitySendMessage 로 SolvilorGCM 에 돌려준다
+			if (name == "kr.co.solvilor.gcm.GCMBridge" && member == "Regist")
+				PluginEvents.Post(() => GameObject.Find("SolvilorGCM")?.SendMessage("CBgcmRegist", "gcm-" + SystemInfo.deviceUniqueIdentifier + "-" + args[1], SendMessageOptions.DontRequireReceiver));
 			object o = typeof(T) == typeof(AndroidJavaObject) ? new AndroidJavaObject(member) : typeof(T) == typeof(string) ? "" : default(T);
 			return (T)o;
 		}
