@@ -10,6 +10,12 @@ public class FacebookListener {
 		FacebookManager.sessionOpenedEvent += cbOk;
 		FacebookManager.loginFailedEvent += loginFailed;
 		FacebookManager.logoutEvent += cbOk;
+		FacebookManager.dialogCompletedWithUrlEvent += dialogCompleted;
+	}
+
+	// 대화창 (초대) 결과 url 은 FacebookController.fbooK_postEvent 로 걸어둔 콜백으로
+	static void dialogCompleted(string url) {
+		if (FacebookController.cbNext != null) FacebookController.cbNext(url);
 	}
 
 	static void cbOk() {

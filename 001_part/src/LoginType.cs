@@ -8,6 +8,6 @@ public enum LoginType
 {
     FACBOOK,
     GUEST,
-    KAKAO,
-    GC
+    GC,
+    KAKAO = FACBOOK   // 이 판의 소셜 로그인 (카카오 자리) 은 페이스북
 }

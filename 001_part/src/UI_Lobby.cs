@@ -159,6 +159,9 @@ public class UI_Lobby : MonoBehaviour
 		
 		if(Constant.SERVERCONFIG != null && Constant.SERVERCONFIG.NOTI_COMENT)
 			UI_Comment.view(true);
+		// 트루 이벤트 (타이틀의 프로모션이 켠다)
+		if(Constant.CARRRIER_IS_TH)
+			UI_TruEvent.view(true);
 		
 		// Restarts the balloon countdown on every enable; it is shown only for GC logins.
 		ballon_txtCount = 200;
@@ -519,6 +522,21 @@ public class UI_Lobby : MonoBehaviour
 	public void btn_Manager()
 	{
 		
+	}
+	
+	// 옵션과 도움말은 로비 위에 뜬다 (UI_Back 이 그동안 캐릭터를 숨긴다)
+	public void btn_Option()
+	{
+		if(is_DisplayPanel()) return;
+		UI_Main.instance.snd_equip.Play();
+		UI_Option.view(true);
+	}
+	
+	public void btn_Help()
+	{
+		if(is_DisplayPanel()) return;
+		UI_Main.instance.snd_equip.Play();
+		UI_Help.view(true);
 	}
 	
 	public void btn_Info()

@@ -136,6 +136,14 @@ public class UI_Option : MonoBehaviour {
     {
         DEPTH = DEPTH_KAKAO;
     }
+    // Button layout screen (UI_OptionBtn) replaces the option screen.
+    public void btn_Control()
+    {
+        if (instance == null) return;
+        snd_check.Play();
+        view(false);
+        UI_OptionBtn.view(true);
+    }
     public void btn_Exit()
     {
         Debug.Log("==== UI_Option.btn_Exit():" + instance);

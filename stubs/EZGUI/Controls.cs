@@ -93,6 +93,7 @@ public class UIStateToggleBtn : AutoSpriteControlBase, IHostText, IHostPress
 	public void SetToggleState(string s) { SetToggleState(System.Array.IndexOf(states, s)); }
 
 	protected override void Tapped() { StateNum = (StateNum + 1) % states.Length; }
+	public new string HostText { get { return IsHidden() ? null : Text != "" ? Text : StateName; } }
 }
 
 public class UITextField : AutoSpriteControlBase, IHostText, IHostType
@@ -111,9 +112,11 @@ public class UITextField : AutoSpriteControlBase, IHostText, IHostType
 	}
 }
 
-public class UISlider : AutoSpriteControlBase
+// `show` prints a slider's position and a toggle's state where it has no text.
+public class UISlider : AutoSpriteControlBase, IHostText
 {
 	[field: SerializeField] public float Value { get; set; }
+	public new string HostText { get { return IsHidden() ? null : Value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); } }
 }
 
 public class UIProgressBar : AutoSpriteControlBase

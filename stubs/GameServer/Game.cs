@@ -168,6 +168,9 @@ class Game
 				c.P = players[id];
 				online[id] = c;
 				Send(c, 17, new Pk().I(id));
+				// the operator's channel notice (GAME_NOTICE_CHANNEL), to whoever enters the channel
+				string notice = Environment.GetEnvironmentVariable("GAME_NOTICE_CHANNEL");
+				if (!string.IsNullOrEmpty(notice)) Send(c, 128, new Pk().T(notice));
 				break;
 			}
 			case 238: case 22: case 100: break;
@@ -509,12 +512,12 @@ class Game
 				Send(c, 228, new Pk().I(code).I(kind).I(amount));
 				break;
 			}
-			case 151: // random skill items for SP: the counts gained
+			case 151: // 20 random skill items for SP: the counts gained
 			{
 				if (p.Sp < SC("SC_ITEM")) { Error(c, 151, "#5"); break; }
 				p.Sp -= SC("SC_ITEM");
 				var got = new int[9];
-				for (int i = 0; i < 5; i++) got[rnd.Next(9)]++;
+				for (int i = 0; i < 20; i++) got[rnd.Next(9)]++;
 				var k = new Pk();
 				for (int i = 0; i < 9; i++) { p.Items[i] += got[i]; k.I(got[i]); }
 				Send(c, 151, k);
@@ -580,12 +583,12 @@ class Game
 				if (to == null) Error(c, 160, "#16");
 				else if (to == p) Error(c, 160, "#14");
 				else if (lt == 1 && (p.Clan == 0 || p.Clan != data)) Error(c, 160, "#0");
-				else if (lt == 2 && (data <= 0 || p.Sp < data)) Error(c, 160, "#5");
+				else if (lt == 2 && (data <= 0 || p.Sp < data + data / 10)) Error(c, 160, "#5");
 				else if (lt == 3 && (pr == null || pr[2] / 10000 > 5)) Error(c, 160, "#4");
 				else if (lt == 3 && !Pay(p, pr[2], pr[3])) Error(c, 160, "#5");
 				else
 				{
-					if (lt == 2) p.Sp -= data;
+					if (lt == 2) p.Sp -= data + data / 10;	// the sender pays a 10 % fee
 					var l = new Letter { Id = nextLetter++, To = to.Id, Type = lt, Data = data, From = p.Name, Text = S(d, 28, 300), Date = DateTime.Now.ToString("yyyy-MM-dd") };
 					letters.Add(l);
 					Send(c, 160, new Pk().I(l.Id));

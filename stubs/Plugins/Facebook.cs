@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Facebook plugin (FacebookAndroid, Facebook, FacebookManager): a local sign-in with a fixed test identity, no network.
+// Stand-in for Prime31's Facebook plugin (FacebookAndroid, Facebook, FacebookManager): a local sign-in, a test identity per device (friends: GAME_FRIENDS), no network.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,9 +26,12 @@ public static class FacebookAndroid
 		PluginEvents.Post(() => FacebookManager.logoutEvent?.Invoke());
 	}
 
+	// The player sends the dialog: it completes with the URL that names the request and its recipient.
 	public static void showDialog(string dialogType, Dictionary<string, string> parameters)
 	{
 		Debug.Log("Facebook dialog " + dialogType + ": " + RMiniJSON.Json.Serialize(parameters));
+		string to = parameters.TryGetValue("to", out string t) ? "&to%5B0%5D=" + t : "";
+		PluginEvents.Post(() => FacebookManager.dialogCompletedWithUrlEvent?.Invoke("fbconnect://success?request=" + DateTime.Now.Ticks + to));
 	}
 }
 
@@ -38,12 +41,13 @@ public static class FacebookManager
 	public static Action sessionOpenedEvent;
 	public static Action<string> loginFailedEvent;
 	public static Action logoutEvent;
+	public static Action<string> dialogCompletedWithUrlEvent;
 
 	// The test identity: a number made from the device id (the social id is a long).
-	internal static string UserId()
+	internal static string UserId(string device = null)
 	{
 		ulong h = 14695981039346656037;
-		foreach (char c in SystemInfo.deviceUniqueIdentifier) h = (h ^ c) * 1099511628211;
+		foreach (char c in device ?? SystemInfo.deviceUniqueIdentifier) h = (h ^ c) * 1099511628211;
 		return (100000000000000 + h % 900000000000000).ToString();
 	}
 }
@@ -54,7 +58,7 @@ public class Facebook
 
 	public bool debugRequests;
 
-	// Answers "me..." with the test user (no friends); any other path with an error.
+	// Answers "me..." with the test user, whose friends are the test users of the devices GAME_FRIENDS names; any other path with an error.
 	public void graphRequest(string path, Action<string, object> completionHandler)
 	{
 		if (!path.StartsWith("me")) {
@@ -62,12 +66,32 @@ public class Facebook
 			return;
 		}
 		string id = FacebookManager.UserId();
+		var friends = new ArrayList();
+		foreach (string d in (Environment.GetEnvironmentVariable("GAME_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+			if (d != SystemInfo.deviceUniqueIdentifier)
+			{
+				string f = FacebookManager.UserId(d);
+				friends.Add(new JsonObject { { "id", f }, { "name", "Tester " + f.Substring(f.Length - 4) }, { "picture", new JsonObject { { "data", new JsonObject { { "url", string.Empty } } } } } });
+			}
 		Hashtable url = new Hashtable { { "url", string.Empty } };
 		Hashtable me = new Hashtable {
 			{ "id", id }, { "name", "Tester " + id.Substring(id.Length - 4) }, { "locale", "en_US" },
 			{ "picture", new Hashtable { { "data", url } } },
-			{ "friends", new Hashtable { { "data", new ArrayList() } } } };
+			{ "friends", new Hashtable { { "data", friends } } } };
 		if (debugRequests) Debug.Log("graphRequest " + path);
 		PluginEvents.Post(() => completionHandler(null, me));
+	}
+}
+
+// A JSON object of the graph answer: its keys come in the order sent.
+class JsonObject : Hashtable
+{
+	readonly ArrayList keys = new ArrayList();
+	public override void Add(object key, object value) { base.Add(key, value); keys.Add(key); }
+	public override IDictionaryEnumerator GetEnumerator()
+	{
+		var o = new System.Collections.Specialized.OrderedDictionary();
+		foreach (object k in keys) o.Add(k, this[k]);
+		return o.GetEnumerator();
 	}
 }

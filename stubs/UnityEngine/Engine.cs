@@ -147,7 +147,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (f.IsInitOnly) continue;
+				if (f.IsInitOnly || f.IsNotSerialized) continue;
 				Type t = f.FieldType;
 				object v = f.GetValue(c);
 				string fact = Fact(c.GetType().Name + "." + f.Name);
@@ -182,18 +182,16 @@ namespace UnityEngine
 			foreach (string p in path.Split('/')) x = p == "." ? x : p == ".." ? x.parentT : x.Find(p);
 			return t == typeof(GameObject) ? x.gameObject : t == typeof(Transform) ? x : x.gameObject.GetComponent(t);
 		}
-		// "PATH: Script ..." or "Class.field: Script ...": the scripts that a prefab's object ("sub/Script": its child) carries, and no others.
+		// "PATH: Script ..." or "Class.field: Script ...": the scripts that a prefab's object carries, and no others.
 		internal static void Carry(GameObject go, string fact)
 		{
 			foreach (string s in fact.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 			{
-				int i = s.LastIndexOf('/');
-				GameObject at = i < 0 ? go : go.transform.Find(s.Substring(0, i)).gameObject;
-				Type t = FindType(s.Substring(i + 1));
+				Type t = FindType(s);
 				if (t == null) Debug.LogError("AddComponent: no type " + s);
-				else if (!at.components.Any(t.IsInstanceOfType)) Add(at, t);
-				at.closed = true;
+				else if (!go.components.Any(t.IsInstanceOfType)) Add(go, t);
 			}
+			go.closed = true;
 		}
 		// A new child named after the field, with what it holds.
 		static Transform Place(Component owner, string name)

@@ -62,6 +62,7 @@ namespace UnityEngine
 		static void Command(string[] w)
 		{
 			string cmd = w[0], path = w.ElementAtOrDefault(1), rest = w.ElementAtOrDefault(2) ?? "";
+			if (cmd == "press" || cmd == "tap") path = string.Join(" ", w.Skip(1));	// the rest of the line: a name may hold spaces
 			if (cmd == "show")
 			{
 				foreach (GameObject go in Engine.Scene())
@@ -69,7 +70,7 @@ namespace UnityEngine
 						foreach (IHostText t in go.components.OfType<IHostText>())
 						{
 							string s = t.HostText;
-							if (!string.IsNullOrEmpty(s)) Console.WriteLine(Engine.PathOf(go) + ": " + s.Replace("\r", "").Replace("\n", "\\n"));
+							if (!string.IsNullOrEmpty(s)) Console.WriteLine(PathOf(go) + ": " + s.Replace("\r", "").Replace("\n", "\\n"));
 						}
 				return;
 			}
@@ -79,7 +80,7 @@ namespace UnityEngine
 				return;
 			}
 			if (path == null || !new[] { "press", "call", "type", "stick", "tap" }.Contains(cmd)) { Console.WriteLine("unknown command: " + string.Join(" ", w)); return; }
-			GameObject target = Engine.Scene().LastOrDefault(g => g.activeInHierarchy && Engine.PathOf(g) == path);
+			GameObject target = Engine.Scene().LastOrDefault(g => g.activeInHierarchy && PathOf(g) == path);
 			if (target == null) { Console.WriteLine("not found: " + path); return; }
 			switch (cmd)
 			{
@@ -92,6 +93,15 @@ namespace UnityEngine
 					break;
 				case "call": Call(target, path, rest); break;
 			}
+		}
+
+		// The path from the root; of children with the same name, all but the last get "#i" (their index among them).
+		static string PathOf(GameObject go)
+		{
+			Transform p = go.transform.parentT;
+			if (p == null) return go.name;
+			var same = p.children.Where(t => t.gameObject.name == go.name).ToList();
+			return PathOf(p.gameObject) + "/" + go.name + (same.Last() == go.transform ? "" : "#" + same.IndexOf(go.transform));
 		}
 
 		static void With<T>(GameObject go, string path, Action<T> act)

@@ -12,15 +12,15 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
-		public AnimationClip clip;
+		internal string name;
+		internal AnimationClip clip;
 		public float time;
-		public float speed = 1;
+		internal float speed = 1;
 		public float length = 1;	// 클립 길이를 모르니 1초
 		public int layer;
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
-		public bool enabled;
+		internal bool enabled;
 		public float normalizedTime { get => time / length; set => time = value * length; }
 		public float normalizedSpeed { get => speed / length; set => speed = value * length; }
 		public void AddMixingTransform(Transform mix) { }

@@ -9,23 +9,20 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		internal Vector3 point, normal;
+		public Vector3 point, normal;
 		public float distance;
-		public Collider collider;
+		internal Collider collider;
 		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
 		public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
 	}
 
-	public class Collision
-	{
-		public GameObject gameObject;	// 바닥면이면 null
-	}
+	public class Collision { }
 
 	public abstract class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -100,8 +97,8 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public float mass = 1;
+		internal Vector3 velocity;
+		internal float mass = 1;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public bool freezeRotation;
@@ -153,8 +150,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = p.Item3?.gameObject }, SendMessageOptions.DontRequireReceiver);
-					p.Item3?.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = gameObject }, SendMessageOptions.DontRequireReceiver);
+					gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
+					p.Item3?.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

@@ -155,7 +155,7 @@ namespace UnityEngine
 	public class AndroidJavaObject
 	{
 		protected readonly string name;
-		public AndroidJavaObject(string name) { this.name = name; }
+		internal AndroidJavaObject(string name) { this.name = name; }
 
 		protected T Answer<T>(string what, string member, object[] args)
 		{
