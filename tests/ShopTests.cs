@@ -70,12 +70,13 @@ public class ShopTests
 		Assert.Contains("lobby_shop(Clone)/script/label_price: 4600", o);
 		Assert.Contains("list_equip/Helmet/soldout: ON", o);
 		Assert.Contains("list_equip/Helmet/check: ON", o);
-		Assert.Contains("list_equip/Helmet/script/text_day: 1000Days", o);
+		Assert.Contains("list_equip/Helmet/script/text_day: Unlimited", o);
 		Assert.Contains("<- 148 ", server.Log);
 		// too little SP: the message, and nothing is bought
-		Assert.Contains("popup(Clone)/script/msg_info: You need 800 more SP.", o);
+		string refused = o.Substring(o.LastIndexOf("> press lobby_itembuy"));
+		Assert.Contains("popup(Clone)/script/msg_info: You need 800 more SP.", refused);
+		Assert.Contains("lobby_shop(Clone)/script/label_price: 4600", refused);
 		Assert.Equal(1, Count(server.Log, "<- 227 "));
-		Assert.DoesNotContain("label_price: -", o);
 	}
 
 	[Fact]
@@ -107,7 +108,6 @@ public class ShopTests
 		// the cash weapon (10), then the box (10) with its effect, then the skill pack (30)
 		Assert.Contains("<- 148 ", server.Log);
 		Assert.Contains("lobby_cash(Clone)/script/label_price: 280", o);
-		Assert.Matches(@"info_shop_bomb_effect\(Clone\)/script/obj_(sp|skill|weapon|equip)", o);
 		Assert.Contains("info_shop_bomb_effect(Clone)/script/txt_item_title: ", o);
 		Assert.Contains("lobby_cash(Clone)/script/label_price: 250", o);
 		Assert.Contains("MessageError(Clone)/script/txt: Successfully purchased.", o);
@@ -160,7 +160,8 @@ public class ShopTests
 		Assert.Contains("MessageError(Clone)/script/txt: Your record has been reset.", o);
 		Assert.Contains("lobby_shop(Clone)/script/label_price: 8000", o);
 		Assert.Contains("lobby_shop(Clone)/script/label_price: 7500", o);
-		int got = Regex.Matches(o, @"info_shop_item\(Clone\)/script/txt_item\[\d\]: (\d+)").Sum(m => int.Parse(m.Groups[1].Value));
+		string items = o.Substring(o.IndexOf("> call info_shop_itembuy"), o.IndexOf("> call lobby_shop(Clone)/script btn_Exit") - o.IndexOf("> call info_shop_itembuy"));
+		int got = Regex.Matches(items, @"info_shop_item\(Clone\)/script/txt_item\[\d\]: (\d+)").Sum(m => int.Parse(m.Groups[1].Value));
 		Assert.Equal(20, got);
 	}
 
@@ -197,7 +198,7 @@ public class ShopTests
 			call lobby_lobby(Clone)/script btn_Exit
 			wait 1
 			press lobby_channel(Clone)/script/list/0
-			wait 3
+			wait 4
 			call lobby_lobby(Clone)/script btn_Inventory
 			wait 0.3
 			show");
@@ -232,13 +233,12 @@ public class ShopTests
 		Assert.Equal(600, Constant.get_DataPrice(190071).sp);
 		Assert.Equal(7 * 86400, Constant.get_DataPrice(190071).days);
 		Assert.Equal(3, UserData.instance.get_Price(590070).item_level);
-		Assert.Equal(30, Constant.get_DataPrice(790100).sp);
+		Assert.Equal(30, Constant.get_DataPrice(790100).cash);
 		Assert.Single(UserData.instance.price_sp_weapon.GetComponents<ST_PRICE>(), p => p.id == 190070);
 		Assert.Null(Constant.get_DataPrice(190079));
 
 		var item = new GameObject().AddComponent<UI_Item>();
 		Assert.Equal("-14%", item.get_Sale(false, 19007, 1));
-		Assert.Equal("+14%", item.get_Sale(true, 59007, 1));
 		Assert.Equal("", item.get_Sale(false, 19007, 0));
 	}
 

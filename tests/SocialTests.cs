@@ -33,7 +33,7 @@ public class SocialTests
 	{
 		using var server = new Server();
 		string[] o = Client.Run(new Dictionary<string, string> { ["GAME_FRIENDS"] = "fr3" }, Fresh(
-			("fr1", Lobby() + "wait 30"),
+			("fr1", Lobby() + "wait 16"),
 			("fr2", Lobby(3) + @"call lobby_lobby(Clone)/script btn_Friend
 				wait 1
 				show
@@ -93,7 +93,7 @@ public class SocialTests
 	{
 		using var server = new Server();
 		string[] o = Client.Run(Fresh(
-			("le1", Lobby() + @"wait 14
+			("le1", Lobby() + @"wait 11
 				call lobby_lobby(Clone)/script btn_Info
 				call info_idcard(Clone)/script btn_Exit
 				wait 1
@@ -171,12 +171,12 @@ public class SocialTests
 				show
 				";
 		string[] o = Client.Run(Fresh(
-			("cl1", Lobby() + "wait 26\n" + join + @"call info_guild(Clone)/script btn_Destroy
+			("cl1", Lobby() + "wait 24\n" + join + @"call info_guild(Clone)/script btn_Destroy
 				call info_guild_destroy(Clone)/script btn_Destroy
 				press popup(Clone)/script/yes
 				wait 1
 				show"),
-			("cl2", Lobby(2) + @"wait 10
+			("cl2", Lobby(2) + @"wait 11
 				call lobby_lobby(Clone)/script btn_Guild
 				type info_guild_none(Clone)/script/input_name Bravo
 				call info_guild_none(Clone)/script btn_Send
@@ -184,7 +184,7 @@ public class SocialTests
 				show
 				press popup(Clone)/script/btn_ok
 				call info_guild_none(Clone)/script btn_Exit
-				wait 12
+				wait 9
 				" + join + "wait 6"),
 			("cl3", Lobby(4) + @"call lobby_lobby(Clone)/script btn_Guild
 				wait 0.5
@@ -192,6 +192,11 @@ public class SocialTests
 				type info_guild_none(Clone)/script/input_name Alpha
 				call info_guild_none(Clone)/script btn_Send
 				wait 2
+				call info_guild_detail(Clone)/script btn_ClanRename
+				type info_guild_rename(Clone)/script/textfiled Bravo
+				call info_guild_rename(Clone)/script btn_Ok
+				wait 1
+				show
 				type info_guild_detail(Clone)/script/input_info We play at night.
 				call info_guild_detail(Clone)/script btn_Info
 				wait 0.5
@@ -202,11 +207,6 @@ public class SocialTests
 				press info_guild_mark(Clone)/script/list_part1/item_part1(Clone)/btn
 				call info_guild_mark(Clone)/script btn_part1
 				call info_guild_mark(Clone)/script btn_Ok
-				wait 1
-				show
-				call info_guild_detail(Clone)/script btn_ClanRename
-				type info_guild_rename(Clone)/script/textfiled Bravo
-				call info_guild_rename(Clone)/script btn_Ok
 				wait 1
 				show
 				call info_guild(Clone)/script btn_Board
@@ -228,7 +228,7 @@ public class SocialTests
 				call info_rank(Clone)/script btn_ItemUser
 				wait 1
 				call lobby_idcard(Clone)/script btn_ClanInvite
-				wait 10
+				wait 16
 				call info_rank(Clone)/script btn_Exit
 				call lobby_lobby(Clone)/script btn_Guild
 				wait 1
@@ -258,20 +258,20 @@ public class SocialTests
 				show")));
 		string c = o[0], b = o[1], a = o[2];
 		Assert.Contains("info_guild_none(Clone)/script/txt_price: 3000\n", Show(a, 1));
-		string changed = Show(a, 2);
+		Assert.Contains("info_guild_detail(Clone)/script/txt_name: Bravo\n", Show(a, 2));
+		string changed = Show(a, 3);
 		Assert.Contains("info_guild_detail(Clone)/script/input_info: We play at night.\n", changed);
 		Assert.Contains("info_guild_detail(Clone)/script/txt_user: 1 / 11\n", changed);
 		Assert.Contains("info_guild_detail(Clone)/script/txt_master: Guest1003\n", changed);
 		Assert.Contains("MessageError(Clone)/script/txt: The clanmark has been changed.", changed);
-		Assert.Contains("info_guild_detail(Clone)/script/txt_name: Bravo\n", Show(a, 3));
 		Assert.Contains("info_guild_board(Clone)/script/list/prefab(Clone)/script/txt_msg: Hello clan\n", Show(a, 4));
 		Assert.Contains("msg_info: The clan name is already taken.", Show(b, 1));
-		foreach (string m in new[] { b, c })
+		foreach (var (m, n) in new[] { (b, 2), (c, 1) })
 		{
-			Assert.Contains("MessageError(Clone)/script/txt: You are a member of the clan.", Show(m, 2));
-			Assert.Contains("info_guild_detail(Clone)/script/txt_name: Bravo\n", Show(m, 3));
+			Assert.Contains("MessageError(Clone)/script/txt: You are a member of the clan.", Show(m, n));
+			Assert.Contains("info_guild_detail(Clone)/script/txt_name: Bravo\n", Show(m, n + 1));
 		}
-		Assert.Contains("info_guild_none(Clone)/script/txt_title_sub:", Show(c, 4));
+		Assert.Contains("info_guild_none(Clone)/script/txt_price: 3000\n", Show(c, 3));
 		string members = Show(a, 5);
 		Assert.Contains("_list/prefab(Clone)/script/txt_codename: Guest1002\n", members);
 		Assert.DoesNotContain("Guest1001", members);

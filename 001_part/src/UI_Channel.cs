@@ -73,7 +73,6 @@ public class UI_Channel : MonoBehaviour {
 			UIListItem li = (UIListItem)list.CreateItem(item);
 			li.name = "" + i;
 			Item_Channel ic = li.transform.Find("script").GetComponent<Item_Channel>();
-			ic.item = li;
 			ic.ch.set(Net.readStringU(data, ind, 40), Net.readString(data, ind+40, 20), Net.readInt(data, ind+60), Net.readInt(data, ind+64), Net.readInt(data, ind+68));
 		}
 	}

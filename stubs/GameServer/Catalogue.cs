@@ -88,7 +88,7 @@ static class Catalogue
 		"20001,20002,20003,20004,20005,20011,20012,20013,20014,20015,20016,20017\n10002,20012\n10003,50001\n10004,20014";
 
 	public static readonly (string name, int port)[] Channels = { ("Channel1", 35001), ("Channel2", 35002) };
-	public const int ChannelMax = 50;
+	public static readonly int ChannelMax = int.TryParse(Environment.GetEnvironmentVariable("GAME_CHANNEL_MAX"), out int m) ? m : 50;
 	public const string Notice = "Welcome to the test server.";
 
 	public static string[] Fields(string rec) => rec.Split(' ').Select(f => f.Replace('_', ' ')).ToArray();

@@ -53,7 +53,7 @@ static class Web
 			["SHOWAD"] = false, ["ADKEY"] = "", ["DEVUSER"] = new JsonArray(), ["NOTI_SERVER"] = "",
 			["APP_VERSION"] = 105, ["PATCH_VERSION"] = PatchVersion, ["CUSTOM_DOWN"] = true,
 			["RES_URL"] = $"http://{host}/res/resource_{PatchVersion}.zip", ["NOTI_SHOP"] = "", ["NOTI_GAME"] = "",
-			["NOTI_COMENT"] = false, ["TIPS"] = new JsonArray("Aim for the head.", "Reload behind cover.", "Skill items last one match each."),
+			["NOTI_COMENT"] = false, ["TIPS"] = new JsonArray("TXT_TIP_GAME_00", "TXT_TIP_GAME_01"),
 			["AD_VAL"] = new JsonArray("0", "2"), ["FACEBOOK_MAX"] = 50,
 		};
 		foreach (System.Collections.DictionaryEntry e in Environment.GetEnvironmentVariables())

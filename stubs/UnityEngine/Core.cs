@@ -103,7 +103,12 @@ namespace UnityEngine
 				o = go;
 			}
 			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				o = new GameObject(name, true, true).GetComponent(systemTypeInstance);
+			{
+				// loaded as a T: the prefab has one
+				var go = new GameObject(name, true, true);
+				if (Engine.Fact(path) is string fact) Engine.Carry(go, fact);
+				o = go.GetComponent(systemTypeInstance) ?? Engine.Add(go, systemTypeInstance);
+			}
 			else
 			{
 				o = (Object)Activator.CreateInstance(systemTypeInstance, true);

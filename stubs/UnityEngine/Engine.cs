@@ -117,12 +117,14 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Component Add(GameObject go, Type type)
+		// prefab: the component is one the prefab carried (a placeholder's, a fact's); one that the code adds gets no object references, as in Unity.
+		internal static Component Add(GameObject go, Type type, bool prefab = true)
 		{
 			if (type == typeof(Transform)) return go.transform;
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (type.Name == "s_Player") Console.WriteLine("DBG add s_Player to " + PathOf(go) + " prefab=" + prefab + "\n" + Environment.StackTrace);
 			c.gameObject = go;
-			if (go.placeholder) Fill(c);
+			if (go.placeholder) Fill(c, prefab);
 			go.components.Add(c);
 			if (go.activeInHierarchy) Activate(c);
 			return c;
@@ -138,12 +140,12 @@ namespace UnityEngine
 
 		// A component added to a placeholder gets its public fields still null filled the way a prefab holds them.
 		static readonly List<Component> filling = new List<Component>();
-		static void Fill(Component c)
+		static void Fill(Component c, bool prefab)
 		{
 			filling.Add(c);
-			try { FillFields(c); } finally { filling.Remove(c); }
+			try { FillFields(c, prefab); } finally { filling.Remove(c); }
 		}
-		static void FillFields(Component c)
+		static void FillFields(Component c, bool prefab)
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
@@ -151,11 +153,12 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				object v = f.GetValue(c);
 				string fact = Fact(c.GetType().Name + "." + f.Name);
+				if (fact == "none" || !prefab && typeof(Object).IsAssignableFrom(t.IsArray ? t.GetElementType() : t) && (v != null || !t.IsArray)) continue;
 				string[] at = fact != null && fact.StartsWith(".") ? fact.Split(' ', StringSplitOptions.RemoveEmptyEntries) : null;
 				if (t.IsArray)
 				{
 					Type et = t.GetElementType();
-					var a = (Array)v ?? Array.CreateInstance(et, at?.Length ?? (int.TryParse(fact, out int n) ? n : 0));
+					var a = (Array)v ?? Array.CreateInstance(et, at?.Length ?? (prefab && int.TryParse(fact?.Split(' ')[0], out int n) ? n : 0));
 					for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(at != null ? At(c, et, at[i]) : Blank(c, et, f.Name + "[" + i + "]"), i);
 					f.SetValue(c, a);
 				}
@@ -183,27 +186,29 @@ namespace UnityEngine
 			return t == typeof(GameObject) ? x.gameObject : t == typeof(Transform) ? x : x.gameObject.GetComponent(t);
 		}
 		// "PATH: Script ..." or "Class.field: Script ...": the scripts that a prefab's object carries, and no others.
-		internal static void Carry(GameObject go, string fact)
+		internal static void Carry(GameObject go, string fact, bool close = true)
 		{
 			foreach (string s in fact.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 			{
+				if (s[0] == '#') { go.tag = s.Substring(1); continue; }	// "#TAG": the object's tag
 				Type t = FindType(s);
 				if (t == null) Debug.LogError("AddComponent: no type " + s);
 				else if (!go.components.Any(t.IsInstanceOfType)) Add(go, t);
 			}
-			go.closed = true;
+			if (close) go.closed = true;
 		}
-		// A new child named after the field, with what it holds.
+		// A new child named after the field, with what it holds; "Class.field: N prefab": the array's elements are prefabs, outside the scene.
 		static Transform Place(Component owner, string name)
 		{
-			return Held(owner, name, NewChild(owner.transform, name));
+			bool asset = Fact(owner.GetType().Name + "." + name.Split('[')[0])?.EndsWith(" prefab") == true;
+			return Held(owner, name, asset ? new GameObject(name, true, true).transform : NewChild(owner.transform, name));
 		}
 		// "Class.field/PATH: Script ...": an object that the field's object holds at PATH, and the scripts it carries.
 		static Transform Held(Component owner, string name, Transform t)
 		{
 			string key = owner.GetType().Name + "." + name + "/";
 			foreach (var kv in facts.Where(k => k.Key.StartsWith(key)).ToList())
-				foreach (string s in kv.Value.Split(' ', StringSplitOptions.RemoveEmptyEntries)) t.Find(kv.Key.Substring(key.Length)).gameObject.AddComponent(s);
+				Carry(t.Find(kv.Key.Substring(key.Length)).gameObject, kv.Value, false);
 			return t;
 		}
 		static object Blank(Component owner, Type t, string name)

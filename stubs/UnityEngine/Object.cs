@@ -87,13 +87,14 @@ namespace UnityEngine
 			if (t == null) { Debug.LogError("AddComponent: no type " + className); return null; }
 			return AddComponent(t);
 		}
-		public Component AddComponent(Type type) { return Engine.Add(this, type); }
+		public Component AddComponent(Type type) { return Engine.Add(this, type, Engine.building); }
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-			if (placeholder && !closed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+			// a placeholder has what its code asks for, but no body or collider (they act in the world): Prefabs.txt says where a prefab had one
+			if (placeholder && !closed && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Rigidbody) && !typeof(Collider).IsAssignableFrom(type)) return Engine.Add(this, type);
 			return null;
 		}
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
