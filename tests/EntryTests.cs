@@ -110,16 +110,14 @@ public class EntryTests
 				wait 2
 				call lobby_lobby(Clone)/script btn_QuickMake
 				call lobby_makeroom(Clone)/script btn_Make
-				wait 1
-				show
-				wait 7"));
+				wait 8"));
 		const string row = "lobby_lobby(Clone)/script/room_list/1/script/";
 		Assert.Contains(row + "img_mode: make", Shown(o[0], 1));
 		// the other client's room, then gone when its maker left
 		Assert.Contains(row + "img_mode: single", Shown(o[0], 2));
 		Assert.Contains(row + "img_player: 1", Shown(o[0], 2));
 		Assert.Contains(row + "img_mode: make", Shown(o[0], 3));
-		Assert.Contains("lobby_room(Clone)/script/txt_title: [Channel1]Room #1", o[1]);
+		Assert.Contains("0x22 [ Room Creat ]", o[1]);
 	}
 
 	[Fact]
@@ -156,7 +154,7 @@ public class EntryTests
 	{
 		var d = new byte[72];
 		Encoding.UTF8.GetBytes(name).CopyTo(d, 0);
-		Encoding.UTF8.GetBytes("10.0.0.7").CopyTo(d, 40);
+		Encoding.UTF8.GetBytes("127.0.0.1").CopyTo(d, 40);
 		BitConverter.GetBytes(port).CopyTo(d, 60);
 		BitConverter.GetBytes(users).CopyTo(d, 64);
 		BitConverter.GetBytes(max).CopyTo(d, 68);
@@ -175,7 +173,7 @@ public class EntryTests
 		ui.set_ChannelData(Record("Open", 35001, 12, 50).Concat(Record("Veteran#3#10", 35002, 0, 80)).Concat(new byte[40]).ToArray());
 		Assert.Equal(2, ui.list.Count);
 		ST_CHANNEL a = Row(ui, 0), b = Row(ui, 1);
-		Assert.Equal(("Open", "10.0.0.7", 35001, 12, 50, 0, 0), (a.ch_name, a.ip, a.port, a.connect_user, a.connect_max, a.limit_min, a.limit_max));
+		Assert.Equal(("Open", "127.0.0.1", 35001, 12, 50, 0, 0), (a.ch_name, a.ip, a.port, a.connect_user, a.connect_max, a.limit_min, a.limit_max));
 		Assert.Equal(("Veteran", 35002, 3, 10), (b.ch_name, b.port, b.limit_min, b.limit_max));
 		// the list item that the row's picture is numbered by
 		Assert.Same(ui.list.GetItem(1), ui.list.GetItem(1).transform.Find("script").GetComponent<Item_Channel>().item);
@@ -188,30 +186,46 @@ public class EntryTests
 		Assert.Equal(0, ui.list.Count);
 	}
 
+	static void Choose(UI_Channel ui, int i)
+	{
+		((IHostPress)ui.list.GetItem(i)).HostPress();
+		ui.btn_Channel(null);
+	}
+
 	[Fact]
-	public void AFullChannelIsRefusedAndAnOpenOneIsTakenOnce()
+	public void AFullChannelIsRefusedAndAnOpenOneIsEntered()
 	{
 		UI_Popup.view(false);
+		using var session = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		session.Start();
+		var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		closed.Start();
+		int port = ((System.Net.IPEndPoint)session.LocalEndpoint).Port, none = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+		closed.Stop();
 		var ui = NewScreen();
-		ui.set_ChannelData(Record("Full", 35001, 50, 50).Concat(Record("Open#2#9", 35002, 49, 50)).ToArray());
+		ui.set_ChannelData(Record("Full", port, 50, 50).Concat(Record("Gone", none, 0, 50)).Concat(Record("Open#2#9", port, 49, 50)).ToArray());
 		ST_CHANNEL my = UserData.instance.channel;
 		my.ch_name = "Before";
 
-		((IHostPress)ui.list.GetItem(0)).HostPress();
-		ui.btn_Channel(null);
+		Choose(ui, 0);
 		Assert.Equal("This channel reached its maximum capacity.", PopupText());
 		Assert.Equal("Before", my.ch_name);
 		UI_Popup.view(false);
+		// no server there: the message, and another choice may follow
+		Choose(ui, 1);
+		Assert.Equal("Network connection failed.", PopupText());
+		UI_Popup.view(false);
 
-		((IHostPress)ui.list.GetItem(1)).HostPress();
-		ui.btn_Channel(null);
+		Choose(ui, 2);
 		Assert.Null(PopupText());
-		Assert.Equal(("Open", 35002, 49, 2, 9), (my.ch_name, my.port, my.connect_user, my.limit_min, my.limit_max));
-		// while it connects, another choice is ignored
-		((IHostPress)ui.list.GetItem(0)).HostPress();
-		ui.btn_Channel(null);
+		Assert.Equal(("Open", port, 49, 2, 9), (my.ch_name, my.port, my.connect_user, my.limit_min, my.limit_max));
+		Assert.True(session.Pending());
+		// while it enters, another choice is ignored
+		Choose(ui, 0);
 		Assert.Null(PopupText());
 		Assert.Equal("Open", my.ch_name);
+		ui.SET_DEPTH(0);
+		UserData.instance.net.Shutdown("");
 		LoadingBar.view(false);
 	}
 

@@ -76,6 +76,69 @@ public class MiscTests
 	}
 
 	[Fact]
+	public void TheTutorialRoomTakesEveryStepAndPaysItsReward()
+	{
+		using var server = new Server();
+		Client.Reset("tuto");
+		string play = "play(Clone)/script";
+		string o = Client.Run("tuto", ToLobby + @"press popup(Clone)/script/yes
+			wait 2
+			show
+			call lobby_room(Clone)/script btn_Start
+			wait 4
+			stick " + play + @"/joystick_l 0 1
+			wait 1.3
+			stick " + play + @"/joystick_l 0 0
+			stick " + play + @"/joystick_r 1 0
+			wait 0.8
+			stick " + play + "/joystick_r 0 0\n"
+			+ string.Concat(Enumerable.Repeat("press " + play + "/btn_shot\nwait 0.15\n", 40)) + @"press " + play + @"/btn_weapon1
+			wait 1.5
+			press " + play + @"/btn_weapon2
+			wait 0.5
+			call " + play + @" set_GrenadeFire
+			wait 1
+			press " + play + @"/btn_stand
+			wait 0.3
+			press " + play + @"/btn_stand
+			wait 0.3
+			call " + play + @" btn_Jump
+			wait 0.3
+			stick " + play + "/joystick_l 0 1\n"
+			+ string.Concat(Enumerable.Repeat("press " + play + "/btn_run\n", 80)) + @"stick " + play + @"/joystick_l 0 0
+			wait 0.3
+			call " + play + @" btn_Turn
+			wait 0.3
+			call " + play + @" btn_Option
+			wait 0.3
+			call play_option(Clone)/script btn_Option
+			wait 0.3
+			call option_game(Clone)/script btn_Exit
+			call " + play + @" btn_Option
+			wait 0.3
+			call play_option(Clone)/script btn_Exit
+			wait 0.3
+			show
+			press popup(Clone)/script/yes
+			wait 1
+			show
+			call lobby_lobby(Clone)/script btn_Info
+			wait 0.5
+			show");
+		string[] shows = o.Split("> show");
+		Assert.Contains("lobby_room(Clone)/script/txt_info: Practice / Normal Mode / MAP 0 / Private", shows[1]);
+		Assert.Contains("============ UI OPTION GAME", o);
+		foreach (string step in new[] { "move_left", "move_right", "fire", "reload", "change", "throwing", "down", "up", "jump", "run_move", "quick_rotate", "menu", "quit" })
+			Assert.Matches(new Regex("tutorial\\(Clone\\)/script/p_" + step + "/(centerpoint/)?txt_tltle: \\S"), shows[2]);
+		Assert.Contains("tutorial(Clone)/p_quit(Clone)/centerpoint/txt_tltle: End game", shows[2]);
+		Assert.Contains("popup(Clone)/script/msg_info: " + Language.getStr("TXT_MSG_TUTOR_SUCCESS"), shows[2]);
+		Assert.Contains("MessageError(Clone)/script/txt: " + Language.getStr("TXT_MSG_TUTOR_SP_REWARD"), shows[3]);
+		Assert.DoesNotContain("tutorial(Clone)", shows[3]);
+		Assert.Contains("info_idcard(Clone)/script/txt_sp: 11000\n", shows[4]);
+		Assert.Matches(new Regex(@"u\d+ <- 229 \(0\)"), server.Log);
+	}
+
+	[Fact]
 	public void NoticesErrorsRatingAndEventReachTheirPopups()
 	{
 		using (var closed = new Server(new() { ["GAME_CONFIG_NOTI_SERVER"] = "\"Closed for maintenance.\"" }))

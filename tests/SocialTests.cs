@@ -4,8 +4,8 @@ using Xunit;
 
 public class SocialTests
 {
-	// From the start to the lobby (the tutorial offer declined); a later start logs in later, so its account comes later (Guest1001, 1002...).
-	static string Lobby(int later = 0) => (later > 0 ? "wait " + later + "\n" : "") + @"wait 3
+	// From the start to the lobby (the tutorial offer declined).
+	const string Lobby = @"wait 3
 		call Menu_Title btn_Kakao
 		wait 1
 		call Menu_Title btn_Press
@@ -22,19 +22,27 @@ public class SocialTests
 		return parts[n].Substring(0, parts[n].IndexOf("\n> "));
 	}
 
-	static (string, string)[] Fresh(params (string udid, string script)[] clients)
+	// Fresh clients at the same time, each started once the one before has its account (so they are Guest1001, 1002...).
+	static string[] InTurn(Server server, Dictionary<string, string> env, params (string udid, string script)[] clients)
 	{
-		foreach (var c in clients) Client.Reset(c.udid);
-		return clients;
+		var runs = new List<Task<string>>();
+		for (int i = 0; i < clients.Length; i++)
+		{
+			var c = clients[i];
+			Client.Reset(c.udid);
+			runs.Add(Task.Run(() => Client.Run(c.udid, c.script, env)));
+			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
+		}
+		return runs.Select(r => r.Result).ToArray();
 	}
 
 	[Fact]
 	public void FriendsAreListedAddedByNameAndByIdDetailedDeletedAndInvitedOnFacebook()
 	{
 		using var server = new Server();
-		string[] o = Client.Run(new Dictionary<string, string> { ["GAME_FRIENDS"] = "fr3" }, Fresh(
-			("fr1", Lobby() + "wait 16"),
-			("fr2", Lobby(3) + @"call lobby_lobby(Clone)/script btn_Friend
+		string[] o = InTurn(server, new Dictionary<string, string> { ["GAME_FRIENDS"] = "fr3" },
+			("fr1", Lobby + "wait 18"),
+			("fr2", Lobby + @"call lobby_lobby(Clone)/script btn_Friend
 				wait 1
 				show
 				press info_friend(Clone)/script/scroll_kakao/prefab_friend(Clone)/btn_select
@@ -72,7 +80,7 @@ public class SocialTests
 				wait 1
 				call lobby_idcard(Clone)/script btn_Friend
 				wait 1
-				show")));
+				show"));
 		string a = o[1];
 		// The Facebook tab: the friend of the sign-in stand-in who does not play yet, invited for the reward
 		Assert.Matches(@"scroll_kakao/prefab_friend\(Clone\)/script/kakao_name: Tester \d{4}\n", Show(a, 1));
@@ -92,8 +100,8 @@ public class SocialTests
 	public void AnSpLetterIsSeenUnreadInTheLobbyReadTakenAndDeleted()
 	{
 		using var server = new Server();
-		string[] o = Client.Run(Fresh(
-			("le1", Lobby() + @"wait 11
+		string[] o = InTurn(server, null,
+			("le1", Lobby + @"wait 13
 				call lobby_lobby(Clone)/script btn_Info
 				call info_idcard(Clone)/script btn_Exit
 				wait 1
@@ -115,7 +123,7 @@ public class SocialTests
 				call lobby_lobby(Clone)/script btn_Info
 				wait 1
 				show"),
-			("le2", Lobby(3) + @"call lobby_lobby(Clone)/script btn_Letter
+			("le2", Lobby + @"call lobby_lobby(Clone)/script btn_Letter
 				wait 1
 				call info_letter(Clone)/script btn_Write
 				type info_letter_write(Clone)/script/input_name Guest1001
@@ -135,7 +143,7 @@ public class SocialTests
 				call info_letter(Clone)/script btn_Exit
 				call lobby_lobby(Clone)/script btn_Info
 				wait 1
-				show")));
+				show"));
 		string b = o[0], a = o[1];
 		Assert.Contains("popup(Clone)/script/msg_info: Enter message.", Show(a, 1));
 		Assert.Contains("MessageError(Clone)/script/txt: Message delivered.", Show(a, 2));
@@ -170,13 +178,13 @@ public class SocialTests
 				wait 1
 				show
 				";
-		string[] o = Client.Run(Fresh(
-			("cl1", Lobby() + "wait 24\n" + join + @"call info_guild(Clone)/script btn_Destroy
+		string[] o = InTurn(server, null,
+			("cl1", Lobby + "wait 26\n" + join + @"call info_guild(Clone)/script btn_Destroy
 				call info_guild_destroy(Clone)/script btn_Destroy
 				press popup(Clone)/script/yes
 				wait 1
 				show"),
-			("cl2", Lobby(2) + @"wait 11
+			("cl2", Lobby + @"wait 14
 				call lobby_lobby(Clone)/script btn_Guild
 				type info_guild_none(Clone)/script/input_name Bravo
 				call info_guild_none(Clone)/script btn_Send
@@ -184,9 +192,9 @@ public class SocialTests
 				show
 				press popup(Clone)/script/btn_ok
 				call info_guild_none(Clone)/script btn_Exit
-				wait 9
+				wait 6
 				" + join + "wait 6"),
-			("cl3", Lobby(4) + @"call lobby_lobby(Clone)/script btn_Guild
+			("cl3", Lobby + @"call lobby_lobby(Clone)/script btn_Guild
 				wait 0.5
 				show
 				type info_guild_none(Clone)/script/input_name Alpha
@@ -228,7 +236,7 @@ public class SocialTests
 				call info_rank(Clone)/script btn_ItemUser
 				wait 1
 				call lobby_idcard(Clone)/script btn_ClanInvite
-				wait 16
+				wait 13
 				call info_rank(Clone)/script btn_Exit
 				call lobby_lobby(Clone)/script btn_Guild
 				wait 1
@@ -255,7 +263,7 @@ public class SocialTests
 				call info_guild_destroy(Clone)/script btn_Destroy
 				press popup(Clone)/script/yes
 				wait 1
-				show")));
+				show"));
 		string c = o[0], b = o[1], a = o[2];
 		Assert.Contains("info_guild_none(Clone)/script/txt_price: 3000\n", Show(a, 1));
 		Assert.Contains("info_guild_detail(Clone)/script/txt_name: Bravo\n", Show(a, 2));
@@ -285,12 +293,12 @@ public class SocialTests
 	public void UsersAndClansAreRankedWithTheirCardsAndDetails()
 	{
 		using var server = new Server();
-		string[] o = Client.Run(new Dictionary<string, string> { ["GAME_FRIENDS"] = "ra1" }, Fresh(
-			("ra1", Lobby() + @"call lobby_lobby(Clone)/script btn_Guild
+		string[] o = InTurn(server, new Dictionary<string, string> { ["GAME_FRIENDS"] = "ra1" },
+			("ra1", Lobby + @"call lobby_lobby(Clone)/script btn_Guild
 				type info_guild_none(Clone)/script/input_name Alpha
 				call info_guild_none(Clone)/script btn_Send
 				wait 2"),
-			("ra2", Lobby(5) + @"call lobby_lobby(Clone)/script btn_Ranking
+			("ra2", Lobby + @"call lobby_lobby(Clone)/script btn_Ranking
 				wait 1
 				show
 				call info_rank(Clone)/script btn_ListUser
@@ -306,7 +314,7 @@ public class SocialTests
 				press info_rank(Clone)/script/list_clan/item_clan(Clone)/btn
 				call info_rank(Clone)/script btn_ItemClan
 				wait 1
-				show")));
+				show"));
 		string a = o[1];
 		string friends = Show(a, 1);
 		Assert.Contains("list_kakao/item_kakao(Clone)#0/script/txt_codename: Guest100", friends);
@@ -334,7 +342,7 @@ public class SocialTests
 	{
 		using var server = new Server();
 		Client.Reset("id1");
-		string o = Client.Run("id1", Lobby() + @"call lobby_lobby(Clone)/script btn_Info
+		string o = Client.Run("id1", Lobby + @"call lobby_lobby(Clone)/script btn_Info
 			wait 1
 			press info_idcard(Clone)/script/_Info_Idcard_Item/hp/btn
 			show");

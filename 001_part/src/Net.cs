@@ -214,7 +214,7 @@ public class Net : MonoBehaviour {
             Debug.Log("Socket Connect Success !!!!" + sock.Connected);
 
             // Starts the receive loop that ReceiveComplete keeps re-arming.
-            sock.BeginReceive(rbuffer, 0, rbuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveComplete), null); // 받는다.
+            sock.BeginReceive(rbuffer, 0, rbuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveComplete), sock); // 받는다.
             return true;
         }
         catch (Exception ex) {
@@ -1356,7 +1356,8 @@ public class Net : MonoBehaviour {
     /// </summary>
     private void ReceiveComplete(IAsyncResult ar) {
         try {
-            if (sock == null) {
+            // 닫힌 이전 소켓의 늦은 콜백은 새 소켓을 건드리지 않는다 (catch 도)
+            if (sock == null || ar.AsyncState != sock) {
                 return;
             }
             int rsize = sock.EndReceive(ar);
@@ -1369,10 +1370,10 @@ public class Net : MonoBehaviour {
             }
             // Re-arms the read at the end of the kept bytes, so free space shrinks while unparsed
             // data waits. An exception anywhere in here ends the loop and shuts the socket down.
-            sock.BeginReceive(rbuffer, rbuffer_cnt, rbuffer.Length - rbuffer_cnt, SocketFlags.None, new AsyncCallback(ReceiveComplete), null);
+            sock.BeginReceive(rbuffer, rbuffer_cnt, rbuffer.Length - rbuffer_cnt, SocketFlags.None, new AsyncCallback(ReceiveComplete), sock);
         }
         catch (Exception ex) {
-            Shutdown("[ERROR] ReceiveComplete = " + ex.Message);
+            if (ar.AsyncState == sock) Shutdown("[ERROR] ReceiveComplete = " + ex.Message);
         }
     }
 

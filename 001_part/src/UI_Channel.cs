@@ -12,7 +12,7 @@ public class UI_Channel : MonoBehaviour {
 	public SpriteText txt_title;
 	public SpriteText txt_notice;
 
-	// 0 waits for a choice, 1 connects to it, 2 enters it (replies are taken only then).
+	// 0 waits for a choice, 2 enters the chosen one (replies are taken only then).
 	int depth;
 	int cnt_data;
 
@@ -92,21 +92,13 @@ public class UI_Channel : MonoBehaviour {
 		my.connect_user = ch.connect_user;	my.connect_max = ch.connect_max;
 		my.limit_min = ch.limit_min;	my.limit_max = ch.limit_max;
 
-		// 접속은 다음 프레임에: 닫힌 소켓의 수신 콜백이 새 소켓을 닫지 않도록
-		UserData.instance.net.Shutdown("--- channel change ---");
-		LoadingBar.view(true);
-		depth = 1;
-	}
-
-	void Update() {
-		if (depth != 1) return;
 		Net net = UserData.instance.net;
-		ST_CHANNEL ch = UserData.instance.channel;
+		net.Shutdown("--- channel change ---");
 		if (!net.Connect(ch.ip, ch.port)) {
-			depth = 0;
 			UI_Popup.view(0, "--INFO--", Language.getStr("network fail"));
 			return;
 		}
+		LoadingBar.view(true);
 		depth = 2;
 		net.send_Session();
 	}

@@ -216,7 +216,7 @@ public class UI_Room : MonoBehaviour {
 			ST_WEAPON w = UserData.get_WeaponId(my.get_Wlist(i));
 			if (w != null && w.type_weapon == need) return null;
 		}
-		return "MODE_" + MODE_KEY[room.MODE].Substring(11);
+		return "MODE_" + MODE_KEY[room.MODE].Substring(11);	// "TXT_BATTLE_SNIPER" -> "MODE_SNIPER"
 	}
 
 	// 상태 5 (게임중) 로 바꾸고 시작 (방장은 방 상태도 STATE_PLAY 로)

@@ -61,7 +61,15 @@ public class UIButton : AutoSpriteControlBase, IHostText, IHostPress
 	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
 
 	public bool DropHandled;
-	[field: SerializeField] public CONTROL_STATE controlState { get; private set; }
+	[SerializeField] CONTROL_STATE state;
+	int tapped;
+	// a tap holds the button down (ACTIVE) for the frame of the tap
+	public CONTROL_STATE controlState
+	{
+		get { return state == CONTROL_STATE.ACTIVE && tapped != 0 && Time.frameCount > tapped ? CONTROL_STATE.NORMAL : state; }
+		private set { state = value; tapped = 0; }
+	}
+	protected override void Tapped() { controlState = CONTROL_STATE.ACTIVE; tapped = Time.frameCount; }
 
 	public override bool controlIsEnabled
 	{

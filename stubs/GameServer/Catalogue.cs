@@ -14,7 +14,7 @@ static class Catalogue
 		"5 10011 Viper 1 3 12 12 48 60 1.5 15 25 25 60 0 Viper",
 		"6 10012 Boar 1 4 8 8 32 30 3.0 12 18 70 30 15 Boar",
 		"7 10021 Fang 2 5 1 1 0 50 0.0 40 60 0 100 0 Fang",
-		"8 10029 Frag 3 6 1 1 2 10 0.0 60 100 0 100 0 Frag",
+		"8 10029 M67_Grenade 3 6 1 1 2 10 0.0 60 100 0 100 0 M67_Grenade",
 		"9 50001 Gold 0 0 35 35 175 80 1.8 28 38 30 70 10 Gold",
 		"10 50002 Phantom 0 2 7 7 35 25 2.8 90 110 75 95 18 Phantom",
 		"11 50011 Eagle 1 3 9 9 45 55 1.5 30 40 40 70 0 Eagle",
@@ -51,6 +51,8 @@ static class Catalogue
 	public static readonly int[] StartWeapons = { 10001, 10011, 10021, 10029 };
 	public static readonly int[] StartCostumes = { 20001, 20002, 20003, 20004, 20005 };
 	public const int StartSp = 10000, StartCash = 300;
+	// a new account's score (GAME_START_SCORE lets a test start near a rank)
+	public static readonly int StartScore = int.Parse(Environment.GetEnvironmentVariable("GAME_START_SCORE") ?? "0");
 
 	// Price options of an item: price code = id * 10 + option; days and the price factor of option 0.
 	public static readonly int[] OptionDays = { 1, 7, 30, 1000 };

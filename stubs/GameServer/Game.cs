@@ -17,7 +17,7 @@ class Clan
 }
 class Player
 {
-	public int Id, Score, Sp = Catalogue.StartSp, Cash = Catalogue.StartCash, Win, Lose, Kill, Death, Clan, LevelPaid;
+	public int Id, Score = Catalogue.StartScore, Sp = Catalogue.StartSp, Cash = Catalogue.StartCash, Win, Lose, Kill, Death, Clan, LevelPaid;
 	public string Udid, Social = "", Name, Session, Push;
 	public bool Tutorial;
 	public int[] W = (int[])Catalogue.StartWeapons.Clone(), E = new int[16], Items = new int[9];

@@ -100,6 +100,7 @@ namespace UnityEngine
 			{
 				var go = new GameObject(name, true, true);
 				if (Engine.Fact(path) is string fact) Engine.Carry(go, fact);
+				Engine.Children(go, path);
 				o = go;
 			}
 			else if (typeof(Component).IsAssignableFrom(systemTypeInstance))

@@ -122,7 +122,6 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return go.transform;
 			var c = (Component)Activator.CreateInstance(type, true);
-			if (type.Name == "s_Player") Console.WriteLine("DBG add s_Player to " + PathOf(go) + " prefab=" + prefab + "\n" + Environment.StackTrace);
 			c.gameObject = go;
 			if (go.placeholder) Fill(c, prefab);
 			go.components.Add(c);
@@ -191,11 +190,23 @@ namespace UnityEngine
 			foreach (string s in fact.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 			{
 				if (s[0] == '#') { go.tag = s.Substring(1); continue; }	// "#TAG": the object's tag
+				if (s[0] == '@') { float[] p = s.Substring(1).Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); go.transform.localPosition = new Vector3(p[0], p[1], p[2]); continue; }	// "@X,Y,Z": where it sits
 				Type t = FindType(s);
 				if (t == null) Debug.LogError("AddComponent: no type " + s);
 				else if (!go.components.Any(t.IsInstanceOfType)) Add(go, t);
 			}
 			if (close) go.closed = true;
+		}
+		// "PATH/CHILD: ..." (PATH may hold "*"): what a child of the prefab loaded from Resources/PATH carries.
+		internal static void Children(GameObject go, string path)
+		{
+			Fact("");
+			foreach (var kv in facts)
+			{
+				int i = kv.Key.LastIndexOf('/');
+				if (i > 0 && i < kv.Key.Length - 1 && System.Text.RegularExpressions.Regex.IsMatch(path, "^" + System.Text.RegularExpressions.Regex.Escape(kv.Key.Substring(0, i)).Replace("\\*", ".*") + "$"))
+					Carry(go.transform.Find(kv.Key.Substring(i + 1)).gameObject, kv.Value, false);
+			}
 		}
 		// A new child named after the field, with what it holds; "Class.field: N prefab": the array's elements are prefabs, outside the scene.
 		static Transform Place(Component owner, string name)
