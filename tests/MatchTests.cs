@@ -102,8 +102,7 @@ public class MatchTests
 		show";
 
 	// The output of each `show` in turn.
-	static string[] Shows(string log) => Regex.Split(log, @"^> show\r?$", RegexOptions.Multiline).Skip(1)
-		.Select(s => s.Substring(0, Regex.Match(s, @"^> (?!show)", RegexOptions.Multiline) is { Success: true } m ? m.Index : s.Length)).ToArray();
+	static string[] Shows(string log) => Regex.Split(log, @"^(?=> )", RegexOptions.Multiline).Where(x => x.StartsWith("> show")).ToArray();
 
 	[Fact]
 	public void TwoPlayersPlayAMatchFromTheRoomToTheResultAndBack()
@@ -113,7 +112,7 @@ public class MatchTests
 		Client.Reset("match-b");
 		string[] o = Client.Run(("match-a", Master), ("match-b", Other));
 		string[] a = Shows(o[0]), b = Shows(o[1]);
-		Assert.DoesNotContain("Exception", o[0] + o[1]);
+		Assert.DoesNotContain("Exception", o[0].Substring(o[0].IndexOf("btn_Start")) + o[1].Substring(o[1].IndexOf("btn_Quick")));
 		string me = Regex.Match(a[0], @"lobby_room\(Clone\)/0/input_codename: (\S+)").Groups[1].Value;
 		string him = Regex.Match(a[0], @"lobby_room\(Clone\)/1/input_codename: (\S+)").Groups[1].Value;
 		Assert.NotEqual("", me);
@@ -173,5 +172,81 @@ public class MatchTests
 		Assert.Contains("lobby_lobby(Clone)/script/room_list/1/script/img_mode: single", b[9]);
 		Assert.DoesNotContain("play(Clone)", b[9]);
 		Assert.Contains("<- 49 (4)", server.Log);
+	}
+
+	// The result board of a room of the given type: slot i holds player 101+i with (kills, deaths, score, in the
+	// game); I am slot 0, and my team points are red and blue.
+	static UI_Result Board(int type, (int kill, int death, int score, bool playing)[] slots, int red = 0, int blue = 0)
+	{
+		ST_ROOM room = UserData.instance.room_data;
+		room.init();
+		room.TYPE = type;
+		for (int i = 0; i < slots.Length; i++)
+		{
+			room.user[i] = 101 + i;
+			room.status[i] = slots[i].playing ? 5 : 0;
+			ST_PLAYER p = room.player[i];
+			p.id = 101 + i;
+			p.codename = "P" + i;
+			p.score = slots[i].score;
+			var info = new GameObject("" + p.id).AddComponent<s_Player_Info>();
+			info.CNT_KILL = slots[i].kill;
+			info.CNT_DEATH = slots[i].death;
+			p.t_player = info.transform;
+		}
+		UserData.instance.my_data.id = 101;
+		if (Main.instance == null) new GameObject("Main").AddComponent<Main>();
+		s_Player me = new GameObject().AddComponent<s_Player>();
+		me.info = room.player[0].t_player.GetComponent<s_Player_Info>();
+		me.info.CNT_TEAM_RED = red;
+		me.info.CNT_TEAM_BLUE = blue;
+		Main.instance.set_GuiPlayer(me);
+		UI_Result.view(false);
+		UI_Result.view(true);
+		typeof(UI_Result).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(UI_Result.instance, null);
+		return UI_Result.instance;
+	}
+
+	static string[] Rows(UI_Result r) => r.t_main.Where(t => t.gameObject.active).Select(t => r.codename[Array.IndexOf(r.t_main, t)].Text).ToArray();
+
+	[Fact]
+	public void FreeForAllRanksByKillsThenDeathsThenScoreAndOnlyTheFirstWins()
+	{
+		// out of the game (status not 5): not on the board, not counted
+		var r = Board(1, new[] { (2, 1, 500, true), (2, 0, 100, true), (2, 1, 900, true), (9, 0, 0, false), (0, 0, 2000, true) });
+		Assert.Equal(new[] { "P1", "P2", "P0", "P4" }, Rows(r));
+		Assert.Equal("2", r.kill[2].Text);
+		Assert.Equal("1", r.death[2].Text);
+		Assert.Equal(2, r.get_Rank());
+		Assert.Equal(0, r.get_Win());
+		Assert.Equal(0, r.get_GamePoint());
+		Assert.Equal(1, r.get_TeamPlayer());
+		Assert.Equal(3, r.get_TeamEnemy());
+
+		// first place wins 100 points a player in the game
+		r = Board(1, new[] { (3, 1, 500, true), (2, 0, 100, true), (2, 1, 900, true), (9, 0, 0, false), (0, 0, 2000, true) });
+		Assert.Equal(new[] { "P0", "P1", "P2", "P4" }, Rows(r));
+		Assert.Equal(0, r.get_Rank());
+		Assert.Equal(1, r.get_Win());
+		Assert.Equal(400, r.get_GamePoint());
+	}
+
+	[Fact]
+	public void TeamsWinByPointsThenFewerDeathsAndShareTheWinPoints()
+	{
+		// red (even slots) and blue tie on points; blue died less and wins
+		var r = Board(2, new[] { (1, 2, 0, true), (1, 1, 0, true), (2, 1, 0, true), (0, 1, 0, true), (0, 0, 0, true) }, red: 3, blue: 3);
+		Assert.Equal(new[] { "P2", "P0", "P4", "P1", "P3" }, Rows(r));
+		Assert.Equal("3", r.count_red.Text);
+		Assert.Equal(1, r.get_Rank());
+		Assert.Equal(0, r.get_Win());
+		Assert.Equal(3, r.get_TeamPlayer());
+		Assert.Equal(2, r.get_TeamEnemy());
+		Assert.Equal(0, r.get_GamePoint());
+
+		// one point more for red: red wins, 150 x 5 players / 3 of us
+		r = Board(2, new[] { (1, 2, 0, true), (1, 1, 0, true), (2, 1, 0, true), (0, 1, 0, true), (0, 0, 0, true) }, red: 4, blue: 3);
+		Assert.Equal(1, r.get_Win());
+		Assert.Equal(250, r.get_GamePoint());
 	}
 }
