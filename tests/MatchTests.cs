@@ -54,6 +54,8 @@ public class MatchTests
 	const string Other = Lobby + @"
 		wait 1
 		call lobby_lobby(Clone)/script btn_Quick
+		wait 2.5
+		show
 		wait 6
 		show
 		wait 4
@@ -111,6 +113,7 @@ public class MatchTests
 		Client.Reset("match-a");
 		Client.Reset("match-b");
 		string[] o = Client.Run(("match-a", Master), ("match-b", Other));
+		File.WriteAllText("/tmp/match/ta.out", o[0]); File.WriteAllText("/tmp/match/tb.out", o[1]);
 		string[] a = Shows(o[0]), b = Shows(o[1]);
 		Assert.DoesNotContain("Exception", o[0].Substring(o[0].IndexOf("btn_Start")) + o[1].Substring(o[1].IndexOf("btn_Quick")));
 		string me = Regex.Match(a[0], @"lobby_room\(Clone\)/0/input_codename: (\S+)").Groups[1].Value;

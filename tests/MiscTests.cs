@@ -131,7 +131,7 @@ public class MiscTests
 		foreach (string step in new[] { "move_left", "move_right", "fire", "reload", "change", "throwing", "down", "up", "jump", "run_move", "quick_rotate", "menu", "quit" })
 			Assert.Matches(new Regex("tutorial\\(Clone\\)/script/p_" + step + "/(centerpoint/)?txt_tltle: \\S"), shows[2]);
 		Assert.Contains("tutorial(Clone)/p_quit(Clone)/centerpoint/txt_tltle: End game", shows[2]);
-		Assert.Contains("popup(Clone)/script/msg_info: " + Language.getStr("TXT_MSG_TUTOR_SUCCESS"), shows[2]);
+		Assert.Contains("popup(Clone)/script/msg_info: " + Language.getStr("TXT_MSG_TUTOR_SUCCESS").Replace("\n", "\\n"), shows[2]);
 		Assert.Contains("MessageError(Clone)/script/txt: " + Language.getStr("TXT_MSG_TUTOR_SP_REWARD"), shows[3]);
 		Assert.DoesNotContain("tutorial(Clone)", shows[3]);
 		Assert.Contains("info_idcard(Clone)/script/txt_sp: 11000\n", shows[4]);

@@ -1,0 +1,218 @@
+// The waiting room (issue #6): making and joining rooms, the room with two players, chat; and the room rules they rest on.
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+public class RoomTests
+{
+	// From the start to the lobby (the tutorial offer declined).
+	const string Lobby = @"wait 3
+		call Menu_Title btn_Kakao
+		wait 1
+		call Menu_Title btn_Press
+		wait 2
+		press lobby_channel(Clone)/script/list/0
+		wait 2
+		press popup(Clone)/script/no
+		wait 1
+		";
+
+	// Quick make with the default settings.
+	const string QuickMake = @"call lobby_lobby(Clone)/script btn_QuickMake
+		call lobby_makeroom(Clone)/script btn_Make
+		wait 2
+		";
+
+	// What the show after the n-th `> show` (from 1) printed.
+	static string Show(string output, int n)
+	{
+		string[] parts = output.Split("> show\n");
+		int end = parts[n].IndexOf("\n> ");
+		return end < 0 ? parts[n] : parts[n].Substring(0, end);
+	}
+
+	// Fresh clients, each started once the one before has its account (so they are Guest1001, 1002).
+	static string[] InTurn(Server server, params (string udid, string script)[] clients)
+	{
+		var runs = new List<Task<string>>();
+		for (int i = 0; i < clients.Length; i++)
+		{
+			var c = clients[i];
+			Client.Reset(c.udid);
+			runs.Add(Task.Run(() => Client.Run(c.udid, c.script)));
+			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
+		}
+		return runs.Select(r => r.Result).ToArray();
+	}
+
+	[Fact]
+	public void AMadeRoomOpensWithItsSettingsAndIsListedButHiddenFromJoining()
+	{
+		using var server = new Server();
+		string[] o = InTurn(server,
+			("mk1", Lobby + @"press lobby_lobby(Clone)/script/room_list/2
+				call lobby_lobby(Clone)/script btn_Room
+				wait 0.5
+				call lobby_makeroom(Clone)/script btn_Type_Team
+				call lobby_makeroom(Clone)/script btn_Mode_Knife
+				call lobby_makeroom(Clone)/script btn_Map_Random
+				call lobby_makeroom(Clone)/script btn_Pass
+				call lobby_makeroom(Clone)/script btn_Make
+				wait 2
+				show
+				wait 5"),
+			("mk2", Lobby + @"wait 3
+				show
+				press lobby_lobby(Clone)/script/room_list/2
+				call lobby_lobby(Clone)/script btn_Room
+				wait 1
+				show"));
+		string a = Show(o[0], 1);
+		Assert.Contains("lobby_room(Clone)/script/txt_title: [Channel1]Room #2\n", a);
+		Assert.Contains("lobby_room(Clone)/script/txt_info: Team / Melee Mode / RANDOM / Private\n", a);
+		Assert.Contains("lobby_room(Clone)/0/input_codename: Guest1001\n", a);
+		Assert.Contains("msg_info: Users can enter to closed rooms only with invitations.", a);
+		Assert.Contains("room_list/2/script/img_mode: team\n", Show(o[1], 1));
+		Assert.Contains("room_list/2/script/img_player: 1\n", Show(o[1], 1));
+		// a hidden room is not joined from the list
+		Assert.DoesNotContain("lobby_room(Clone)", Show(o[1], 2));
+		Assert.DoesNotContain("<- 35 ", server.Log);
+	}
+
+	[Fact]
+	public void ARoomIsJoinedFromTheListByQuickMatchAndByInvitation()
+	{
+		using var server = new Server();
+		string[] o = InTurn(server,
+			("jn1", Lobby + QuickMake + @"show
+				wait 15
+				call lobby_room(Clone)/script btn_Invite
+				wait 1
+				press lobby_friend(Clone)/script/scroll_user/prefab(Clone)/btn_select
+				wait 0.5
+				press popup(Clone)/script/btn_ok
+				call lobby_friend(Clone)/script btn_Exit
+				wait 6
+				show"),
+			("jn2", Lobby + @"wait 2
+				press lobby_lobby(Clone)/script/room_list/1
+				call lobby_lobby(Clone)/script btn_Room
+				wait 2
+				show
+				call lobby_room(Clone)/script btn_Exit
+				wait 1.5
+				call lobby_lobby(Clone)/script btn_Quick
+				wait 2
+				show
+				call lobby_room(Clone)/script btn_Exit
+				wait 5
+				show
+				call lobby_invite(Clone)/script btn_Alarm
+				press popup(Clone)/script/yes
+				wait 2
+				show"));
+		string[] a = { Show(o[0], 1), Show(o[0], 2) }, b = { Show(o[1], 1), Show(o[1], 2), Show(o[1], 3), Show(o[1], 4) };
+		Assert.Contains("lobby_room(Clone)/0/master: MASTER", a[0]);
+		foreach (string s in new[] { b[0], b[1], b[3] })
+		{
+			Assert.Contains("lobby_room(Clone)/0/input_codename: Guest1001\n", s);
+			Assert.Contains("lobby_room(Clone)/1/input_codename: Guest1002\n", s);
+		}
+		Assert.Contains("Invitation!", b[2]);
+		Assert.Contains("lobby_room(Clone)/1/input_codename: Guest1002\n", a[1]);
+	}
+
+	[Fact]
+	public void InTheRoomBothSeeEachOtherWithStatusAndTheMasterKicks()
+	{
+		using var server = new Server();
+		string[] o = InTurn(server,
+			("wr1", Lobby + QuickMake + @"wait 5
+				show
+				wait 3
+				show
+				wait 4
+				show
+				wait 4
+				show
+				press lobby_room(Clone)/1
+				wait 0.5
+				show
+				call lobby_idcard(Clone)/script btn_BanPlayer
+				wait 2
+				show
+				call lobby_room(Clone)/script btn_Exit
+				wait 1
+				show"),
+			("wr2", Lobby + @"wait 1
+				call lobby_lobby(Clone)/script btn_Quick
+				wait 2
+				show
+				call lobby_room(Clone)/script btn_Shop
+				wait 4
+				call lobby_shop(Clone)/script btn_Exit
+				call lobby_room(Clone)/script btn_Inventory
+				wait 4
+				call lobby_inventory(Clone)/script btn_Exit
+				wait 5
+				show"));
+		string[] a = Enumerable.Range(1, 7).Select(n => Show(o[0], n)).ToArray();
+		string b = o[1];
+		Assert.Contains("lobby_room(Clone)/1/input_codename: Guest1002\n", a[0]);
+		Assert.Contains("lobby_room(Clone)/0/master: MASTER\n", a[0]);
+		Assert.DoesNotContain("lobby_room(Clone)/1/master: MASTER", a[0]);
+		Assert.Contains("lobby_room(Clone)/0/input_codename: Guest1001\n", Show(b, 1));
+		Assert.Contains("lobby_room(Clone)/1/input_state: SHOP\n", a[1]);
+		Assert.Contains("lobby_room(Clone)/1/input_state: INVENTORY\n", a[2]);
+		Assert.Contains("lobby_room(Clone)/1/input_state: WAIT\n", a[3]);
+		Assert.Contains("lobby_idcard(Clone)/script/str_codename: Guest1002\n", a[4]);
+		Assert.DoesNotContain("lobby_room(Clone)/1/", a[5]);
+		Assert.Contains("msg_info: You've been kicked out.", Show(b, 2));
+		Assert.Contains("lobby_lobby(Clone)/script/txt_name: Guest1001\n", a[6]);
+		Assert.DoesNotContain("lobby_room(Clone)", a[6]);
+	}
+
+	[Fact]
+	public void RoomChatWhisperAndClanChatReachTheirTargets()
+	{
+		using var server = new Server();
+		// a clan member on the chat server: what it receives
+		using var mate = new TcpClient(Server.Address, 20046);
+		var got = new StreamReader(mate.GetStream()).ReadToEndAsync();
+		mate.GetStream().Write(System.Text.Encoding.UTF8.GetBytes("L|Mate|Alpha\n"));
+		string[] o = InTurn(server,
+			("ch1", Lobby + @"call lobby_lobby(Clone)/script btn_Guild
+				type info_guild_none(Clone)/script/input_name Alpha
+				call info_guild_none(Clone)/script btn_Send
+				wait 2
+				call info_guild(Clone)/script btn_Exit
+				" + QuickMake + @"wait 4
+				type chat_room(Clone)/script/input_text hello from A
+				call chat_room(Clone)/script btn_Input
+				call chat_room(Clone)/script btn_Input
+				call chat_room(Clone)/script btn_Guild
+				type chat_room(Clone)/script/input_text clan hi
+				call chat_room(Clone)/script btn_Input
+				wait 3
+				show"),
+			("ch2", Lobby + @"wait 5
+				call lobby_lobby(Clone)/script btn_Quick
+				wait 2
+				call chat_room(Clone)/script btn_Whisper
+				type chat_room(Clone)/script/input_text Guest1001 psst
+				call chat_room(Clone)/script btn_Input
+				wait 3
+				show
+				wait 2"));
+		string a = Show(o[0], 1), b = Show(o[1], 1);
+		Assert.Contains(": hello from A\n", b);
+		Assert.Contains("lobby_room(Clone)/0/input_chat: hello from A\n", b);
+		Assert.Contains(": psst\n", a);
+		Assert.Contains(": clan hi\n", a);
+		Assert.DoesNotContain("clan hi", o[1]);
+		mate.Client.Shutdown(SocketShutdown.Send);
+		Assert.True(got.Wait(5000));
+		Assert.Contains("G|Guest1001|clan hi\n", got.Result);
+		Assert.DoesNotContain("hello from A", got.Result);
+	}
+}
