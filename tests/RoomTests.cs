@@ -42,7 +42,10 @@ public class RoomTests
 			runs.Add(Task.Run(() => Client.Run(c.udid, c.script)));
 			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
 		}
-		return runs.Select(r => r.Result).ToArray();
+		var res = runs.Select(r => r.Result).ToArray();
+		for (int i = 0; i < res.Length; i++) File.WriteAllText("/tmp/rt/out-" + clients[i].udid + ".txt", res[i]);
+		File.WriteAllText("/tmp/rt/srv-" + clients[0].udid + ".txt", server.Log);
+		return res;
 	}
 
 	[Fact]
