@@ -28,7 +28,7 @@ public class RoomTests
 	{
 		string[] parts = output.Split("> show\n");
 		int end = parts[n].IndexOf("\n> ");
-		return end < 0 ? parts[n] : parts[n].Substring(0, end);
+		return end < 0 ? parts[n] : parts[n].Substring(0, end + 1);
 	}
 
 	// Fresh clients, each started once the one before has its account (so they are Guest1001, 1002).
@@ -42,10 +42,7 @@ public class RoomTests
 			runs.Add(Task.Run(() => Client.Run(c.udid, c.script)));
 			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
 		}
-		var res = runs.Select(r => r.Result).ToArray();
-		for (int i = 0; i < res.Length; i++) File.WriteAllText("/tmp/rt/out-" + clients[i].udid + ".txt", res[i]);
-		File.WriteAllText("/tmp/rt/srv-" + clients[0].udid + ".txt", server.Log);
-		return res;
+		return runs.Select(r => r.Result).ToArray();
 	}
 
 	[Fact]
@@ -88,16 +85,23 @@ public class RoomTests
 		using var server = new Server();
 		string[] o = InTurn(server,
 			("jn1", Lobby + QuickMake + @"show
-				wait 15
+				wait 4
 				call lobby_room(Clone)/script btn_Invite
 				wait 1
 				press lobby_friend(Clone)/script/scroll_user/prefab(Clone)/btn_select
 				wait 0.5
 				press popup(Clone)/script/btn_ok
 				call lobby_friend(Clone)/script btn_Exit
-				wait 6
+				wait 16
 				show"),
-			("jn2", Lobby + @"wait 2
+			("jn2", Lobby + @"wait 9
+				show
+				call lobby_invite(Clone)/script btn_Alarm
+				press popup(Clone)/script/yes
+				wait 2
+				show
+				call lobby_room(Clone)/script btn_Exit
+				wait 1.5
 				press lobby_lobby(Clone)/script/room_list/1
 				call lobby_lobby(Clone)/script btn_Room
 				wait 2
@@ -107,24 +111,17 @@ public class RoomTests
 				call lobby_lobby(Clone)/script btn_Quick
 				wait 2
 				show
-				call lobby_room(Clone)/script btn_Exit
-				wait 5
-				show
-				call lobby_invite(Clone)/script btn_Alarm
-				press popup(Clone)/script/yes
-				wait 2
-				show"));
+				wait 6"));
 		string[] a = { Show(o[0], 1), Show(o[0], 2) }, b = { Show(o[1], 1), Show(o[1], 2), Show(o[1], 3), Show(o[1], 4) };
 		Assert.Contains("lobby_room(Clone)/0/master: MASTER", a[0]);
-		foreach (string s in new[] { b[0], b[1], b[3] })
+		Assert.Contains("lobby_invite(Clone)/script/text: Invitation!", b[0]);
+		foreach (string s in b[1..])
 		{
 			Assert.Contains("lobby_room(Clone)/0/input_codename: Guest1001\n", s);
 			Assert.Contains("lobby_room(Clone)/1/input_codename: Guest1002\n", s);
 		}
-		Assert.Contains("Invitation!", b[2]);
 		Assert.Contains("lobby_room(Clone)/1/input_codename: Guest1002\n", a[1]);
 	}
-
 	[Fact]
 	public void InTheRoomBothSeeEachOtherWithStatusAndTheMasterKicks()
 	{
@@ -169,6 +166,7 @@ public class RoomTests
 		Assert.Contains("lobby_room(Clone)/1/input_state: INVENTORY\n", a[2]);
 		Assert.Contains("lobby_room(Clone)/1/input_state: WAIT\n", a[3]);
 		Assert.Contains("lobby_idcard(Clone)/script/str_codename: Guest1002\n", a[4]);
+		Assert.Contains("lobby_idcard(Clone)/script/str_rank: Trainee\n", a[4]);
 		Assert.DoesNotContain("lobby_room(Clone)/1/", a[5]);
 		Assert.Contains("msg_info: You've been kicked out.", Show(b, 2));
 		Assert.Contains("lobby_lobby(Clone)/script/txt_name: Guest1001\n", a[6]);
@@ -189,7 +187,7 @@ public class RoomTests
 				call info_guild_none(Clone)/script btn_Send
 				wait 2
 				call info_guild(Clone)/script btn_Exit
-				" + QuickMake + @"wait 4
+				" + QuickMake + @"wait 9
 				type chat_room(Clone)/script/input_text hello from A
 				call chat_room(Clone)/script btn_Input
 				call chat_room(Clone)/script btn_Input
@@ -204,18 +202,61 @@ public class RoomTests
 				call chat_room(Clone)/script btn_Whisper
 				type chat_room(Clone)/script/input_text Guest1001 psst
 				call chat_room(Clone)/script btn_Input
-				wait 3
-				show
-				wait 2"));
+				call chat_room(Clone)/script btn_Normal
+				wait 4.5
+				show"));
 		string a = Show(o[0], 1), b = Show(o[1], 1);
 		Assert.Contains(": hello from A\n", b);
 		Assert.Contains("lobby_room(Clone)/0/input_chat: hello from A\n", b);
 		Assert.Contains(": psst\n", a);
+		// the empty line was not sent
+		Assert.Single(server.Log.Split('\n'), l => l.StartsWith("chat <- Guest1001: B|"));
 		Assert.Contains(": clan hi\n", a);
 		Assert.DoesNotContain("clan hi", o[1]);
 		mate.Client.Shutdown(SocketShutdown.Send);
 		Assert.True(got.Wait(5000));
 		Assert.Contains("G|Guest1001|clan hi\n", got.Result);
 		Assert.DoesNotContain("hello from A", got.Result);
+	}
+
+	// A room info packet (0x92) as ST_ROOM.init_Data reads it.
+	static byte[] RoomInfo(int id, int type, int map, int master, int[] users, int[] status, int mode, int hide)
+	{
+		var d = new byte[90];
+		Net.writeInt(d, 0, id);
+		d[4] = (byte)type;
+		d[6] = (byte)map;
+		Net.writeInt(d, 7, master);
+		for (int i = 0; i < users.Length; i++) { Net.writeInt(d, 11 + i * 4, users[i]); d[35 + i] = (byte)status[i]; }
+		d[45] = (byte)mode;
+		Net.writeInt(d, 86, hide);
+		return d;
+	}
+
+	static string StartError() =>
+		(string)typeof(UI_Room).GetMethod("get_StartError", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(UI_Room.instance, null);
+
+	[Fact]
+	public void TheRoomInfoSetsSlotsTeamsAndStatusAndTheStartIsRefusedByTheRoomsRules()
+	{
+		ST_ROOM room = UserData.instance.room_data;
+		room.init();
+		room.player[2].id = 1003;
+		room.init_Data(RoomInfo(7, ST_ROOM.TYPE_TEAM, 105, 1002, new[] { 1001, 1002 }, new[] { 5, 4 }, ST_ROOM.MODE_SNIPER, 3));
+		Assert.Equal((7, 2, 105, 1002, 1, ST_ROOM.MODE_SNIPER), (room.ID, room.TYPE, room.MAP, room.master, room.hide, room.MODE));
+		Assert.Equal(0, room.player[2].id);	// no longer in the room
+		Assert.Equal((1, 2, -1), (room.get_Team(1001), room.get_Team(1002), room.get_Team(1003)));
+		Assert.Equal((2, 1, 4), (room.get_CountRoomPlayers(), room.get_CountGamePlayers(), room.get_PlayerStatus(1002)));
+
+		// a sniper room needs a sniper rifle; the master of a practice room starts it alone; melee needs nothing
+		UserData.instance.my_data.id = 1001;
+		System.Array.Clear(UserData.instance.my_data.wlist);
+		Assert.Equal("MODE_SNIPER", StartError());
+		room.init_Data(RoomInfo(7, ST_ROOM.TYPE_PRACTICE, 0, 1001, new[] { 1001, 1002 }, new[] { 0, 0 }, ST_ROOM.MODE_KNIFE, 0));
+		Assert.Equal("PRACTICE_START", StartError());
+		room.master = 1002;
+		Assert.Equal("PRACTICE_READY", StartError());
+		room.init_Data(RoomInfo(7, ST_ROOM.TYPE_SINGLE, 0, 1001, new[] { 1001, 1002 }, new[] { 0, 0 }, ST_ROOM.MODE_KNIFE, 0));
+		Assert.Null(StartError());
 	}
 }
