@@ -10,14 +10,7 @@ internal class StartupHook
 public class CashTests
 {
 	// From the start to the lobby, the cash shop, its charge list and the popup of the 4.99 pack.
-	const string ToLobby = @"wait 3
-		call Menu_Title btn_Kakao
-		wait 1
-		call Menu_Title btn_Press
-		wait 2
-		press lobby_channel(Clone)/script/list/0
-		wait 2
-		";
+	const string ToLobby = Client.ToLobby;
 	const string ToPack = ToLobby + @"press popup(Clone)/script/no
 		call lobby_lobby(Clone)/script btn_Cash
 		wait 1

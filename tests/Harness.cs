@@ -64,6 +64,18 @@ public sealed class Server : IDisposable
 
 public static class Client
 {
+	/// From the start to the lobby of the first channel, signed in through the Facebook stand-in.
+	public const string ToLobby = @"wait 3
+		call Menu_Title btn_Kakao
+		wait 1
+		call Menu_Title btn_Press
+		wait 2
+		press lobby_channel(Clone)/script/list/0
+		wait 2
+		";
+	/// The same, with the first entry's tutorial offer declined.
+	public const string Lobby = ToLobby + "press popup(Clone)/script/no\nwait 1\n";
+
 	/// Runs one client per script at the same time and returns what each printed.
 	/// Each client has its own device id and data folder; a folder given again keeps its PlayerPrefs.
 	public static string[] Run(params (string udid, string script)[] clients) => Run(null, clients);

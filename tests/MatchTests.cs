@@ -113,7 +113,6 @@ public class MatchTests
 		Client.Reset("match-a");
 		Client.Reset("match-b");
 		string[] o = Client.Run(("match-a", Master), ("match-b", Other));
-		File.WriteAllText("/tmp/match/ta.out", o[0]); File.WriteAllText("/tmp/match/tb.out", o[1]);
 		string[] a = Shows(o[0]), b = Shows(o[1]);
 		Assert.DoesNotContain("Exception", o[0].Substring(o[0].IndexOf("btn_Start")) + o[1].Substring(o[1].IndexOf("btn_Quick")));
 		string me = Regex.Match(a[0], @"lobby_room\(Clone\)/0/input_codename: (\S+)").Groups[1].Value;
@@ -131,10 +130,13 @@ public class MatchTests
 		Assert.Contains("play(Clone)/script/ray_text: " + me, b[2]);
 		// aiming off with the right stick loses him, aiming back finds him
 		Assert.DoesNotContain("ray_text:", b[3]);
+		Assert.Contains("play(Clone)/script/ray_text: " + me, b[4]);
 		// the shots kill the master: his screen, his board and the other's board count it
 		string kill = @"message\(Clone\)/script/text_A: .*" + him + @".*\[#ff0000\]" + me;
 		Assert.Matches(kill, b[4]);
 		Assert.Matches(kill, a[2]);
+		Assert.Contains("<- 50 (33)", server.Log);	// the shooter's hit (sub-type 20)
+		Assert.Contains("<- 50 (17)", server.Log);	// the victim's kill report (sub-type 0)
 		Assert.Contains("play(Clone)/script/btn_hp: 0", a[2]);
 		Assert.Contains("counter(Clone)/script/txt_count:", a[2]);
 		Assert.Contains("play_result(Clone)/script/0/codename: " + him, a[2]);

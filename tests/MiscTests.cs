@@ -5,16 +5,7 @@ using Xunit;
 
 public class MiscTests
 {
-	// From the start to the lobby of the first channel (its first entry offers the tutorial).
-	const string ToLobby = @"wait 3
-		call Menu_Title btn_Kakao
-		wait 1
-		call Menu_Title btn_Press
-		wait 2
-		press lobby_channel(Clone)/script/list/0
-		wait 2
-		";
-	const string NoTutorial = ToLobby + "press popup(Clone)/script/no\nwait 1\n";
+	const string ToLobby = Client.ToLobby, NoTutorial = Client.Lobby;
 
 	static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
 

@@ -5,17 +5,7 @@ using Xunit;
 
 public class RoomTests
 {
-	// From the start to the lobby (the tutorial offer declined).
-	const string Lobby = @"wait 3
-		call Menu_Title btn_Kakao
-		wait 1
-		call Menu_Title btn_Press
-		wait 2
-		press lobby_channel(Clone)/script/list/0
-		wait 2
-		press popup(Clone)/script/no
-		wait 1
-		";
+	const string Lobby = Client.Lobby;
 
 	// Quick make with the default settings.
 	const string QuickMake = @"call lobby_lobby(Clone)/script btn_QuickMake

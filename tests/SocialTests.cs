@@ -4,16 +4,7 @@ using Xunit;
 
 public class SocialTests
 {
-	// From the start to the lobby (the tutorial offer declined).
-	const string Lobby = @"wait 3
-		call Menu_Title btn_Kakao
-		wait 1
-		call Menu_Title btn_Press
-		wait 2
-		press lobby_channel(Clone)/script/list/0
-		wait 2
-		press popup(Clone)/script/no
-		";
+	const string Lobby = Client.Lobby;
 
 	// What the show after the n-th `> show` (from 1) printed.
 	static string Show(string output, int n)

@@ -153,7 +153,7 @@ namespace UnityEngine
 				object v = f.GetValue(c);
 				string fact = Fact(c.GetType().Name + "." + f.Name);
 				if (fact == "none" || !prefab && typeof(Object).IsAssignableFrom(t.IsArray ? t.GetElementType() : t) && (v != null || !t.IsArray)) continue;
-				string[] at = fact != null && fact.StartsWith(".") ? fact.Split(' ', StringSplitOptions.RemoveEmptyEntries) : null;
+				string[] at = prefab && fact != null && fact.StartsWith(".") ? fact.Split(' ', StringSplitOptions.RemoveEmptyEntries) : null;
 				if (t.IsArray)
 				{
 					Type et = t.GetElementType();
