@@ -197,7 +197,7 @@ public class RoomTests
 				show"));
 		string a = Show(o[0], 1), b = Show(o[1], 1);
 		Assert.Contains(": hello from A\n", b);
-		Assert.Contains("lobby_room(Clone)/0/input_chat: hello from A\n", b);
+		Assert.Contains("lobby_room(Clone)/0/input_chat: hello from A\n", a);
 		Assert.Contains(": psst\n", a);
 		// the empty line was not sent
 		Assert.Single(server.Log.Split('\n'), l => l.StartsWith("chat <- Guest1001: B|"));
