@@ -78,30 +78,50 @@ public static class Client
 
 	/// Runs one client per script at the same time and returns what each printed.
 	/// Each client has its own device id and data folder; a folder given again keeps its PlayerPrefs.
+	/// A line `sync` in the scripts holds each client there until all have reached it (e.g. all in the lobby).
 	public static string[] Run(params (string udid, string script)[] clients) => Run(null, clients);
 
 	/// env: more settings of the clients (e.g. DOTNET_STARTUP_HOOKS).
 	public static string[] Run(Dictionary<string, string> env, params (string udid, string script)[] clients)
 	{
+		var barrier = new Barrier(clients.Length);
 		var runs = clients.Select(c =>
 		{
 			var dir = Folder(c.udid);
 			Directory.CreateDirectory(dir);
-			var file = Path.Combine(dir, "script.txt");
-			File.WriteAllText(file, c.script.Replace("\t", "") + "\nquit\n");
 			var e = new Dictionary<string, string>
 			{
 				["GAME_UDID"] = c.udid, ["GAME_DATA"] = dir, ["GAME_SERVER"] = Server.Address,
 			};
 			if (env != null) foreach (var kv in env) e[kv.Key] = kv.Value;
-			var p = Server.Start("Game.dll \"" + file + "\"", e);
-			var err = p.StandardError.ReadToEndAsync();
-			return (p, output: p.StandardOutput.ReadToEndAsync(), err);
+			var p = Server.Start("Game.dll", e);
+			var output = new System.Text.StringBuilder();
+			int done = 0;	// the commands that the client has begun
+			p.OutputDataReceived += (_, d) => { lock (output) { output.AppendLine(d.Data); if (d.Data?.StartsWith("> ") == true) done++; } };
+			p.ErrorDataReceived += (_, d) => { lock (output) output.AppendLine(d.Data); };
+			p.BeginOutputReadLine();
+			p.BeginErrorReadLine();
+			var feed = Task.Run(() =>
+			{
+				int fed = 0;
+				foreach (string line in (c.script.Replace("\t", "") + "\nquit\n").Split('\n').Select(l => l.Trim()))
+				{
+					bool sync = line == "sync";
+					// `wait 0` begins once the wait before it is over
+					p.StandardInput.WriteLine(sync ? "wait 0" : line);
+					if (line.Length > 0 && !line.StartsWith("#")) fed++;
+					if (!sync) continue;
+					for (var end = DateTime.Now.AddSeconds(120); !p.HasExited && DateTime.Now < end && Volatile.Read(ref done) < fed;) Thread.Sleep(10);
+					barrier.SignalAndWait(TimeSpan.FromSeconds(120));
+				}
+			});
+			return (p, output, feed);
 		}).ToList();
 		return runs.Select(r =>
 		{
 			if (!r.p.WaitForExit(300_000)) r.p.Kill(true);
-			return r.output.Result + r.err.Result;
+			r.p.WaitForExit();
+			lock (r.output) return r.output.ToString();
 		}).ToArray();
 	}
 

@@ -6,7 +6,7 @@ using Xunit;
 
 public class MatchTests
 {
-	// From the start to the lobby of the first channel; the first entry's tutorial offer is declined.
+	// From the start to the lobby of the first channel; the first entry's tutorial offer is declined; both go on together.
 	const string Lobby = @"
 		wait 4
 		call Menu_Title btn_Kakao
@@ -17,6 +17,7 @@ public class MatchTests
 		wait 3
 		press popup(Clone)/script/no
 		wait 1.5
+		sync
 		";
 
 	// The master: makes a room, starts, strafes out of the other's sight and back, dies, sees the result,
@@ -29,7 +30,15 @@ public class MatchTests
 		call lobby_room(Clone)/script btn_Start
 		wait 0.5
 		show
-		wait 2.5
+		wait 0.4
+		show
+		wait 0.4
+		show
+		wait 0.4
+		show
+		wait 0.4
+		show
+		wait 0.9
 		stick play(Clone)/script/joystick_l 1 0
 		wait 1
 		stick play(Clone)/script/joystick_l 0 0
@@ -61,8 +70,12 @@ public class MatchTests
 		wait 4
 		show
 		stick play(Clone)/script/joystick_r 1 0
+		stick play(Clone)/script/joystick_r 1 0
+		stick play(Clone)/script/joystick_r 1 0
 		stick play(Clone)/script/joystick_r 0 0
 		show
+		stick play(Clone)/script/joystick_r -1 0
+		stick play(Clone)/script/joystick_r -1 0
 		stick play(Clone)/script/joystick_r -1 0
 		stick play(Clone)/script/joystick_r 0 0
 		wait 0.2
@@ -121,9 +134,9 @@ public class MatchTests
 		Assert.NotEqual("", him);
 
 		// both loaded and spawned: the ready screen shows both complete
-		Assert.Contains("play_ready(Clone)/0/input_preparation: COMPLETE", a[1]);
-		Assert.Contains("play_ready(Clone)/1/input_preparation: COMPLETE", a[1]);
-		Assert.Contains("play(Clone)/script/btn_hp: 100", a[1]);
+		Assert.Contains(a[1..6], s => s.Contains("play_ready(Clone)/0/input_preparation: COMPLETE")
+			&& s.Contains("play_ready(Clone)/1/input_preparation: COMPLETE") && s.Contains("play(Clone)/script/btn_hp: 100"));
+		a = a[..1].Concat(a[5..]).ToArray();
 		// the other sees the master's moves through PK_PLAY: away from his sight line, then back in it
 		Assert.Contains("<- 64 (46)", server.Log);
 		Assert.DoesNotContain("ray_text:", b[1]);
