@@ -1,5 +1,6 @@
 // Buying game cash (issue #7): the charge list, an unpaid and a paid purchase, the kept bill.
 using Xunit;
+using static Client;
 
 // Run in the game's process when a test starts it with DOTNET_STARTUP_HOOKS = this assembly: the billing stand-in answers paid.
 internal class StartupHook
@@ -23,8 +24,6 @@ public class CashTests
 		call popup_cash(Clone)/script btn_Ok
 		wait 2
 		show";
-
-	static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
 
 	[Fact]
 	public void AnUnpaidPurchaseEndsWithTheFailureMessageAndNoCash()

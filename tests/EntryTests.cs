@@ -34,9 +34,6 @@ public class EntryTests
 		return Client.Run(udid, script);
 	}
 
-	// What the n-th `show` printed.
-	static string Shown(string o, int n) => o.Split("> show")[n].Split("\n> ")[0];
-
 	[Fact]
 	public void StartUpDownloadsTheResourcesAndShowsTheTitle()
 	{
@@ -112,11 +109,11 @@ public class EntryTests
 				call lobby_makeroom(Clone)/script btn_Make
 				wait 8"));
 		const string row = "lobby_lobby(Clone)/script/room_list/1/script/";
-		Assert.Contains(row + "img_mode: make", Shown(o[0], 1));
+		Assert.Contains(row + "img_mode: make", Client.Show(o[0], 1));
 		// the other client's room, then gone when its maker left
-		Assert.Contains(row + "img_mode: single", Shown(o[0], 2));
-		Assert.Contains(row + "img_player: 1", Shown(o[0], 2));
-		Assert.Contains(row + "img_mode: make", Shown(o[0], 3));
+		Assert.Contains(row + "img_mode: single", Client.Show(o[0], 2));
+		Assert.Contains(row + "img_player: 1", Client.Show(o[0], 2));
+		Assert.Contains(row + "img_mode: make", Client.Show(o[0], 3));
 		Assert.Contains("0x22 [ Room Creat ]", o[1]);
 	}
 
@@ -137,11 +134,11 @@ public class EntryTests
 			press lobby_channel(Clone)/script/list/1
 			wait 3
 			show");
-		Assert.Contains("popup(Clone)/script/msg_info: Latest version available. Redirecting to the update page.", Shown(o, 1));
+		Assert.Contains("popup(Clone)/script/msg_info: Latest version available. Redirecting to the update page.", Client.Show(o, 1));
 		Assert.Contains("[Application] OpenURL http://" + Server.Address + ":8080/market", o);
 		// back at the list, the channel the player is still in counts him: 1 of 1
-		Assert.Contains("popup(Clone)/script/msg_info: This channel reached its maximum capacity.", Shown(o, 2));
-		Assert.Contains("lobby_lobby(Clone)/script/txt_title: [Channel2]", Shown(o, 3));
+		Assert.Contains("popup(Clone)/script/msg_info: This channel reached its maximum capacity.", Client.Show(o, 2));
+		Assert.Contains("lobby_lobby(Clone)/script/txt_title: [Channel2]", Client.Show(o, 3));
 	}
 
 	// ---- rules: the channel list (3/9), the choice of a channel, the entry replies (UI_Channel) ----

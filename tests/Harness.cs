@@ -127,6 +127,31 @@ public static class Client
 
 	public static string Run(string udid, string script, Dictionary<string, string> env = null) => Run(env, (udid, script))[0];
 
+	/// Fresh clients at the same time, each started once the one before has its account (so they are Guest1001, 1002...).
+	public static string[] InTurn(Server server, Dictionary<string, string> env, params (string udid, string script)[] clients)
+	{
+		var runs = new List<Task<string>>();
+		for (int i = 0; i < clients.Length; i++)
+		{
+			var c = clients[i];
+			Reset(c.udid);
+			runs.Add(Task.Run(() => Run(c.udid, c.script, env)));
+			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
+		}
+		return runs.Select(r => r.Result).ToArray();
+	}
+
+	/// What the n-th `show` (from 1) printed, up to the next command.
+	public static string Show(string output, int n)
+	{
+		string[] parts = output.Split("> show\n");
+		int end = parts[n].IndexOf("\n> ");
+		return end < 0 ? parts[n] : parts[n].Substring(0, end + 1);
+	}
+
+	/// What the last `show` printed, and all after it.
+	public static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
+
 	static string Folder(string udid) =>
 		Path.Combine(Path.GetTempPath(), "game-test-" + Environment.ProcessId, udid);
 

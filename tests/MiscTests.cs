@@ -2,12 +2,11 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Client;
 
 public class MiscTests
 {
 	const string ToLobby = Client.ToLobby, NoTutorial = Client.Lobby;
-
-	static string Last(string output) => output.Substring(output.LastIndexOf("> show"));
 
 	[Fact]
 	public void OptionsAreKeptAcrossARestartAndLogoutReturnsToTheTitle()

@@ -2,44 +2,21 @@
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using static Client;
 
 public class RoomTests
 {
-	const string Lobby = Client.Lobby;
-
 	// Quick make with the default settings.
 	const string QuickMake = @"call lobby_lobby(Clone)/script btn_QuickMake
 		call lobby_makeroom(Clone)/script btn_Make
 		wait 2
 		";
 
-	// What the show after the n-th `> show` (from 1) printed.
-	static string Show(string output, int n)
-	{
-		string[] parts = output.Split("> show\n");
-		int end = parts[n].IndexOf("\n> ");
-		return end < 0 ? parts[n] : parts[n].Substring(0, end + 1);
-	}
-
-	// Fresh clients, each started once the one before has its account (so they are Guest1001, 1002).
-	static string[] InTurn(Server server, params (string udid, string script)[] clients)
-	{
-		var runs = new List<Task<string>>();
-		for (int i = 0; i < clients.Length; i++)
-		{
-			var c = clients[i];
-			Client.Reset(c.udid);
-			runs.Add(Task.Run(() => Client.Run(c.udid, c.script)));
-			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
-		}
-		return runs.Select(r => r.Result).ToArray();
-	}
-
 	[Fact]
 	public void AMadeRoomOpensWithItsSettingsAndIsListedButHiddenFromJoining()
 	{
 		using var server = new Server();
-		string[] o = InTurn(server,
+		string[] o = InTurn(server, null,
 			("mk1", Lobby + @"press lobby_lobby(Clone)/script/room_list/2
 				call lobby_lobby(Clone)/script btn_Room
 				wait 0.5
@@ -73,7 +50,7 @@ public class RoomTests
 	public void ARoomIsJoinedFromTheListByQuickMatchAndByInvitation()
 	{
 		using var server = new Server();
-		string[] o = InTurn(server,
+		string[] o = InTurn(server, null,
 			("jn1", Lobby + QuickMake + @"show
 				wait 4
 				call lobby_room(Clone)/script btn_Invite
@@ -116,7 +93,7 @@ public class RoomTests
 	public void InTheRoomBothSeeEachOtherWithStatusAndTheMasterKicks()
 	{
 		using var server = new Server();
-		string[] o = InTurn(server,
+		string[] o = InTurn(server, null,
 			("wr1", Lobby + QuickMake + @"wait 5
 				show
 				wait 3
@@ -171,7 +148,7 @@ public class RoomTests
 		using var mate = new TcpClient(Server.Address, 20046);
 		var got = new StreamReader(mate.GetStream()).ReadToEndAsync();
 		mate.GetStream().Write(System.Text.Encoding.UTF8.GetBytes("L|Mate|Alpha\n"));
-		string[] o = InTurn(server,
+		string[] o = InTurn(server, null,
 			("ch1", Lobby + @"call lobby_lobby(Clone)/script btn_Guild
 				type info_guild_none(Clone)/script/input_name Alpha
 				call info_guild_none(Clone)/script btn_Send

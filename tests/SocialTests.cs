@@ -1,32 +1,10 @@
 // Friends, letters, clan, ranking and the ID card (issue #10), and the rules they rest on.
 using UnityEngine;
 using Xunit;
+using static Client;
 
 public class SocialTests
 {
-	const string Lobby = Client.Lobby;
-
-	// What the show after the n-th `> show` (from 1) printed.
-	static string Show(string output, int n)
-	{
-		string[] parts = output.Split("> show\n");
-		return parts[n].Substring(0, parts[n].IndexOf("\n> "));
-	}
-
-	// Fresh clients at the same time, each started once the one before has its account (so they are Guest1001, 1002...).
-	static string[] InTurn(Server server, Dictionary<string, string> env, params (string udid, string script)[] clients)
-	{
-		var runs = new List<Task<string>>();
-		for (int i = 0; i < clients.Length; i++)
-		{
-			var c = clients[i];
-			Client.Reset(c.udid);
-			runs.Add(Task.Run(() => Client.Run(c.udid, c.script, env)));
-			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
-		}
-		return runs.Select(r => r.Result).ToArray();
-	}
-
 	[Fact]
 	public void FriendsAreListedAddedByNameAndByIdDetailedDeletedAndInvitedOnFacebook()
 	{
