@@ -73,8 +73,8 @@ public static class Client
 		press lobby_channel(Clone)/script/list/0
 		wait 2
 		";
-	/// The same, with the first entry's tutorial offer declined.
-	public const string Lobby = ToLobby + "press popup(Clone)/script/no\nwait 1\n";
+	/// The same, with the first entry's tutorial offer declined; clients run together go on from there together.
+	public const string Lobby = ToLobby + "press popup(Clone)/script/no\nwait 1\nsync\n";
 
 	/// Runs one client per script at the same time and returns what each printed.
 	/// Each client has its own device id and data folder; a folder given again keeps its PlayerPrefs.
@@ -82,11 +82,15 @@ public static class Client
 	public static string[] Run(params (string udid, string script)[] clients) => Run(null, clients);
 
 	/// env: more settings of the clients (e.g. DOTNET_STARTUP_HOOKS).
-	public static string[] Run(Dictionary<string, string> env, params (string udid, string script)[] clients)
+	public static string[] Run(Dictionary<string, string> env, params (string udid, string script)[] clients) => Run(env, _ => { }, 0, clients);
+
+	/// before(i): called before client i starts. apart: after a `sync`, client i goes on i x apart seconds after the first.
+	static string[] Run(Dictionary<string, string> env, Action<int> before, double apart, (string udid, string script)[] clients)
 	{
 		var barrier = new Barrier(clients.Length);
-		var runs = clients.Select(c =>
+		var runs = clients.Select((c, i) =>
 		{
+			before(i);
 			var dir = Folder(c.udid);
 			Directory.CreateDirectory(dir);
 			var e = new Dictionary<string, string>
@@ -113,6 +117,7 @@ public static class Client
 					if (!sync) continue;
 					for (var end = DateTime.Now.AddSeconds(120); !p.HasExited && DateTime.Now < end && Volatile.Read(ref done) < fed;) Thread.Sleep(10);
 					barrier.SignalAndWait(TimeSpan.FromSeconds(120));
+					Thread.Sleep(TimeSpan.FromSeconds(i * apart));
 				}
 			});
 			return (p, output, feed);
@@ -127,18 +132,15 @@ public static class Client
 
 	public static string Run(string udid, string script, Dictionary<string, string> env = null) => Run(env, (udid, script))[0];
 
-	/// Fresh clients at the same time, each started once the one before has its account (so they are Guest1001, 1002...).
+	/// Fresh clients at the same time, each started once the one before has its account (so they are Guest1001, 1002...);
+	/// from the lobby they go on 4.4 s apart, as far apart as their starts bring them, so that their scripts' waits line up.
 	public static string[] InTurn(Server server, Dictionary<string, string> env, params (string udid, string script)[] clients)
 	{
-		var runs = new List<Task<string>>();
-		for (int i = 0; i < clients.Length; i++)
+		foreach (var c in clients) Reset(c.udid);
+		return Run(env, i =>
 		{
-			var c = clients[i];
-			Reset(c.udid);
-			runs.Add(Task.Run(() => Run(c.udid, c.script, env)));
-			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i + 1 && DateTime.Now < end;) Thread.Sleep(100);
-		}
-		return runs.Select(r => r.Result).ToArray();
+			for (var end = DateTime.Now.AddSeconds(60); server.Log.Split("-> 1 (").Length <= i && DateTime.Now < end;) Thread.Sleep(100);
+		}, 4.4, clients);
 	}
 
 	/// What the n-th `show` (from 1) printed, up to the next command.
