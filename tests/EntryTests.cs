@@ -40,7 +40,10 @@ public class EntryTests
 		using var server = new Server();
 		string dir = Path.Combine(Path.GetTempPath(), "entry-start-" + Environment.ProcessId);
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
-		string o = Client.Run("entry-start", "wait 4\nshow", new() { ["GAME_DATA"] = dir });
+		// the logo is still up 0.6 s in; a tap closes it, and only then the download begins
+		string o = Client.Run("entry-start", "wait 0.6\ncall logo_dragonfly(Clone)/script btn\nwait 3.4\nshow", new() { ["GAME_DATA"] = dir });
+		Assert.DoesNotContain("not found", o);
+		Assert.True(o.IndexOf("Install version:") > o.IndexOf("> call logo_dragonfly"));
 		Assert.Contains("web GET /config/service_config.txt 200", server.Log);
 		Assert.Contains("Install version:0,1", o);
 		Assert.Contains("web GET /res/resource_1.zip 200", server.Log);
@@ -49,6 +52,33 @@ public class EntryTests
 		Assert.False(File.Exists(Path.Combine(dir, "resource_1.zip")));
 		Assert.Contains("Menu_Title/txt_touch: Touch the Screen", o);
 		Directory.Delete(dir, true);
+	}
+
+	[Fact]
+	public void AFailedDownloadSaysSoAndAFailedOrEmptyPromotionLetsThePlayerLogIn()
+	{
+		using (var server = new Server(new() { ["GAME_CONFIG_RES_URL"] = $"http://{Server.Address}:8080/res/missing.zip" }))
+		{
+			string o = Run("entry-nodown", "wait 4\nshow");
+			Assert.Contains("web GET /res/missing.zip 404", server.Log);
+			Assert.Contains("popup(Clone)/script/msg_info: Network connection failed.", o);
+			Assert.DoesNotContain("Menu_Title", o);
+		}
+		foreach (string promotion in new[] { "error", "" })
+		{
+			using var server = new Server(new() { ["GAME_PROMOTION"] = promotion });
+			string o = Run("entry-nopromo", Guest + "show");
+			Assert.Contains("lobby_channel(Clone)/script/list/0/script/text_name: Channel1", o);
+		}
+	}
+
+	[Fact]
+	public void AFailedProfileRequestTakesTheLoadingBarAway()
+	{
+		using var server = new Server();
+		string o = Client.Run("entry-nograph", "wait 4\ncall Menu_Title btn_Kakao\nwait 1\nshow", new() { ["GAME_GRAPH_ERROR"] = "The Internet connection appears to be offline." });
+		Assert.Contains("Menu_Title/txt_touch: Touch the Screen", o);
+		Assert.DoesNotContain("loadingbar", Client.Last(o));
 	}
 
 	[Fact]
@@ -187,6 +217,19 @@ public class EntryTests
 	{
 		((IHostPress)ui.list.GetItem(i)).HostPress();
 		ui.btn_Channel(null);
+	}
+
+	[Fact]
+	public void AConnectionThatTheServerClosesIsShutDown()
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		Net net = new GameObject().AddComponent<Net>();
+		Assert.True(net.Connect("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port));
+		using (var peer = listener.AcceptSocket()) peer.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+		listener.Stop();
+		for (var end = DateTime.Now.AddSeconds(3); net.isConnect() == 1 && DateTime.Now < end;) Thread.Sleep(50);
+		Assert.Equal(0, net.isConnect());
 	}
 
 	[Fact]

@@ -186,6 +186,30 @@ public class RoomTests
 		Assert.DoesNotContain("hello from A", got.Result);
 	}
 
+	[Fact]
+	public void AChatLineSplitAcrossReadsArrivesWholeAndAClosedChatServerEndsTheConnection()
+	{
+		var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		var at = (NetChat.IP_LOGIN, NetChat.PORT_LOGIN);
+		(NetChat.IP_LOGIN, NetChat.PORT_LOGIN) = ("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+		NetChat chat = new GameObject().AddComponent<NetChat>();
+		Assert.True(chat.Connect());
+		(NetChat.IP_LOGIN, NetChat.PORT_LOGIN) = at;
+		using Socket peer = listener.AcceptSocket();
+		listener.Stop();
+		peer.Send(System.Text.Encoding.UTF8.GetBytes("B|Kim|hel"));
+		Thread.Sleep(300);
+		peer.Send(System.Text.Encoding.UTF8.GetBytes("lo there\nB|Lee|hi\n"));
+		Thread.Sleep(300);
+		Assert.Equal(new[] { "B", "Kim", "hello there" }, chat.get_ReceiveData());
+		Assert.Equal(new[] { "B", "Lee", "hi" }, chat.get_ReceiveData());
+		Assert.Null(chat.get_ReceiveData());
+		peer.Shutdown(SocketShutdown.Both);
+		for (var end = DateTime.Now.AddSeconds(3); chat.isConnect() == 1 && DateTime.Now < end;) Thread.Sleep(50);
+		Assert.Equal(0, chat.isConnect());
+	}
+
 	// A room info packet (0x92) as ST_ROOM.init_Data reads it.
 	static byte[] RoomInfo(int id, int type, int map, int master, int[] users, int[] status, int mode, int hide)
 	{

@@ -109,6 +109,8 @@ public class SocialTests
 				call info_letter_gift(Clone)/script btn_Ok
 				wait 1
 				show
+				call info_letter(Clone)/script btn_Gift
+				type info_letter_gift(Clone)/script/t_field Guest1001
 				call info_letter(Clone)/script btn_Exit
 				call lobby_lobby(Clone)/script btn_Info
 				wait 1
@@ -117,6 +119,8 @@ public class SocialTests
 		Assert.Contains("popup(Clone)/script/msg_info: Enter message.", Show(a, 1));
 		Assert.Contains("MessageError(Clone)/script/txt: Message delivered.", Show(a, 2));
 		Assert.Contains("info_idcard(Clone)/script/txt_sp: 9450\n", Show(a, 3));
+		// the gift panel went with the mailbox
+		Assert.DoesNotContain("info_letter_gift", Show(a, 3));
 		Assert.Contains("lobby_lobby(Clone)/script/txt_msgs: (1)\n", Show(b, 1));
 		string read = Show(b, 2);
 		Assert.Contains("info_letter_detail(Clone)/script/txt_info: You have SP from Guest1002.\n", read);

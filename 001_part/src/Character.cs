@@ -136,11 +136,11 @@ public class Character : MonoBehaviour {
             return;
         }
 
-        // The comparison reads the first 16 entries of ary, and the copy below throws if ary holds
-        // more than 16.
+        // Slots past a shorter ary compare as the zeros they become; the copy below throws if ary
+        // holds more than 16.
         if (!is_refresh) {
             for (int i = 0; i < costume_data.Length; i++) {
-                if (costume_data[i] != ary[i]) {
+                if (costume_data[i] != (i < ary.Length ? ary[i] : 0)) {
                     is_refresh = true;
                 }
                 if (is_refresh) break;

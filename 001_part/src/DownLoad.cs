@@ -8,7 +8,7 @@ using RMiniJSON;
 public class DownLoad : MonoBehaviour {
 
 	private const string str_PlayerPrefs = "DOWN_VERSION";
-	public static string m_sFileLocation = Constant.defaultDataFilePath();	// 파일이 위치할 폴더 이름
+	public static string m_sFileLocation = string.Empty;	// 파일이 위치할 폴더 이름 (Awake)
 
 	[HideInInspector]
 	public UIPanel panel;
@@ -172,8 +172,10 @@ public class DownLoad : MonoBehaviour {
 			
 			yield return www;
 			
-			if(www.bytes.Length>0){
+			if(www.error == null && www.bytes.Length>0){
 				fileSave(saveName,www.bytes);
+			}else{
+				UI_Popup.view(30,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
 			}
 			www.Dispose();
 			www = null;
@@ -220,7 +222,7 @@ public class DownLoad : MonoBehaviour {
 		
 		while ( (zipEntry = zipInputStream.GetNextEntry()) != null) 
 		{
-			string savePath = Constant.defaultDataFilePath() + zipEntry.Name;
+			string savePath = Constant.defaultDataFilePath() + "/" + zipEntry.Name;
 			
 			savePath = savePath.Replace("\\" , "/");
 			

@@ -150,13 +150,14 @@ public class FacebookController : MonoBehaviour {
 	
 	private void completionHandler(string error, object result) 
 	{
-		if (debug) Debug.Log("handeler : result ="+result.ToString());
+		if (debug) Debug.Log("handeler : result ="+result);
 		
 		if (error != null) 
 		{
 			SET_BIT(FacebookController.HANDL_RES_ERROR);
 			Debug.LogError(error);
-			
+			// Hides the loading bar shown at login.
+			fbook_cbMe(error);
 		} 
 		else
 		{
@@ -196,8 +197,7 @@ public class FacebookController : MonoBehaviour {
 				}
 			}
 			
-			// With null this marks the profile as received and hides the loading bar. It is
-			// reached only when the request had no error.
+			// With null this marks the profile as received and hides the loading bar.
 			fbook_cbMe(null);
 		}
 	}

@@ -456,7 +456,6 @@ public class Info_Friend : MonoBehaviour {
 			Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;
 			ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
 			player.kakao_set_Data(p2[friend_cnt]);
-			player.kakao_set_Data(p1[friend_cnt]);
 		}
 		else {
 			Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;

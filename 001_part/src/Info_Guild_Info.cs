@@ -149,9 +149,9 @@ public class Info_Guild_Info : MonoBehaviour
 			return;
 		}
 		
-		// The limit is the rendered line count, so a short text with line breaks can still be
+		// Over 60 (1), or over two rendered lines, so a short text with line breaks can still be
 		// rejected.
-		if(input_info.spriteText.GetDisplayLineCount() > 2)
+		if(len == 1 || input_info.spriteText.GetDisplayLineCount() > 2)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_INFO_INPUT_OVER"));

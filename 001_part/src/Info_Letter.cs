@@ -24,7 +24,7 @@ public class Info_Letter : MonoBehaviour {
 	public static Info_Letter instance = null;
 	/// <summary>
 	/// Opening is a no-op while a panel exists, so only one mailbox instance lives at a time;
-	/// closing also shuts the detail, write and error panels before destroying this one.
+	/// closing also shuts the detail, write, gift and error panels before destroying this one.
 	/// </summary>
 	public static void view(bool isflag){
 		if(isflag){
@@ -36,6 +36,7 @@ public class Info_Letter : MonoBehaviour {
 		}else if(instance!=null){
 			Info_Letter_Detail.view(false);
 			Info_Letter_Write.view(false);
+			Info_Letter_Gift.view(false);
 			MessageError.view(false, null);
 			instance.panel.Dismiss();
 			// The instance is destroyed immediately and cleared so a later view(true) builds a

@@ -97,7 +97,9 @@ public class Item_Equip : MonoBehaviour {
 		{
 			text_day.Text = "";
 			int rank = UserData.instance.my_data.get_Rank();
-			int rank_end = UserData.instance.get_Price( st_e.id * 10 ).item_level;
+			// With no price entry there is no level to wait for, as Update shows "OFF".
+			ST_PRICE price = UserData.instance.get_Price( st_e.id * 10 );
+			int rank_end = (price == null) ? 0 : price.item_level;
 			// A rank below the price's item_level marks the row as not buyable, in red.
 			if(rank < rank_end)
 			{

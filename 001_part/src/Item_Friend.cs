@@ -217,10 +217,11 @@ public class Item_Friend : MonoBehaviour {
     }
 
     IEnumerator down_Img() {
+        // Set before the request, so Update does not start it again while it is in flight or
+        // after it failed.
+        is_downlaod = true;
         WWW www = new WWW(this.user.kakao_url);
         yield return www;
-        // Set before the error check, so a failed request is not started again from Update.
-        is_downlaod = true;
 
         if (www.error == null) {
             //1. gif면 아예 통과시켜 버리자!

@@ -161,7 +161,7 @@ public class LoadingBar : MonoBehaviour {
         if (skillIndex < 9)
         {
             PackedSprite ps = skill[skillIndex] as PackedSprite;
-            ps.transform.localPosition = new Vector3(ps.transform.position.x, ps.transform.position.y, -1000f);
+            ps.transform.localPosition = new Vector3(ps.transform.localPosition.x, ps.transform.localPosition.y, -1000f);
 
         }
 

@@ -697,9 +697,8 @@ public class Main : MonoBehaviour {
 				
 				s_Player scriptPlayer= tramsPlayer.GetComponent<s_Player> ();
 				if (! scriptPlayer.isSet ()) {
-					// This returns rather than continues, so every record after a player that is
-					// not yet set is dropped for this packet.
-					return;
+					// Only this player's record waits; the records after it are still read.
+					continue;
 				}
 				
 				PlayerBuffer buffer= scriptPlayer.state;

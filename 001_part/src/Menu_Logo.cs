@@ -59,7 +59,8 @@ public class Menu_Logo : MonoBehaviour
     void Update()
     {
 
-        if(Input.GetKeyDown(KeyCode.Escape) == true) {
+        // Escape skips ahead, but not past the stop (-1) after the exit popup.
+        if(DEPTH != -1 && Input.GetKeyDown(KeyCode.Escape) == true) {
             DEPTH = DEPTH_FINAL;
         }
 
@@ -83,9 +84,10 @@ public class Menu_Logo : MonoBehaviour
                 DEPTH = DEPTH_FINAL;
                 break;
                 
-            // Escape jumps here from any state; the Solvilor and promotion logos must still close
-            // before the download starts.
+            // Escape jumps here from any state; the logos must still close before the download
+            // starts.
             case DEPTH_FINAL:
+                if(Logo_Dragonfly.instance != null) break;
                 if(Logo_Solvilor.instance != null) break;
                 if(Logo_TruePromotion.instance != null) break;
                 DEPTH = DEPTH_END;

@@ -97,6 +97,7 @@ public class Menu_Title : MonoBehaviour
         yield return autoLogin;
         if(autoLogin.error != null) {
             USE_PROMOTION = false;
+            LoadingBar.view(false);
         } else {
             if(autoLogin.bytes.Length > 0) {
                 try {
@@ -126,8 +127,11 @@ public class Menu_Title : MonoBehaviour
                 {
                     USE_PROMOTION = false;
                     LoadingBar.view(false);
+                    autoLogin.Dispose();
                     throw;
                 }
+            } else {
+                LoadingBar.view(false);
             }
         }
         autoLogin.Dispose();

@@ -173,7 +173,8 @@ public class Net : MonoBehaviour {
         // Every incoming packet must fit in this 20480-byte buffer, together with any bytes still
         // unparsed.
         rbuffer = new byte[20480];
-        rcv_list = new ArrayList();
+        // Filled on the socket thread and read on the main thread, so each call is locked.
+        rcv_list = ArrayList.Synchronized(new ArrayList());
         rbuffer_cnt = 0;
     }
     void Start() {
@@ -1361,6 +1362,11 @@ public class Net : MonoBehaviour {
                 return;
             }
             int rsize = sock.EndReceive(ar);
+            // Zero bytes: the server closed the connection.
+            if (rsize == 0) {
+                Shutdown("--- [Net Closed] by the server ---");
+                return;
+            }
             // Bytes are appended after what is already buffered, since one read may carry several
             // packets or only part of one.
             rbuffer_cnt += rsize;

@@ -38,7 +38,8 @@ public class NetChat : MonoBehaviour
     void Awake()
     {
         rbuffer = new byte[2000];
-        rcv_list= new ArrayList();
+        // Filled on the thread-pool callback and read on the main thread, so each call is locked.
+        rcv_list= ArrayList.Synchronized(new ArrayList());
         rbuffer_cnt = 0;
     }
     void Update()
@@ -109,7 +110,8 @@ public class NetChat : MonoBehaviour
 			}
 			sock.Connect(ip, port);
             // Receiving runs on a thread-pool callback, not the Unity main thread; rcv_list is
-            // filled from there.
+            // filled from there. A line left unfinished by an earlier connection is dropped.
+            rbuffer_cnt = 0;
             sock.BeginReceive(rbuffer, 0, rbuffer.Length, 0, new AsyncCallback(ReceiveComplete), null);
 			return true;
 		} catch (Exception e) {
@@ -170,26 +172,28 @@ public class NetChat : MonoBehaviour
 				return;
 			}
 			
-			// EndReceive returns 0 when the server closes the connection; nothing is parsed then,
-			// and the receive is posted again.
+			// EndReceive returns 0 when the server closes the connection.
 			int received = sock.EndReceive(ar);
+			if (received == 0) {
+				Shutdown("--- Chat Server Closed ---");
+				return;
+			}
 			rbuffer_cnt += received;
 			if (rbuffer_cnt > 0) {
 				ReceiveProcess();
 			}
-			// Each receive is parsed alone; a line split across two reads is not rejoined.
-			rbuffer_cnt = 0;
-			
-			sock.BeginReceive(rbuffer, 0, rbuffer.Length, SocketFlags.None, new AsyncCallback(ReceiveComplete), null);
+			// A line split across two reads is kept at the front, and the next read goes after it.
+			sock.BeginReceive(rbuffer, rbuffer_cnt, rbuffer.Length - rbuffer_cnt, SocketFlags.None, new AsyncCallback(ReceiveComplete), null);
 		}
 		catch (Exception ex) {
 			Shutdown("[ERROR] ReceiveComplete = " + ex.Message);
 		}
     }
 	void ReceiveProcess () {
-		// Decodes the whole 2000-byte buffer; trimming '\0' drops the unused zero tail and
-		// trimming '\n' the trailing line end.
-		string msgString = enc.GetString(rbuffer).Trim(new char[]{'\0', '\n'});
+		// Decodes the complete lines, up to the last '\n'; trimming '\0' and '\n' drops the
+		// empty ends.
+		int end = Array.LastIndexOf(rbuffer, (byte)'\n', rbuffer_cnt - 1) + 1;
+		string msgString = enc.GetString(rbuffer, 0, end).Trim(new char[]{'\0', '\n'});
 		string[] base_result = msgString.Split('\n');
 		
 		for (int i=0; i<base_result.Length; i++) {
@@ -200,10 +204,12 @@ public class NetChat : MonoBehaviour
 				continue;
 			}
 			rcv_list.Add(sp_str);
-			// Clearing the received bytes matters because the next read starts at offset 0 and
-			// decoding covers the whole buffer.
-			Array.Clear(rbuffer, 0, rbuffer_cnt);
 		}
+		// The unfinished last line moves to the front and the rest is cleared, so no byte is
+		// decoded twice.
+		Array.Copy(rbuffer, end, rbuffer, 0, rbuffer_cnt - end);
+		rbuffer_cnt -= end;
+		Array.Clear(rbuffer, rbuffer_cnt, rbuffer.Length - rbuffer_cnt);
 	}
     /// <summary>
     /// Calling again after close is harmless because sock is set to null; OnDestroy relies on this.

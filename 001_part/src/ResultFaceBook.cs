@@ -66,6 +66,12 @@ public class ResultFaceBook : MonoBehaviour {
 
 	public static void addHashtableToString(StringBuilder builder, Hashtable item) 
 	{
+		// A friend record (the table holding an id) opens its entry before any of its keys, so its
+		// name and nested url attach to it whatever order the table enumerates in.
+		if( FacebookController.TEST_BIT(FacebookController.HANDL_REQ_FRIENDS) && item.ContainsKey("id") )
+		{
+			FacebookController.friends.Add(new Hashtable());
+		}
 		foreach (DictionaryEntry entry in item) 
 		{
 			logP("ALL Key = "+entry.Key+",Value = "+entry.Value);
@@ -84,16 +90,14 @@ public class ResultFaceBook : MonoBehaviour {
 			{
 				builder.AppendFormat("{0}: {1}\n", entry.Key, entry.Value);
 
-				// Friends mode wins when both bits are set. An id key opens a new entry and name
-				// or url go into the latest one, so an id must come first or the index is -1 and
-				// throws.
+				// Friends mode wins when both bits are set. Id, name and url go into the entry that
+				// the friend's record opened above.
 				if( FacebookController.TEST_BIT(FacebookController.HANDL_REQ_FRIENDS) )
 				{
 					if(entry.Key.Equals("id")) 
 					{
-						Hashtable hashTemp = new Hashtable();
+						Hashtable hashTemp = (Hashtable)FacebookController.friends[(FacebookController.friends.Count)-1];
 						hashTemp.Add(entry.Key, entry.Value);
-						FacebookController.friends.Add(hashTemp);
 						logP("id = " + entry.Value);
 					}
 					else if(entry.Key.Equals("name")) 

@@ -69,7 +69,7 @@ public class ST_EQUIP : MonoBehaviour
 		this.name 		= ary[start +  3];
 		this.name_han 	= ary[start +  4];
 		
-		this.speed 		= float.Parse(ary[start +  5]);
+		this.speed 		= float.Parse(ary[start +  5], System.Globalization.CultureInfo.InvariantCulture);
 		this.head_decrease = int.Parse(ary[start +  6]);
 		
 		this.defense	= int.Parse(ary[start +  7]);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class ST_WEAPON : MonoBehaviour {
 	public int sorting;
@@ -82,7 +83,7 @@ public class ST_WEAPON : MonoBehaviour {
 
 	/// <summary>
 	/// Expects 16 consecutive fields beginning at start, ordered as the assignments below;
-	/// int.Parse and float.Parse throw on malformed text.
+	/// int.Parse and float.Parse throw on malformed text. Decimals use a dot on every device.
 	/// </summary>
 	public void init(string[] ary, int start) {
 		sorting = int.Parse(ary[start]);
@@ -93,13 +94,13 @@ public class ST_WEAPON : MonoBehaviour {
 		BULLETS_CLIP_MAX = int.Parse(ary[start+5]);
 		set_Bullets(int.Parse(ary[start+6]));
 		BULLETS_CLIP_TOTAL = int.Parse(ary[start+7]);
-		speed_shot = float.Parse(ary[start+8]);
-		speed_reload = float.Parse(ary[start+9]);
-		damage_min = float.Parse(ary[start+10]);
-		damage_max = float.Parse(ary[start+11]);
-		speed_aim = float.Parse(ary[start+12]);
-		aim_init = float.Parse(ary[start+13]);
-		speed_add = float.Parse(ary[start+14]);
+		speed_shot = float.Parse(ary[start+8], CultureInfo.InvariantCulture);
+		speed_reload = float.Parse(ary[start+9], CultureInfo.InvariantCulture);
+		damage_min = float.Parse(ary[start+10], CultureInfo.InvariantCulture);
+		damage_max = float.Parse(ary[start+11], CultureInfo.InvariantCulture);
+		speed_aim = float.Parse(ary[start+12], CultureInfo.InvariantCulture);
+		aim_init = float.Parse(ary[start+13], CultureInfo.InvariantCulture);
+		speed_add = float.Parse(ary[start+14], CultureInfo.InvariantCulture);
 		// sell_type is not read from the row and keeps its earlier value.
 		ori_name = ary[start+15];
 	}

@@ -251,6 +251,8 @@ public class UI_Control : MonoBehaviour
 
 		if(flag == false)
 			if(room.is_TeamRoom() == false) return;
+		// display_Name sets camera_game once the own player's camera exists.
+		if(camera_game == null) return;
 
 
 		for(int i = 0; i < room.player.Length; i++)

@@ -60,7 +60,7 @@ public class UI_Detail : MonoBehaviour {
  
 				// Kicking is only enabled inside an active room when the friend screen is closed,
 				// and only for the room master.
-				if( UI_Room.instance.isActive() && UI_Friend.instance == null ) {
+				if( UI_Room.instance != null && UI_Room.instance.isActive() && UI_Friend.instance == null ) {
 					instance.btn_banplayer.controlIsEnabled = UI_Room.instance.isMaster();
 				}
 

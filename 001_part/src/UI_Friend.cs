@@ -184,9 +184,10 @@ public class UI_Friend : MonoBehaviour
 				flag == (int)P31NetMainProtocol.LIST_USER_ROOM_FRIEND ||
 				flag == (int)P31NetMainProtocol.LIST_USER_ROOM_CLAN)
 		{
-			// The list is chosen from the current state, so a reply that arrives after a tab
-			// switch fills whichever tab is now active.
-			add_ListComponent(data, get_ScrollList());
+			// The list is chosen from the reply's type, so a reply that arrives after a tab switch
+			// still fills the tab that asked for it.
+			add_ListComponent(data, flag == (int)P31NetMainProtocol.LIST_USER_ROOM_LOBBY ? scroll_user :
+				flag == (int)P31NetMainProtocol.LIST_USER_ROOM_FRIEND ? scroll_friend : scroll_clan);
 			LoadingBar.view(false);
 		}
 		else if (flag == (int)P31NetMainProtocol.LIST_USER_ROOM_KAKAO)

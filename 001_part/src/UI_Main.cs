@@ -452,7 +452,10 @@ public class UI_Main : MonoBehaviour {
             }
 			case 0xDE:
             {
-				Info_Friend.instance.set_Receive(flag, data);
+				if(Info_Friend.instance != null)
+				{
+					Info_Friend.instance.set_Receive(flag, data);
+				}
 				break;
             }
 			case 0x62:
@@ -553,7 +556,8 @@ public class UI_Main : MonoBehaviour {
 					case 17:
 					case 208:
 					{
-						UI_Channel.instance.SET_DEPTH(0);
+						if(UI_Channel.instance != null)
+							UI_Channel.instance.SET_DEPTH(0);
 						break;
 					}
 					case 227:

@@ -259,7 +259,8 @@ public class UI_ResultPage : MonoBehaviour {
 		int percent_next = score_next - score;
 		// Fraction of the way through the current rank. For example, present 1000, next 2000 and
 		// score 1500 give 0.5.
-		float percent = (float)score_sub / (float)(score_next - score_present);
+		// At the top rank there is no next rank, so the bar stays full.
+		float percent = (score_next == score_present) ? 1f : (float)score_sub / (float)(score_next - score_present);
 		
 		txt_next.Text = "" + percent_next;
 		icon_pre.PlayAnim(rank_now);

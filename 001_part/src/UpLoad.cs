@@ -8,7 +8,12 @@ using ICSharpCode.SharpZipLib.Zip;
 public class UpLoad : MonoBehaviour {
 
 	private const string dir_res = "Assets/zip";
-	public static string m_sFileLocation = Application.persistentDataPath;	
+	public static string m_sFileLocation = string.Empty;	
+
+	// The path is read in Awake: Unity refuses it while the component is being built.
+	void Awake () {
+		m_sFileLocation = Application.persistentDataPath;
+	}
 
 	void Start () {
 

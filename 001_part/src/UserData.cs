@@ -166,17 +166,17 @@ public class UserData : MonoBehaviour {
         string[] line = edata.Split(new char[]{'\t'}, 10000);				// 주어진 배열의 각각의 정보역할
 
 
+        GameObject objSp = transform.Find("Data/sp_equip").gameObject;
+        // If costumes were already loaded, later calls do nothing, so components are never added
+        // twice and the loaded costumes stay.
+        if(objSp.GetComponents<ST_EQUIP>().Length > 0) {
+            return;
+        }
         // Each costume is 11 fields, and leftover fields are dropped. sp_equip must not be null
         // here.
         int len = line.Length / 11;
         if(sp_equip.Length != len) {
             sp_equip = new ST_EQUIP[len];
-        }
-        GameObject objSp = transform.Find("Data/sp_equip").gameObject;
-        // If costumes were already loaded, later calls do nothing, so components are never added
-        // twice.
-        if(objSp.GetComponents<ST_EQUIP>().Length > 0) {
-            return;
         }
         for(int i = 0; i < len; i++) {
             int idx = i * 11;
@@ -421,7 +421,7 @@ public class UserData : MonoBehaviour {
         yield return www_url;
         if(www_url.error != null) {
             Debug.Log("blockLisst err = " + www_url.error);
-            yield return true;
+            yield break;
         }
         // The reply is a space-separated list of ids. Hyphens are stripped on both sides so
         // differently formatted ids still compare equal.

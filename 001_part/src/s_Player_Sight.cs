@@ -109,12 +109,10 @@ public class s_Player_Sight : MonoBehaviour
 			else
 			{
 				// Remote players only rotate toward the networked yaw by the per-frame step set in
-				// set_ReceiveCheck; NaN or zero leaves the rotation unchanged and also skips the
-				// camera hint and sight animation below.
-				if(float.IsNaN(_frame_angle) || _frame_angle == 0)
-					return;
-				
-				transform.localRotation = Quaternion.RotateTowards(transform.localRotation, r, _frame_angle);
+				// set_ReceiveCheck; NaN or zero leaves the rotation unchanged, while the camera hint
+				// and sight animation below still follow the pitch.
+				if(float.IsNaN(_frame_angle) == false && _frame_angle != 0)
+					transform.localRotation = Quaternion.RotateTowards(transform.localRotation, r, _frame_angle);
 			}
 		}
 

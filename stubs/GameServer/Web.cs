@@ -30,14 +30,14 @@ static class Web
 		return b.ToArray();
 	}
 
-	// Entries "/E_Weapon/<name>.jpg" and "/E_Costume/<texture>.jpg"; DownLoad.Unzip adds no separator.
+	// Entries "E_Weapon/<name>.jpg" and "E_Costume/<texture>.jpg", under the data folder.
 	static byte[] MakeZip()
 	{
 		var m = new MemoryStream();
 		using (var z = new ZipArchive(m, ZipArchiveMode.Create, true))
 		{
-			var names = Catalogue.Weapons.Select(w => "/E_Weapon/" + w.Split(' ')[2])
-				.Concat(Catalogue.Textures.Values.Select(t => "/E_Costume/" + t));
+			var names = Catalogue.Weapons.Select(w => "E_Weapon/" + w.Split(' ')[2])
+				.Concat(Catalogue.Textures.Values.Select(t => "E_Costume/" + t));
 			foreach (string n in names)
 				using (Stream s = z.CreateEntry(n + ".jpg").Open()) s.Write(jpeg);
 		}
@@ -86,7 +86,13 @@ static class Web
 		(int code, string type, byte[] body) r = first[0] != "GET" ? (405, "text/plain", Encoding.UTF8.GetBytes("GET only")) : path switch
 		{
 			"/config/service_config.txt" => (200, "text/plain", Encoding.UTF8.GetBytes(Config(host))),
-			"/config/service_promotion.txt" => (200, "text/plain", Encoding.UTF8.GetBytes("{\"AN\":{\"BP\":false}}")),
+			// GAME_PROMOTION: the promotion text it serves instead ("" an empty body, "error" a failed request)
+			"/config/service_promotion.txt" => Environment.GetEnvironmentVariable("GAME_PROMOTION") switch
+			{
+				"error" => (500, "text/plain", Encoding.UTF8.GetBytes("promotion unavailable")),
+				string p => (200, "text/plain", Encoding.UTF8.GetBytes(p)),
+				null => (200, "text/plain", Encoding.UTF8.GetBytes("{\"AN\":{\"BP\":false}}")),
+			},
 			"/evt/th_event.php" => (200, "text/plain", Encoding.UTF8.GetBytes("No event is running now. Check back soon!")),
 			"/evt/20120605.php" => (200, "text/plain", Encoding.UTF8.GetBytes("Thank you for rating the game.")),
 			_ when path == $"/res/resource_{PatchVersion}.zip" => (200, "application/zip", zip),

@@ -61,8 +61,10 @@ public class Facebook
 	// Answers "me..." with the test user, whose friends are the test users of the devices GAME_FRIENDS names; any other path with an error.
 	public void graphRequest(string path, Action<string, object> completionHandler)
 	{
-		if (!path.StartsWith("me")) {
-			PluginEvents.Post(() => completionHandler("unsupported graph path: " + path, null));
+		// GAME_GRAPH_ERROR: the error that the profile request answers (the device offline)
+		string error = Environment.GetEnvironmentVariable("GAME_GRAPH_ERROR");
+		if (!path.StartsWith("me") || error != null) {
+			PluginEvents.Post(() => completionHandler(error ?? "unsupported graph path: " + path, null));
 			return;
 		}
 		string id = FacebookManager.UserId();
@@ -71,7 +73,7 @@ public class Facebook
 			if (d != SystemInfo.deviceUniqueIdentifier)
 			{
 				string f = FacebookManager.UserId(d);
-				friends.Add(new JsonObject { { "id", f }, { "name", "Tester " + f.Substring(f.Length - 4) }, { "picture", new JsonObject { { "data", new JsonObject { { "url", string.Empty } } } } } });
+				friends.Add(new JsonObject { { "name", "Tester " + f.Substring(f.Length - 4) }, { "picture", new JsonObject { { "data", new JsonObject { { "url", string.Empty } } } } }, { "id", f } });
 			}
 		Hashtable url = new Hashtable { { "url", string.Empty } };
 		Hashtable me = new Hashtable {
