@@ -53,10 +53,10 @@ public class AdBannerObserver : MonoBehaviour {
 	}
 
 	IEnumerator toStart(){
-		AndroidJavaClass plugin = new AndroidJavaClass("kr.co.solvilor.unityplugin.admob.AdBannerController");
+		AndroidJavaClass pluginClass = new AndroidJavaClass("kr.co.solvilor.unityplugin.admob.AdBannerController");
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		plugin.CallStatic("tryCreateBanner", activity, mAdMobPublisherId, mAdMobTestDeviceId, mLayoutParam);
+		pluginClass.CallStatic("tryCreateBanner", activity, mAdMobPublisherId, mAdMobTestDeviceId, mLayoutParam);
 		yield return new WaitForSeconds (Mathf.Max (30.0f, mRefreshTime));
 	}
 
