@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using P31.MSSerializableData;
-using P31.Network.WebNetwork;
+using Prime31;
 
 /// <summary>
 /// Callback signatures; command receives the PlayerBuffer it acts on.

@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 
-using P31RestKit;
+using Prime31;
 
 public class UI_Friend : MonoBehaviour
 {

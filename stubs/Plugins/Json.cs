@@ -110,8 +110,3 @@ internal static class JsonText
 		} else w.WriteStringValue(o.ToString());
 	}
 }
-
-// The game names these namespaces in `using` lines and takes nothing from them.
-namespace P31RestKit { internal static class Namespace { } }
-namespace P31.MSSerializableData { internal static class Namespace { } }
-namespace P31.Network.WebNetwork { internal static class Namespace { } }
