@@ -17,7 +17,6 @@ public class Room_Chatting : MonoBehaviour {
 	public bool is_active = false;
 	
 	private UIPanel temp_panel;
-    private static Dictionary<string, int> bv;
 	
 	public static Room_Chatting instance = null;
 

@@ -82,8 +82,6 @@ public class s_Player : MonoBehaviour
 	public AudioClip snd_fall;
 	private float fall_max_speed;
 
-	private static Dictionary<string, int> bs;
-
 	void Start()
 	{
 		HP = SET_HP;

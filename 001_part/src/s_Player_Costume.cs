@@ -79,8 +79,6 @@ public class s_Player_Costume : MonoBehaviour {
 		}
 	}
 	
-	private static Dictionary<string, int> bt;
-
 	private void _set_Tag() {
 		SkinnedMeshRenderer[] _curSkin = transform.GetComponentsInChildren<SkinnedMeshRenderer>();
 		foreach(SkinnedMeshRenderer _s in _curSkin)

@@ -72,11 +72,6 @@ public class s_Player_Pistol : MonoBehaviour {
 			return "SHOT_PISTOL1";
 		}
 	}
-
-	/// <summary>
-	/// bu is never read or written here.
-	/// </summary>
-	static Dictionary<string, int> bu;
 	
 	// Update is called once per frame
 	void Update () {
