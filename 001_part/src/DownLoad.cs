@@ -70,7 +70,7 @@ public class DownLoad : MonoBehaviour {
 
 		if (www_ver.error != null )
 		{
-			UI_Popup.view(30,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
+			UI_Popup.view(UI_Popup.POPUP_QUIT,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
 		}else{
 			if(Constant.DEV_MODE>0){
 				Debug.Log("VERSION:"+www_ver.text);
@@ -82,7 +82,7 @@ public class DownLoad : MonoBehaviour {
 				if(Constant.DEV_MODE > 0){
 					Debug.Log("VERSION 1");
 				}
-				UI_Popup.view(30,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
+				UI_Popup.view(UI_Popup.POPUP_QUIT,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
 				www_ver.Dispose();
 				www_ver = null;
 				yield break;
@@ -114,11 +114,11 @@ public class DownLoad : MonoBehaviour {
 			if(Constant.SERVERCONFIG.NOTI_SERVER != null && Constant.SERVERCONFIG.NOTI_SERVER.Length>0){
 				//변경된 정보가 있다면...
 				Debug.Log("VERSION 2");
-				UI_Popup.view(30,"-INFO-", Constant.SERVERCONFIG.NOTI_SERVER );
+				UI_Popup.view(UI_Popup.POPUP_QUIT,"-INFO-", Constant.SERVERCONFIG.NOTI_SERVER );
 
-			}else if(105 < Constant.SERVERCONFIG.APP_VERSION){
+			}else if(Constant.APP_VERSION < Constant.SERVERCONFIG.APP_VERSION){
 				Debug.Log("VERSION 3");
-				UI_Popup.view(20,"--INFO--", Constant.TXT("UPDATE_URL","새로운 버전이 출시 되었습니다.\n최신 버전으로 업데이트 후 이용해 주시기 바랍니다."));
+				UI_Popup.view(UI_Popup.POPUP_BROWSER,"--INFO--", Constant.TXT("UPDATE_URL","새로운 버전이 출시 되었습니다.\n최신 버전으로 업데이트 후 이용해 주시기 바랍니다."));
 			}else {
 				//버젼 정보가 같다면 다음 진행
 
@@ -175,7 +175,7 @@ public class DownLoad : MonoBehaviour {
 			if(www.error == null && www.bytes.Length>0){
 				fileSave(saveName,www.bytes);
 			}else{
-				UI_Popup.view(30,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
+				UI_Popup.view(UI_Popup.POPUP_QUIT,"-INFO-",Constant.TXT("ERR_DOWNLOADING", "네트워크 접속이 원할하지 않습니다\n재시도 하시겠습니까?"));
 			}
 			www.Dispose();
 			www = null;

@@ -86,26 +86,26 @@ public class Grenade : MonoBehaviour {
 		int target_team = player.get_Team();
 
 		ST_PLAYER s_data = r_data.get_Data( id );
-		if( s_data != null && s_data.is_Special(4)) {
-			dmg += dmg* s_data.get_SpecialAbility( 4 );
+		if( s_data != null && s_data.is_Special(Constant.SS_GRENADE_POWER_UP)) {
+			dmg += dmg* s_data.get_SpecialAbility( Constant.SS_GRENADE_POWER_UP );
 		}
 
 		// Special 8 sets a fixed damage for teammates, or for the shooter himself outside team
 		// rooms.
-		if( s_data != null && s_data.is_Special(8) ){
+		if( s_data != null && s_data.is_Special(Constant.SS_AVOID_TEAMKILL) ){
 			if( IsTeam ){
 				if( shooter_team == target_team ){
-					dmg = s_data.get_SpecialAbility(8) ;
+					dmg = s_data.get_SpecialAbility(Constant.SS_AVOID_TEAMKILL) ;
 				}				
 			}
 			else{
 				if( s_data.id == player.player_data.id ){
-					dmg = s_data.get_SpecialAbility(8) ;
+					dmg = s_data.get_SpecialAbility(Constant.SS_AVOID_TEAMKILL) ;
 				}
 			}
 		}
-		if( s_data != null && IsTeam && shooter_team == target_team && s_data.is_Special(8) ){
-			dmg = s_data.get_SpecialAbility(8) ;
+		if( s_data != null && IsTeam && shooter_team == target_team && s_data.is_Special(Constant.SS_AVOID_TEAMKILL) ){
+			dmg = s_data.get_SpecialAbility(Constant.SS_AVOID_TEAMKILL) ;
 		}
 
 		// 7 at the blast, 4 at 9 units.

@@ -35,10 +35,10 @@ public class Info_Friend_Add : MonoBehaviour {
 	//확인 버튼, 클릭.
 	public void btn_Ok() {
 		//입력이 없음.
-		int step = UI_Util.check_StringLen(textfiled.Text, 10);		//10자리까지 이다.
+		int step = UI_Util.check_StringLen(textfiled.Text, Constant.LEN_CODENAME);		//10자리까지 이다.
 
 		//입력이 없다.
-		if( step == 0 ){
+		if( step == UI_Util.EMPTY ){
 			// A popup appears only if none is already open, but the method returns either way and
 			// nothing is sent.
 			if( UI_Popup.instance == null)
@@ -46,7 +46,7 @@ public class Info_Friend_Add : MonoBehaviour {
 			return;
 		}
 		//10자 이상이다.
-		else if( step == 1) {
+		else if( step == UI_Util.OVER) {
 			if( UI_Popup.instance == null)
 				UI_Popup.view( 0,  "--INFO--", Language.getStr("LONG_ID") );
 			return;

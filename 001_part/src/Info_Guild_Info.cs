@@ -141,7 +141,7 @@ public class Info_Guild_Info : MonoBehaviour
 		// The messages below treat 0 as empty input. The 60 is the limit passed to the check.
 		int len = UI_Util.check_StringLen(input_info.Text, 60);
 		
-		if(len == 0)
+		if(len == UI_Util.EMPTY)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_INFO_EMPTY"));
@@ -151,7 +151,7 @@ public class Info_Guild_Info : MonoBehaviour
 		
 		// Over 60 (1), or over two rendered lines, so a short text with line breaks can still be
 		// rejected.
-		if(len == 1 || input_info.spriteText.GetDisplayLineCount() > 2)
+		if(len == UI_Util.OVER || input_info.spriteText.GetDisplayLineCount() > 2)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_INFO_INPUT_OVER"));

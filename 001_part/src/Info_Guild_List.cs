@@ -199,12 +199,12 @@ public class Info_Guild_List : MonoBehaviour
 			
 			// Grade 3 allows only promotion and grade 2 only demotion. Other grades leave both
 			// buttons as the prefab set them.
-			if(script.member_grade == 3)
+			if(script.member_grade == ST_GUILD.CLASS_MEMBER)
 			{
 				instance.btn_manager.controlIsEnabled = true;
 				instance.btn_normal.controlIsEnabled = false;
 			}
-			else if(script.member_grade == 2)
+			else if(script.member_grade == ST_GUILD.CLASS_SUBMASTER)
 			{
 				instance.btn_manager.controlIsEnabled = false;
 				instance.btn_normal.controlIsEnabled = true;

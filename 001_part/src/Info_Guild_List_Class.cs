@@ -50,14 +50,14 @@ public class Info_Guild_List_Class : MonoBehaviour
 	public void btn_Manager()
 	{
 		UserData userData = UserData.instance;
-		userData.net.send_Clan_Class(userData.my_clan.id, userData.my_data.id, user_key, 2);
+		userData.net.send_Clan_Class(userData.my_clan.id, userData.my_data.id, user_key, ST_GUILD.CLASS_SUBMASTER);
 		UI_Main.instance.snd_equip.Play();
 	}
 	
 	public void btn_Normal()
 	{
 		UserData userData = UserData.instance;
-		userData.net.send_Clan_Class(userData.my_clan.id, userData.my_data.id, user_key, 3);
+		userData.net.send_Clan_Class(userData.my_clan.id, userData.my_data.id, user_key, ST_GUILD.CLASS_MEMBER);
 		UI_Main.instance.snd_equip.Play();
 	}
 	
@@ -118,13 +118,13 @@ public class Info_Guild_List_Class : MonoBehaviour
 						set_LetterRemove();
 						set_ChattingSend(txt_codename.Text, Language.getStr("CLAN_REMOVE"));
 						break;
-					case 2:
+					case ST_GUILD.CLASS_SUBMASTER:
 						script.member_grade = grade;
 						script.txt_class.Text = Constant.TXT("TXT_CLASS_MANAGER", "매니저");
 
 						set_ChattingSend(txt_codename.Text, Language.getStr("CLAN_UPGRADE"));
 						break;
-					case 3:
+					case ST_GUILD.CLASS_MEMBER:
 						script.member_grade = grade;
 						script.txt_class.Text = Constant.TXT("TXT_CLASS_MEMBER", "일반");
 

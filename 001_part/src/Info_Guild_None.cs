@@ -85,7 +85,7 @@ public class Info_Guild_None : MonoBehaviour
 		// long.
 		int len = UI_Util.check_StringLen(input_name.Text, 6);
 		
-		if(len == 0)
+		if(len == UI_Util.EMPTY)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_NAME_EMPTY"));
@@ -93,7 +93,7 @@ public class Info_Guild_None : MonoBehaviour
 			return;
 		}
 		
-		if(len == 1)
+		if(len == UI_Util.OVER)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_NAME_OVER"));

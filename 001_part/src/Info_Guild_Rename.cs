@@ -45,7 +45,7 @@ public class Info_Guild_Rename : MonoBehaviour
 		// Same check as clan creation, with limit 6: 0 is empty and 1 is too long.
 		int len = UI_Util.check_StringLen(textfiled.Text, 6);
 
-		if(len == 0)
+		if(len == UI_Util.EMPTY)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("NONE_INPUT"));
@@ -53,7 +53,7 @@ public class Info_Guild_Rename : MonoBehaviour
 			return;
 		}
 		
-		if(len == 1)
+		if(len == UI_Util.OVER)
 		{
 			if(UI_Popup.instance == null)
 				UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_NAME_OVER"));

@@ -151,7 +151,7 @@ public class Info_Idcard : MonoBehaviour {
             // The card closes before the shop opens. Setting panel_pre sends the shop back to the
             // lobby rather than this card.
             view(null);
-            UI_Shop.view(true, true, 2);
+            UI_Shop.view(true, true, UI_Shop.TYPE_ETC);
             UI_Shop.instance.panel_pre = UI_Lobby.instance.panel;
         }
         else UI_Main.instance.snd_no.Play();

@@ -71,20 +71,20 @@ public class Info_Letter_Detail : MonoBehaviour
         // code. Type 1 sets only the icon and leaves txt_attach as it was.
         switch (letter.type)
 		{
-			case 0: img_type.PlayAnim(0); break;
-			case 1: img_type.PlayAnim(1); break;
-			case 2: 
+			case ST_LETTER.TYPE_NORMAL: img_type.PlayAnim(0); break;
+			case ST_LETTER.TYPE_GUILD_INVITE: img_type.PlayAnim(1); break;
+			case ST_LETTER.TYPE_SP: 
 					img_type.PlayAnim(2);
                     txt_attach.Text = string.Format(Constant.TXT("MSG_RECEIVE_ITEM_SP", "[수령물품 : {0} SP]"), letter.data);
 					break;
 
-			case 3: 
+			case ST_LETTER.TYPE_ITEM: 
 					img_type.PlayAnim(3);
                     txt_attach.Text = get_AttachMessage();
 					break;
 		}
 
-        btn_attach.controlIsEnabled = (letter.type == 0) ? false : true;
+        btn_attach.controlIsEnabled = (letter.type == ST_LETTER.TYPE_NORMAL) ? false : true;
     }
 
     //-------------------------------------------------------------------
@@ -240,7 +240,7 @@ public class Info_Letter_Detail : MonoBehaviour
 					// Type 0 marks the attachment as claimed, so the claim button disables on the
 					// next frame. The matching list entry is set to 0 too, so both views agree.
 					// User info is re-requested to refresh the player's data.
-					letter.type = 0;
+					letter.type = ST_LETTER.TYPE_NORMAL;
                     UserData.instance.net.send_UserInfo(UserData.instance.my_data.id);
 
                     UIScrollList list = Info_Letter.instance.list;
@@ -251,17 +251,17 @@ public class Info_Letter_Detail : MonoBehaviour
 
 						if (id == _letter.id)
 						{
-							_letter.type = 0;
+							_letter.type = ST_LETTER.TYPE_NORMAL;
 							break;
 						}
 					}
 
 					switch (type)
 					{
-						case 1: MessageError.view(true, Language.getStr("LETTER_GET_GUILD")); break;
-						case 2: MessageError.view(true, Language.getStr("LETTER_GET_SP")); break;
+						case ST_LETTER.TYPE_GUILD_INVITE: MessageError.view(true, Language.getStr("LETTER_GET_GUILD")); break;
+						case ST_LETTER.TYPE_SP: MessageError.view(true, Language.getStr("LETTER_GET_SP")); break;
 						// Only item attachments are added to the local inventory.
-						case 3: MessageError.view(true, Language.getStr("LETTER_GET_ITEM")); set_AddInventory(item); break;
+						case ST_LETTER.TYPE_ITEM: MessageError.view(true, Language.getStr("LETTER_GET_ITEM")); set_AddInventory(item); break;
 					}
 				}
 				break;

@@ -52,7 +52,7 @@ public class Info_Letter_Gift : MonoBehaviour
     {
         // The letter is rebuilt every frame, so s_let always matches the current recipient text.
         // The message names this player's codename as the sender.
-        s_let.type = 2;
+        s_let.type = ST_LETTER.TYPE_SP;
         s_let.sender = t_field.Text;
         s_let.info = string.Format(Constant.TXT("MSG_RECEIVE_SP", "{0}님으로 부터 전송된 SP가 도착 하였습니다"), UserData.instance.my_data.codename);
 		s_text.Text = ""+s_let.data;

@@ -85,7 +85,7 @@ public class Item_Friend : MonoBehaviour {
 			Vector3 pos = this.btn_select.gameObject.transform.localPosition;
 
 			//상태에 따르 out_x 이동.
-			if(UI_Friend.instance.state == 400 && this.user.id != 0) {
+			if(UI_Friend.instance.state == UI_Friend.STATE_KAKAO && this.user.id != 0) {
 				if(pos.z > 0)
 					this.btn_select.gameObject.transform.Translate(0f, 0f, -10f);
 
@@ -132,7 +132,7 @@ public class Item_Friend : MonoBehaviour {
 			Vector3 pos = this.btn_select.gameObject.transform.localPosition;
 			
 			//초대 버튼.
-			if(Info_Friend.instance.type == 0) {
+			if(Info_Friend.instance.type == Info_Friend.TYPE_GAME) {
 				if(pos.z > 0)
 					this.btn_select.gameObject.transform.Translate(0f, 0f, -10f);
 

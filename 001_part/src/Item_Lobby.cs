@@ -50,10 +50,10 @@ public class Item_Lobby : MonoBehaviour
 
             switch (type)
             {
-                case 1: ind_anim = img_mode.GetStateIndex("single"); break;
-                case 2: ind_anim = img_mode.GetStateIndex("team"); break;
-                case 3: ind_anim = img_mode.GetStateIndex("clan"); break;
-                case 4: ind_anim = img_mode.GetStateIndex("practice"); break;
+                case ST_ROOM.TYPE_SINGLE: ind_anim = img_mode.GetStateIndex("single"); break;
+                case ST_ROOM.TYPE_TEAM: ind_anim = img_mode.GetStateIndex("team"); break;
+                case ST_ROOM.TYPE_CLAN: ind_anim = img_mode.GetStateIndex("clan"); break;
+                case ST_ROOM.TYPE_PRACTICE: ind_anim = img_mode.GetStateIndex("practice"); break;
             }
 
             // Each sprite is replayed only when its index changes, so a running animation is not
@@ -62,13 +62,13 @@ public class Item_Lobby : MonoBehaviour
                 img_mode.PlayAnim(ind_anim);
 
             ind_anim = 0;
-            if (type == 4)
+            if (type == ST_ROOM.TYPE_PRACTICE)
             {
                 ind_anim = img_state.GetStateIndex("NONE");
             }
             else
             {
-                ind_anim = (state == 0) ? img_state.GetStateIndex("wait") : img_state.GetStateIndex("playing");
+                ind_anim = (state == ST_ROOM.STATE_READY) ? img_state.GetStateIndex("wait") : img_state.GetStateIndex("playing");
             }
 
             if (ind_anim != img_state.CurAnimIndex)
@@ -83,7 +83,7 @@ public class Item_Lobby : MonoBehaviour
 
             ind_anim = 0;
             // A MAP below 100 is used directly as the animation index. 100 or more shows "RANDOM".
-            if (st_room.MAP < 100)
+            if (st_room.MAP < ST_ROOM.MAP_RANDOM)
             {
                 ind_anim = st_room.MAP;
             }
@@ -112,13 +112,13 @@ public class Item_Lobby : MonoBehaviour
                 img_mode_game.PlayAnim(ind_anim);
 
 
-            ind_anim = (type == 3) ? 1 : 0;
+            ind_anim = (type == ST_ROOM.TYPE_CLAN) ? 1 : 0;
             if (img_clan.CurAnimIndex != ind_anim)
                 img_clan.PlayAnim(ind_anim);
 
 
 
-            if (type == 3)
+            if (type == ST_ROOM.TYPE_CLAN)
             {
                 if (txt_clan1.Text != st_room.clan1)
                     txt_clan1.Text = st_room.clan1;

@@ -173,7 +173,7 @@ public class Item_Weapon : MonoBehaviour {
 			txt_day.SetColor(Color.black);
 		}
 		
-		if (w.type_weapon == 5) {
+		if (w.type_weapon == Constant.TYPE_KNIFE) {
 			f_magazine.transform.parent.Translate(0, 0, 20);
 			f_pricision.transform.parent.Translate(0, 0, 20);
 			f_recoil.transform.parent.Translate(0, 0, 20);
@@ -185,7 +185,7 @@ public class Item_Weapon : MonoBehaviour {
 			// 0.45.
 			f_power.Value = w.damage_max / 100f;
 		}
-		else if (w.type_weapon == 6) {				
+		else if (w.type_weapon == Constant.TYPE_GRENADE) {				
 			f_magazine.transform.parent.Translate(0, 0, 20);
 			f_power.transform.parent.Translate(0, 0, 20);
 			f_pricision.transform.parent.Translate(0, 0, 20);

@@ -98,8 +98,7 @@ public class LoadingBar : MonoBehaviour {
 		
 		if( time_scroll > 20 ) // network lost
 		{
-			int nStep = 1;
-			UI_Popup.view(nStep,"-INFO-",Language.getStr("network error"));
+			UI_Popup.view(UI_Popup.POPUP_DISCONNECT,"-INFO-",Language.getStr("network error"));
 			// This clears instance, so the limit_time check below then finds nothing to close.
 			view(false);
 		}

@@ -385,11 +385,11 @@ public class Main : MonoBehaviour {
 		// Outside team rooms, a type-1 room with one player left is treated as closing; team rooms
 		// close when either team is empty.
 		if ( ! room.is_TeamRoom( )) {
-			if (room.TYPE==1 && room.get_CountGamePlayers ()==1) {
+			if (room.TYPE==ST_ROOM.TYPE_SINGLE && room.get_CountGamePlayers ()==1) {
 				isCloseGame= true;
 			}
 		} else {
-			if (room.get_CountTeamPlayer(2) == 0 || room.get_CountTeamPlayer(1) == 0) {
+			if (room.get_CountTeamPlayer(Constant.TEAM_BLUE) == 0 || room.get_CountTeamPlayer(Constant.TEAM_RED) == 0) {
 				isCloseGame= true;
 			}
 		}
@@ -400,18 +400,18 @@ public class Main : MonoBehaviour {
 			
 		// During the first 10 seconds of play time, an open join flag is always closed.
 		if (UI_Control.instance.get_Time() < 10) {
-			if (room.join_flag == 1) {
+			if (room.join_flag == ST_ROOM.JOIN_POSIBLE) {
 				net.send_RoomInfoChange_Ex (room.ID,-1,-1,-1,-1,-1,0,-1,-1);
 				
 				net.send_RoomInfo_Ex (room.ID);
-				room.join_flag=0;
+				room.join_flag=ST_ROOM.JOIN_IMPOSIBLE;
 			}
 		} else {
 			if (isCloseGame) {
-				if (room.join_flag == 1) {
+				if (room.join_flag == ST_ROOM.JOIN_POSIBLE) {
 					net.send_RoomInfoChange_Ex (room.ID,-1,-1,-1,-1,-1,0,-1,-1);
 					net.send_RoomInfo_Ex (room.ID);
-					room.join_flag = 0;
+					room.join_flag = ST_ROOM.JOIN_IMPOSIBLE;
 				}
 				
 				// After 10 seconds of an empty side, play time drops to 0, which ends the match in
@@ -420,11 +420,11 @@ public class Main : MonoBehaviour {
 					UI_Control.instance.PLAY_TIME=0;
 					net.send_RoomInfo_Ex (room.ID);
 				}
-			} else if (! isCloseGame && room.join_flag == 0) {
+			} else if (! isCloseGame && room.join_flag == ST_ROOM.JOIN_IMPOSIBLE) {
 				net.send_RoomInfoChange_Ex (room.ID,-1,-1,-1,-1,-1,1,-1,-1);
 				net.send_RoomInfo_Ex (room.ID);
 				
-				room.join_flag=1;
+				room.join_flag=ST_ROOM.JOIN_POSIBLE;
 				join_flag_time= 0;
 			}
 		}
@@ -510,7 +510,7 @@ public class Main : MonoBehaviour {
 				int team_killer= room.get_Team(id_target);
 					
 				// Voice cues play only for room types 2 and 3.
-				if (room.TYPE == 2 || room.TYPE == 3) {
+				if (room.TYPE == ST_ROOM.TYPE_TEAM || room.TYPE == ST_ROOM.TYPE_CLAN) {
 					if (st_my.id == id_killer ) {
 						if (code == 4 || code == 3) {
 							UI_Control.instance.play_SoundVoice ("sound/game/sorry");
@@ -590,7 +590,7 @@ public class Main : MonoBehaviour {
 			room.init_Data( data );
 			
 			// request player
-			for (int i=0 ; i < 6; i++) {
+			for (int i=0 ; i < ST_ROOM.MAX_PLAYER; i++) {
 				int pid= room.user[i];
 				if (pid != 0 && room.get_Data(pid) == null) {
 					net.send_UserInfo (pid);
@@ -623,7 +623,7 @@ public class Main : MonoBehaviour {
 			}
 		// 서버사정으로 종료됨을 알림.
 		} else if (recv_protocol == 254) {
-			UI_Popup.view(30, "--INFO--", Constant.TXT ("MSG_EXIT_APP", "게임을 종료합니다"));
+			UI_Popup.view(UI_Popup.POPUP_QUIT, "--INFO--", Constant.TXT ("MSG_EXIT_APP", "게임을 종료합니다"));
 		// Level UP
 		} else if (recv_protocol == 230) {
 			MessageError.view(true,Constant.TXT ("TXT_MSG_LVUP_REWARD", "레벨업 축하 보상이 지급 되었습니다."));
@@ -1044,7 +1044,7 @@ public class Main : MonoBehaviour {
 			Transform trans_child= ary_weapon.GetChild (i);
 			ST_WEAPON weap= UserData.get_WeaponName( trans_child.name );
 			// Weapon type 5 marks the knife; only the first one found is returned.
-			if (weap.type_weapon== 5) {		// Knife..
+			if (weap.type_weapon== Constant.TYPE_KNIFE) {		// Knife..
 				return trans_child;
 			}
 		}

@@ -52,7 +52,7 @@ public class Menu_Logo : MonoBehaviour
         
         // -1 matches no case in Update, so the sequence stops here after the exit popup.
         if( Constant.DEV_MODE <= 0 && SystemInfo.graphicsDeviceVendor == "BlueStacks" ) {
-            UI_Popup.view(30,"--INFO--", Constant.TXT("MSG_EXIT_APP", "게임을 종료합니다"));
+            UI_Popup.view(UI_Popup.POPUP_QUIT,"--INFO--", Constant.TXT("MSG_EXIT_APP", "게임을 종료합니다"));
             DEPTH = -1;
         }
     }

@@ -407,7 +407,7 @@ public class Menu_Title : MonoBehaviour
         FacebookController.count ++;
         yield return new WaitForSeconds(_time);
         if(mode != 0) {
-            if(FacebookController.TEST_BIT(mode) == false && FacebookController.TEST_BIT(17) == false) {
+            if(FacebookController.TEST_BIT(mode) == false && FacebookController.TEST_BIT(FacebookController.HANDL_RES_ERROR) == false) {
                 StartCoroutine(sleepNext(_time, mode, next));
             }
             else if(next != null) {
@@ -422,9 +422,9 @@ public class Menu_Title : MonoBehaviour
     private void fbook_next(object mode)
     {
         Debug.Log("########################## next state gogogog" + mode);
-        if(FacebookController.TEST_BIT(17))
+        if(FacebookController.TEST_BIT(FacebookController.HANDL_RES_ERROR))
         {
-            if(FacebookController.TEST_BIT(5))
+            if(FacebookController.TEST_BIT(FacebookController.HANDL_REQ_LOGIN))
             {
                 string msg = Constant.TXT("TXT_ERR_FAIL_LOGIN", "로그인하지 못했습니다.");
                 UI_Popup.view(0,"--INFO--",msg);
@@ -481,7 +481,7 @@ public class Menu_Title : MonoBehaviour
         LoadingBar.view(true);
         FacebookController.instance.fbook_login();
         // Waits in 0.1 s steps for bit 13 or bit 17 before handing over to fbook_next.
-        StartCoroutine(sleepNext(0.1f, 13, fbook_next));
+        StartCoroutine(sleepNext(0.1f, FacebookController.HANDL_RES_MYINFO, fbook_next));
     }
     #endregion
 

@@ -342,7 +342,7 @@ public class Net : MonoBehaviour {
     //버전 체크
     public void send_Version() {
         byte[] buffer = new byte[2 + 4];
-        writeInt(buffer, 0, 105);
+        writeInt(buffer, 0, Constant.NET_VERSION);
         writeStringU(buffer, 4, "AN");
 
         write(PK_VERSION, buffer);

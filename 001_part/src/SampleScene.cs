@@ -38,12 +38,12 @@ public class SampleScene : MonoBehaviour {
 
         if( GUI.Button( new Rect( 10, 110, 100, 100), "Hide AdMob")){
 
-            AdBannerObserver.SetVisibleAdmobView( 4 );
+            AdBannerObserver.SetVisibleAdmobView( AdViewPosition.TopHidden );
         }        
 
         if( GUI.Button( new Rect( 10, 210, 100, 100), "Show AdMob")){
 
-            AdBannerObserver.SetVisibleAdmobView( 0 );
+            AdBannerObserver.SetVisibleAdmobView( AdViewPosition.Top );
         }        
 
         if( GUI.Button( new Rect( 10, 310, 100, 100), "Load Interstital AdMob")){
@@ -79,7 +79,7 @@ public class SampleScene : MonoBehaviour {
         print("LoadedInterstitalAd");
 
         isReadyInterstitalAd = true;
-        AdBannerObserver.SetVisibleAdmobView( 4 );
+        AdBannerObserver.SetVisibleAdmobView( AdViewPosition.TopHidden );
     }
 
     #endregion

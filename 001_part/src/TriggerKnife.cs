@@ -31,7 +31,7 @@ public class TriggerKnife : MonoBehaviour {
 		
 		if(weapon == null) return;
 		// Only weapons of type 5 deal melee hits.
-		if(weapon.type_weapon != 5) return;
+		if(weapon.type_weapon != Constant.TYPE_KNIFE) return;
 		
 		if(target_id == owner_id) return;
 		if(user.get_Hp() <= 0.0f) return;
@@ -52,8 +52,8 @@ public class TriggerKnife : MonoBehaviour {
 		
 		ST_WEAPON wp = UserData.get_WeaponName(col.gameObject.name);
 		float damage = user.get_Damage(wp);
-		if(user.player_data.is_Special(6))
-			damage += damage * user.player_data.get_SpecialAbility(6);
+		if(user.player_data.is_Special(Constant.SS_KNIFE_POWER_UP))
+			damage += damage * user.player_data.get_SpecialAbility(Constant.SS_KNIFE_POWER_UP);
 		user.set_Add_Hp(-damage);
 		
 		int weapon_id = room.get_Data(target_id).get_Wlist(2);

@@ -74,7 +74,7 @@ public class Tutorial : MonoBehaviour {
 		// The tutorial only runs while Main is active at depth 200 and the tutorial flag is set;
 		// otherwise no step advances and no hint panel changes.
 		if (Main.instance == null || !Main.instance.active) return;
-		if(Main.instance.DEPTH != 200) return;
+		if(Main.instance.DEPTH != Main.DEPTH_GAME) return;
 		if(IS_TUTO == false) return;
 
 		set_Display();
@@ -103,7 +103,7 @@ public class Tutorial : MonoBehaviour {
 		// f_move is shared by the timed steps, so it is zeroed on each advance to give the next
 		// timed step a fresh count.
 		if(f_move > 1f) {
-			TUTO_INDEX = 1;
+			TUTO_INDEX = T_MOVE_RIGHT;
 			f_move =0;
 		}
 	}
@@ -119,39 +119,39 @@ public class Tutorial : MonoBehaviour {
 		// Aiming needs only a 0.1 deflection and more than 0.5 s in total, so it passes more
 		// easily than moving.
 		if(f_move > 0.5f) {
-			TUTO_INDEX = 2;
+			TUTO_INDEX = T_FIRE;
 			f_move =0;
 		}
 	}
 	
 	public void check_Shot(bool is_fire){
-		if(IS_TUTO && TUTO_INDEX == 2 && is_fire){
+		if(IS_TUTO && TUTO_INDEX == T_FIRE && is_fire){
 			ST_WEAPON w = Main.instance.get_Player().get_Weapon();
 			// The fire step ends only once the clip is emptied. The weapon is then re-initialised
 			// so the reload step has a weapon to work with.
 			if(w.BULLETS_CLIP_CNT == 0){
-				TUTO_INDEX	= 3;
+				TUTO_INDEX	= T_RELOAD;
 				Main.instance.get_Player().set_WeaponInit2();
 			}	
 		}
 	}
 	
 	public void check_Reload() {
-		if(IS_TUTO && TUTO_INDEX == 3) {
-			TUTO_INDEX = 4;
+		if(IS_TUTO && TUTO_INDEX == T_RELOAD) {
+			TUTO_INDEX = T_CHANGE;
 		}
 	}
 	
 	public void check_ChangeWeapon(){
-		if(IS_TUTO && TUTO_INDEX == 4) {
-			TUTO_INDEX = 5;
+		if(IS_TUTO && TUTO_INDEX == T_CHANGE) {
+			TUTO_INDEX = T_THROW;
 			Main.instance.get_Player().set_WeaponInit2();
 		}
 	}
 	
 	public void check_Grenade() {
-		if(IS_TUTO && TUTO_INDEX == 5) {
-			TUTO_INDEX = 6;
+		if(IS_TUTO && TUTO_INDEX == T_THROW) {
+			TUTO_INDEX = T_DOWN;
 		}
 	}
 	
@@ -160,17 +160,17 @@ public class Tutorial : MonoBehaviour {
 	/// carries a single state, so it advances at most one step.
 	/// </summary>
 	public void check_Stand(int state) {
-		if(IS_TUTO && TUTO_INDEX == 6 && state==1) {
-			TUTO_INDEX = 7;
+		if(IS_TUTO && TUTO_INDEX == T_DOWN && state==1) {
+			TUTO_INDEX = T_UP;
 		}
-		if(IS_TUTO && TUTO_INDEX == 7 && state==0) {
-			TUTO_INDEX = 8;
+		if(IS_TUTO && TUTO_INDEX == T_UP && state==0) {
+			TUTO_INDEX = T_JUMP;
 		}
 	}
 	
 	public void check_Jump() {
-		if(IS_TUTO && TUTO_INDEX == 8) {
-			TUTO_INDEX = 9;
+		if(IS_TUTO && TUTO_INDEX == T_JUMP) {
+			TUTO_INDEX = T_RUN_MOVE;
 		}
 	}
 	

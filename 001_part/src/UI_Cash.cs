@@ -165,16 +165,16 @@ public class UI_Cash : MonoBehaviour
             //현금무기
             Transform _ctrl = list_weapon.CreateItem(item_cash).transform;
             _ctrl.name = "CASH";
-            ST_WEAPON[] list_throwingknife = UserData.instance.get_ShopList_CashWeapon();
+            ST_WEAPON[] list_cash_weapon = UserData.instance.get_ShopList_CashWeapon();
             
-			for (int i = 0; i < list_throwingknife.Length; i++)
+			for (int i = 0; i < list_cash_weapon.Length; i++)
             {
                 // Index 0 is taken by the "CASH" row made above, so weapon rows start at 1.
                 int _icon = i + 1;
                 
 				Transform ctrl =list_weapon.CreateItem(item_weapon, _icon).transform;
                 Item_Weapon item_weapon_ = ctrl.Find("script").GetComponent<Item_Weapon>();
-				item_weapon_.set_Weapon(list_throwingknife[i], 3);
+				item_weapon_.set_Weapon(list_cash_weapon[i], Item_Weapon.SHOP_TYPE_CASH);
             }
         }
 

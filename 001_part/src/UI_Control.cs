@@ -126,7 +126,7 @@ public class UI_Control : MonoBehaviour
 			btn_weapon[i].SetValueChangedDelegate(btn_Weapon);
 		}
 		ST_WEAPON data0 = UserData.get_WeaponId(st_my.get_Wlist(0));
-		if(data0.type_weapon == 2) 
+		if(data0.type_weapon == Constant.TYPE_SNIPER) 
 		{
 			sniper_aim.PlayAnim(data0.ori_name);
 		}
@@ -181,7 +181,7 @@ public class UI_Control : MonoBehaviour
 	{
 		// DEPTH 200 is the in-match state; the check only runs then, so lobby or result screens
 		// never trigger this exit.
-		if(Main.instance.DEPTH != 200)
+		if(Main.instance.DEPTH != Main.DEPTH_GAME)
 			return;
 
 		if(UserData.instance.room_data.get_PlayerStatus(st_my.id) != 5)
@@ -225,7 +225,7 @@ public class UI_Control : MonoBehaviour
 
 		s_Player p2 = hit.transform.root.GetComponent<s_Player>();
 
-		bool is_Team = (st_room.TYPE == 2 || st_room.TYPE == 3) ? true : false;
+		bool is_Team = (st_room.TYPE == ST_ROOM.TYPE_TEAM || st_room.TYPE == ST_ROOM.TYPE_CLAN) ? true : false;
 		// In team rooms (TYPE 2 or 3) teammates are not named or targeted; in other rooms anyone
 		// but this player is.
 		if(is_Team == true && player.get_Team() == p2.get_Team()) return;
@@ -238,7 +238,7 @@ public class UI_Control : MonoBehaviour
 	public void display_TeamName()
 	{
 		// In dev mode every other player gets a label, enemies in red, even outside team rooms.
-		bool flag = (Constant.DEV_MODE == 1) ? true : false;
+		bool isDevMode = (Constant.DEV_MODE == Constant.DEV_MODE_DEVELOPE) ? true : false;
 
 		int my_id = UserData.instance.my_data.id;
 		int my_team = UserData.instance.room_data.get_Team(my_id);
@@ -249,7 +249,7 @@ public class UI_Control : MonoBehaviour
 			ray_team[i].renderer.enabled = false;
 		}
 
-		if(flag == false)
+		if(isDevMode == false)
 			if(room.is_TeamRoom() == false) return;
 		// display_Name sets camera_game once the own player's camera exists.
 		if(camera_game == null) return;
@@ -265,7 +265,7 @@ public class UI_Control : MonoBehaviour
 			if(p_data.id == my_id) continue;
 
 			int p_team = room.get_Team(p_data.id);
-			if(flag == false)
+			if(isDevMode == false)
 				if(p_team != my_team) continue;
 
 			Transform player = p_data.t_player.GetComponent<s_Player>().get_Camera();
@@ -306,7 +306,7 @@ public class UI_Control : MonoBehaviour
 			player.state.btn_Sight = Vector2.zero;
 		}
 
-		if(Main.instance.DEPTH != 200)
+		if(Main.instance.DEPTH != Main.DEPTH_GAME)
 		{
 			player.state.btn_Move = Vector2.zero;
 			player.state.btn_Sight = Vector2.zero;
@@ -329,14 +329,14 @@ public class UI_Control : MonoBehaviour
 		if(player.get_Hp() == 0)
 			is_Zoom = 0;
 
-		btn_zoom.controlIsEnabled = (weapon_select == 0 && weapon.type_weapon == 2) ? true : false;
+		btn_zoom.controlIsEnabled = (weapon_select == 0 && weapon.type_weapon == Constant.TYPE_SNIPER) ? true : false;
 		// Zoom level 2 eases toward FOV 5 and level 1 toward 30, moving 20% of the remaining gap
 		// each frame; anything else returns toward 60.
-		if(weapon_select == 0 && weapon.type_weapon == 2 && is_Zoom == 2)
+		if(weapon_select == 0 && weapon.type_weapon == Constant.TYPE_SNIPER && is_Zoom == 2)
 		{
 			camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, 5, 0.2f);
 		}
-		else if(weapon_select == 0 && weapon.type_weapon == 2 && is_Zoom == 1)
+		else if(weapon_select == 0 && weapon.type_weapon == Constant.TYPE_SNIPER && is_Zoom == 1)
 		{
 			camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, 30, 0.2f);
 		}
@@ -368,11 +368,11 @@ public class UI_Control : MonoBehaviour
 		
 		ST_WEAPON weapon = player.get_Weapon(index);
 		bool isVisible = true;
-		if(weapon.type_weapon == 5)
+		if(weapon.type_weapon == Constant.TYPE_KNIFE)
 		{
 			isVisible = false;
 		}
-		if(weapon.type_weapon == 2 && is_Zoom > 0)
+		if(weapon.type_weapon == Constant.TYPE_SNIPER && is_Zoom > 0)
 		{
 			isVisible = false;
 		}
@@ -465,7 +465,7 @@ public class UI_Control : MonoBehaviour
 		if(net.isConnect() == 0 
 		   && UI_Popup.instance == null)
 		{
-			UI_Popup.view(1, "--INFO--", Language.getStr("network error"));	
+			UI_Popup.view(UI_Popup.POPUP_DISCONNECT, "--INFO--", Language.getStr("network error"));	
 		}
 	}
 
@@ -577,7 +577,7 @@ public class UI_Control : MonoBehaviour
 		// The exit is sent before the room data is reset, while st_my.id is still current.
 		net.send_RoomExit(st_my.id);
 
-		Main.instance.DEPTH = 400;
+		Main.instance.DEPTH = Main.DEPTH_LOBBY;
 		st_room.init();
 
 		UI_Main.instance.snd_yes.Play();
@@ -617,7 +617,7 @@ public class UI_Control : MonoBehaviour
 			}
 		}
 
-		if(Main.instance.DEPTH == 200)
+		if(Main.instance.DEPTH == Main.DEPTH_GAME)
 		{
 			// The clock only runs in the match state and stops at zero; play_time counts total
 			// time played.
@@ -709,42 +709,41 @@ public class UI_Control : MonoBehaviour
 	public bool is_Fire()
 	{
 		ST_ROOM room = UserData.instance.room_data;
-		bool flag = false;
-		int num = UserData.instance.option.shooting_mode;
-		switch(num)
+		bool isFire = false;
+		switch(UserData.instance.option.shooting_mode)
 		{
 			// Shooting mode 1 uses btn_fire and mode 0 uses btn_shot; any other mode never fires.
-			case 1:
-				flag = (btn_fire.controlState == UIButton.CONTROL_STATE.ACTIVE) ? true : false;
+			case Option.MODE_TOP_CLICK:
+				isFire = (btn_fire.controlState == UIButton.CONTROL_STATE.ACTIVE) ? true : false;
 			break;
 
-			case 0:
-				flag = (btn_shot.controlState == UIButton.CONTROL_STATE.ACTIVE) ? true : false;
+			case Option.MODE_BUTTON:
+				isFire = (btn_shot.controlState == UIButton.CONTROL_STATE.ACTIVE) ? true : false;
 			break;
 		}
 
 		// Outside the match, the fire buttons and tap count are reset so a held press does not
 		// fire on return.
-		if(Main.instance.DEPTH != 200)
+		if(Main.instance.DEPTH != Main.DEPTH_GAME)
 		{
 			joystick_r.tapCount = 0;
 			btn_fire.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 			btn_shot.SetControlState(UIButton.CONTROL_STATE.NORMAL);
-			flag = false;
+			isFire = false;
 		}
 
 
 		// Mode 5 never fires guns; set_Mode also hides the shot button there and shows only
 		// grenades.
-		if(room.MODE == 5)
+		if(room.MODE == ST_ROOM.MODE_GRENADE)
 		{
-			flag = false;
+			isFire = false;
 		}
 
 		if(Tutorial.instance != null)
-			Tutorial.instance.check_Shot(flag);
+			Tutorial.instance.check_Shot(isFire);
 
-		return flag;
+		return isFire;
 	}
 
 	public bool is_Auto_Fire()
@@ -766,7 +765,7 @@ public class UI_Control : MonoBehaviour
 		// only starts after the target is held for the delay.
 		bool isFlag = (ray_text.Text != string.Empty && ray_text.color == Color.red && aim_cnt > time) ? true : false;
 
-		if(Main.instance.DEPTH != 200)
+		if(Main.instance.DEPTH != Main.DEPTH_GAME)
 		{
 			joystick_r.tapCount = 0;
 			btn_fire.SetControlState(UIButton.CONTROL_STATE.NORMAL);
@@ -782,12 +781,12 @@ public class UI_Control : MonoBehaviour
 
 		ST_WEAPON w_data = get_Player().get_Weapon();
 		// Auto fire never applies to weapon type 2 or to types above 3.
-		if(w_data.type_weapon == 2 || w_data.type_weapon > 3)
+		if(w_data.type_weapon == Constant.TYPE_SNIPER || w_data.type_weapon > 3)
 		{
 			isFlag = false;
 		}
 
-		if(room.MODE == 5)
+		if(room.MODE == ST_ROOM.MODE_GRENADE)
 		{
 			isFlag = false;
 		}
@@ -849,7 +848,7 @@ public class UI_Control : MonoBehaviour
 	public void list_Set_Touch()
 	{
 		int shooting_mode = UserData.instance.option.shooting_mode;
-		if(shooting_mode == 1)
+		if(shooting_mode == Option.MODE_TOP_CLICK)
 		{
 			if(btn_fire.controlIsEnabled == false)
 			{
@@ -860,7 +859,7 @@ public class UI_Control : MonoBehaviour
 				btn_shot.controlIsEnabled = false;
 			}
 		}
-		else if(shooting_mode == 0)
+		else if(shooting_mode == Option.MODE_BUTTON)
 		{
 			if(btn_fire.controlIsEnabled == true)
 			{
@@ -877,8 +876,8 @@ public class UI_Control : MonoBehaviour
 		Main main = Main.instance;
 		bool isActive = obj_view.active;
 		// The in-match controls are shown only while in the match and alive.
-		bool isFlag = (main.DEPTH == 200 && main.get_Player().get_Hp() > 0) ? true : false;
-		if(isFlag == true)
+		bool isPlaying = (main.DEPTH == Main.DEPTH_GAME && main.get_Player().get_Hp() > 0) ? true : false;
+		if(isPlaying == true)
 		{
 			if(isActive == false)
 			{
@@ -894,17 +893,17 @@ public class UI_Control : MonoBehaviour
 			}
 		}
 
-		if(isFlag == false)
+		if(isPlaying == false)
 			return;
 
 		switch(st_room.MODE)
 		{
-			case 0:	set_Mode(true, true, true, true, true); break;
-			case 1:	set_Mode(true, false, true, false, true); break;
-			case 2:	set_Mode(false, true, true, false, true); break;
-			case 3:	set_Mode(false, true, true, false, true); break;
-			case 4:	set_Mode(false, false, false, false, true); break;
-			case 5:	set_Mode(false, false, false, true, false); break;
+			case ST_ROOM.MODE_NORMAL:	set_Mode(true, true, true, true, true); break;
+			case ST_ROOM.MODE_SNIPER:	set_Mode(true, false, true, false, true); break;
+			case ST_ROOM.MODE_SHOTGUN:	set_Mode(false, true, true, false, true); break;
+			case ST_ROOM.MODE_PISTOL:	set_Mode(false, true, true, false, true); break;
+			case ST_ROOM.MODE_KNIFE:	set_Mode(false, false, false, false, true); break;
+			case ST_ROOM.MODE_GRENADE:	set_Mode(false, false, false, true, false); break;
 		}
 
 
@@ -957,7 +956,7 @@ public class UI_Control : MonoBehaviour
 		}
 
 		// In mode 5 one grenade is added every 5 seconds of play.
-		if(st_room.MODE == 5)
+		if(st_room.MODE == ST_ROOM.MODE_GRENADE)
 		{
 			time_grenade_reload += Time.deltaTime;
 			if(time_grenade_reload > 5.0f)

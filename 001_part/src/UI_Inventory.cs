@@ -339,7 +339,7 @@ public class UI_Inventory: MonoBehaviour
 			Transform itemT = list_weapon.CreateItem(item_weapon, list_ind).transform;
 			
 			Item_Weapon script = itemT.Find("script").GetComponent<Item_Weapon>();
-			script.set_Weapon(data, 1);
+			script.set_Weapon(data, Item_Weapon.SHOP_TYPE_INVEN);
 		}
 		else
 		{

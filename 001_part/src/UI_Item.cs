@@ -181,7 +181,7 @@ public class UI_Item : MonoBehaviour
 			txt_info.Text = Language.getStr("CASH");
 			msg_title.Text = Language.getStr("NAME_CASH");
 		
-		} else if(w.type_weapon == 5) {
+		} else if(w.type_weapon == Constant.TYPE_KNIFE) {
 			status.gameObject.SetActiveRecursively(false);
 
 			Transform power = t_weapon.Find("status/power");
@@ -191,7 +191,7 @@ public class UI_Item : MonoBehaviour
 			power.Find("info").GetComponent<UIProgressBar>().Value = w.damage_max/100.0f;
 			txt_info.Text = "";
 
-		} else if(w.type_weapon == 6) {
+		} else if(w.type_weapon == Constant.TYPE_GRENADE) {
 			if(w.name == "M67_Grenade") {
 				txt_info.Text = Language.getStr("GRENADE");
 			}

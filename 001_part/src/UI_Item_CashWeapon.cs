@@ -125,7 +125,7 @@ public class UI_Item_CashWeapon : MonoBehaviour {
             msg_title.Text = Language.getStr("NAME_CASH");
         }
 
-        else if (w.type_weapon == 5) {
+        else if (w.type_weapon == Constant.TYPE_KNIFE) {
             t_status.gameObject.SetActiveRecursively(false);
             Transform t = t_weapon.Find("status/power");
             t.gameObject.SetActiveRecursively(true);
@@ -133,7 +133,7 @@ public class UI_Item_CashWeapon : MonoBehaviour {
             t.Find("info").GetComponent<UIProgressBar>().Value = w.damage_max / 100f;
             txt_info.Text = string.Empty;
         }
-        else if (w.type_weapon == 6) {
+        else if (w.type_weapon == Constant.TYPE_GRENADE) {
             if (w.name == "M67_Grenade") {
                 txt_info.Text = Language.getStr("GRENADE");
             }

@@ -219,9 +219,9 @@ public class UI_Lobby : MonoBehaviour
 			set_RoomAllClear();
 			room_list.ClearList ();
 			// Size must match the 50 items created and the 50 requested in set_SendRoomList.
-			room_objects = new UIListItem[50];
+			room_objects = new UIListItem[MAX_ROOM];
 			
-			for(int i = 0; i < 50; ++i) {
+			for(int i = 0; i < MAX_ROOM; ++i) {
 				Transform item = room_list.CreateItem(room_item.gameObject).transform;
 				item.name = "" + (i+1);
 				
@@ -319,7 +319,7 @@ public class UI_Lobby : MonoBehaviour
 		UI_Main 		ui_m      = UI_Main.instance;
 		Net				net       = UserData.instance.net;
 		
-		net.send_RoomList(0, 50);
+		net.send_RoomList(0, MAX_ROOM);
 		room.ID = 1;
 	}
 	
@@ -482,7 +482,7 @@ public class UI_Lobby : MonoBehaviour
 		{
 			case 0: // nothing
 				ui_m.snd_equip.Play();
-				UI_MakeRoom.view(true, room_id, 1);
+				UI_MakeRoom.view(true, room_id, UI_MakeRoom.TYPE_MAKE);
 				break;
 			case 1:
 			case 2:
@@ -513,7 +513,7 @@ public class UI_Lobby : MonoBehaviour
 	
 	public void btn_QuickMake()
 	{
-		UI_MakeRoom.view(true, -1, 0);
+		UI_MakeRoom.view(true, -1, UI_MakeRoom.TYPE_QUICK);
 		
 		UI_Main		ui_m               = UI_Main.instance;
 		ui_m.snd_check.Play();
@@ -554,7 +554,7 @@ public class UI_Lobby : MonoBehaviour
 		
 		ui_m.snd_equip.Play();
 		UI_Lobby.view(false);	
-		Info_Friend.view(true, 0);	
+		Info_Friend.view(true, Info_Friend.TYPE_GAME);	
 		captureScreen();	
 	}
 	
@@ -672,7 +672,7 @@ public class UI_Lobby : MonoBehaviour
 		
 		ui_m.snd_equip.Play();
 		UI_Lobby.view(false);	
-		Info_Friend.view(true, 1);	
+		Info_Friend.view(true, Info_Friend.TYPE_KAKAO);	
 	}
 	
 	
@@ -722,7 +722,7 @@ public class UI_Lobby : MonoBehaviour
 		if(btn.name == "yes")
 		{
 			UI_Lobby.view(false);
-			UI_Shop.view(true, true, 2);
+			UI_Shop.view(true, true, UI_Shop.TYPE_ETC);
 			UI_Shop.instance.panel_pre = instance.panel;
 		}
 		else

@@ -62,7 +62,7 @@ public class UI_Login : MonoBehaviour {
             depth = 30000;
         }
         else if (depth == 20000) {
-            UI_Popup.view(1, "--INFO--", Language.getStr("network fail"));
+            UI_Popup.view(UI_Popup.POPUP_DISCONNECT, "--INFO--", Language.getStr("network fail"));
             depth = 20001;
         }
 
@@ -104,9 +104,9 @@ public class UI_Login : MonoBehaviour {
             net.send_Channel ();
             // A server version above 105 shows the update prompt, but the channel request has
             // already been sent.
-            if (105 < Net.readInt(data, 0))
+            if (Constant.NET_VERSION < Net.readInt(data, 0))
             {
-                UI_Popup.view(20, "--INFO--", Constant.TXT("UPDATE_URL", "새로운 버전이 출시 되었습니다.\n최신 버전으로 업데이트 후 이용해 주시기 바랍니다.:" + Net.readInt(data, 0)));
+                UI_Popup.view(UI_Popup.POPUP_BROWSER, "--INFO--", Constant.TXT("UPDATE_URL", "새로운 버전이 출시 되었습니다.\n최신 버전으로 업데이트 후 이용해 주시기 바랍니다.:" + Net.readInt(data, 0)));
             }
 
 			instance.txt.Text = "Channel receive";

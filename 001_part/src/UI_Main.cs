@@ -161,7 +161,7 @@ public class UI_Main : MonoBehaviour {
 		Net net = UserData.instance.net;
 		if(net.isConnect() == 0 && UI_Popup.instance == null)
 		{
-			UI_Popup.view(1, "--INFO--", Language.getStr( "network error" ));
+			UI_Popup.view(UI_Popup.POPUP_DISCONNECT, "--INFO--", Language.getStr( "network error" ));
 		}
 	}
 	
@@ -527,7 +527,7 @@ public class UI_Main : MonoBehaviour {
             {
 				// The connection is shut down before the exit popup is shown.
 				UserData.instance.net.Shutdown("!!!!!!!!!");
-				UI_Popup.view(30, "--INFO--", Constant.TXT("MSG_EXIT_APP", "게임을 종료합니다"));
+				UI_Popup.view(UI_Popup.POPUP_QUIT, "--INFO--", Constant.TXT("MSG_EXIT_APP", "게임을 종료합니다"));
 				break;
             }
 			case 0xFF:

@@ -21,7 +21,7 @@ public class UI_MakeRoom : MonoBehaviour
     /// </summary>
     public static int temp_type = Constant.ROOM_TP_SINGLE;
     public static int temp_mode;
-    public static int temp_map = 10;
+    public static int temp_map = Constant.ROOM_MAP_H;
     public static int temp_pass;
 
     public UIRadioBtn[] btn_types;
@@ -451,7 +451,7 @@ public class UI_MakeRoom : MonoBehaviour
     {
 		// Returns early while room_map is 100 or more. Otherwise room_map takes whatever
 		// get_RandomRoom_Index returns.
-		if (this.room_map >= 100 )
+		if (this.room_map >= Constant.SC_OPEN_MAP_LIST_RANDOM )
 		{
 			return;
 		}
@@ -470,7 +470,7 @@ public class UI_MakeRoom : MonoBehaviour
 
 		// A room_map of 100 or more stands for the random entry. It is resolved to a concrete map
 		// here, before the statics are saved, so the remembered map is always the resolved one.
-		if( this.room_map >= 100 )
+		if( this.room_map >= Constant.SC_OPEN_MAP_LIST_RANDOM )
 		{
 			this.room_map =UI_Room.get_RandomRoom_Index();
 		}

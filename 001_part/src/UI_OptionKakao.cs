@@ -74,7 +74,7 @@ public class UI_OptionKakao : MonoBehaviour {
             {
                 // Logout proceeds only while this flag bit is clear; log_out runs as the callback
                 // once the SDK finishes.
-                if (FacebookController.TEST_BIT(6) == false)
+                if (FacebookController.TEST_BIT(FacebookController.HANDL_REQ_LOGOUT) == false)
                 {
                     FacebookController.instance.fbook_logout(log_out);
                 }

@@ -101,7 +101,7 @@ public class UI_Ready : MonoBehaviour {
 	{
 		// Reads the labels written by set_Loading, so it must run after it; hidden slots are
 		// skipped.
-		for(int i = 0; i < 6; i++)
+		for(int i = 0; i < ST_ROOM.MAX_PLAYER; i++)
 		{
 			Transform obj = transform.parent.Find("" + i);
 			if(!obj.gameObject.active) continue;
@@ -124,7 +124,7 @@ public class UI_Ready : MonoBehaviour {
 		
 		int index = room.get_Index(main.st_my.id);
 		
-		for(int i = 0; i < 6; i++)
+		for(int i = 0; i < ST_ROOM.MAX_PLAYER; i++)
 		{
 			int playerID = room.user[i];
 			ST_PLAYER player = room.get_Data(playerID);

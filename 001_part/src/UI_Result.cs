@@ -83,7 +83,7 @@ public class UI_Result : MonoBehaviour {
 		// The board is rebuilt every 20 frames and only while DEPTH is 200.
 		if(Time.frameCount % 20 != 0) return;
 		
-		if(Main.instance.DEPTH == 200)
+		if(Main.instance.DEPTH == Main.DEPTH_GAME)
 		{
 			set_Init();	
 		}
@@ -130,7 +130,7 @@ public class UI_Result : MonoBehaviour {
 		list_blue.Clear();
 		list.Clear();
 		
-		for(int i = 0; i < 6; i++) 
+		for(int i = 0; i < ST_ROOM.MAX_PLAYER; i++) 
 		{
 			int id = room.user[i];
 			int team = room.get_Team(id);
@@ -147,8 +147,8 @@ public class UI_Result : MonoBehaviour {
 			}
 			else
 			{
-				if(team == 1) list_red.Add(new Listing(id, info.CNT_KILL, info.CNT_DEATH, data.score));
-				else if(team == 2) list_blue.Add(new Listing(id, info.CNT_KILL, info.CNT_DEATH, data.score));
+				if(team == Constant.TEAM_RED) list_red.Add(new Listing(id, info.CNT_KILL, info.CNT_DEATH, data.score));
+				else if(team == Constant.TEAM_BLUE) list_blue.Add(new Listing(id, info.CNT_KILL, info.CNT_DEATH, data.score));
 			}
 		}
 		
@@ -232,8 +232,8 @@ public class UI_Result : MonoBehaviour {
 			ArrayList all = new ArrayList();
 			// Team totals reuse Listing with the team number as id, so the same sort picks the
 			// winning team: points first, then fewer deaths, then score.
-			all.Add(new Listing(2, blue_point, blue_death, blue_score));
-			all.Add(new Listing(1, red_point, red_death, red_score));
+			all.Add(new Listing(Constant.TEAM_BLUE, blue_point, blue_death, blue_score));
+			all.Add(new Listing(Constant.TEAM_RED, red_point, red_death, red_score));
 			all.Sort();
 			
 			if(my_team == ((Listing)all[0]).id) isWin = true;
@@ -285,9 +285,9 @@ public class UI_Result : MonoBehaviour {
 			}
 			else
 			{
-				int redCount = room.get_CountTeamPlayer(1);
-				int blueCount = room.get_CountTeamPlayer(2);
-				int my_count = room.get_Team(player.id) == 2 ? blueCount : redCount; // 이군 숫자
+				int redCount = room.get_CountTeamPlayer(Constant.TEAM_RED);
+				int blueCount = room.get_CountTeamPlayer(Constant.TEAM_BLUE);
+				int my_count = room.get_Team(player.id) == Constant.TEAM_BLUE ? blueCount : redCount; // 이군 숫자
 				// Clamped to 1 so the division never divides by zero.
 				my_count = Mathf.Max(1, my_count);
 				
@@ -342,7 +342,7 @@ public class UI_Result : MonoBehaviour {
 		}
 		else
 		{
-			ArrayList list_team = room.get_Team(player.id) == 1 ? list_red : list_blue;
+			ArrayList list_team = room.get_Team(player.id) == Constant.TEAM_RED ? list_red : list_blue;
 				
 			for(int i = 0; i < list_team.Count; i++)
 			{

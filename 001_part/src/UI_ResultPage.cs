@@ -130,7 +130,7 @@ public class UI_ResultPage : MonoBehaviour {
 			int isWin = main.result_isWin;
 			int num_player = main.result_num_player;
 			int num_enemy = main.result_num_enemy;
-			int sp_special = my_data.is_Special(2) ? 1 : 0;
+			int sp_special = my_data.is_Special(Constant.SS_POINT_UP) ? 1 : 0;
 			int ranking = main.result_rank + 1;
 			
 			net.send_GameScore_Ex(rank, playTime, type, mode, isWin,
@@ -285,9 +285,9 @@ public class UI_ResultPage : MonoBehaviour {
 	{
 		Main main = Main.instance;	
 		
-		if(main.st_my.is_Special(2))
+		if(main.st_my.is_Special(Constant.SS_POINT_UP))
 		{
-			return (int)main.st_my.get_SpecialAbility(2);
+			return (int)main.st_my.get_SpecialAbility(Constant.SS_POINT_UP);
 		}
 		
 		return 0;

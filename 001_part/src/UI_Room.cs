@@ -78,7 +78,7 @@ public class UI_Room : MonoBehaviour {
 		txt_title.Text = string.Format(Language.getStr("TXT_DISP_ROOM_ID"), UserData.instance.channel.ch_name, room.ID);
 		if (room.TYPE > 0 && room.TYPE < TYPE_KEY.Length && room.MODE < MODE_KEY.Length)
 			txt_info.Text = Language.getStr(TYPE_KEY[room.TYPE]) + " / " + Language.getStr(MODE_KEY[room.MODE])
-				+ " / " + (room.MAP < 100 ? "MAP " + room.MAP : "RANDOM") + (room.hide > 0 ? " / " + Language.getStr("TXT_BATTLE_PRIVATE") : "");
+				+ " / " + (room.MAP < ST_ROOM.MAP_RANDOM ? "MAP " + room.MAP : "RANDOM") + (room.hide > 0 ? " / " + Language.getStr("TXT_BATTLE_PRIVATE") : "");
 
 		for (int i = 0; i < ST_ROOM.MAX_PLAYER; i++) {
 			Transform obj = transform.parent.Find("" + i);

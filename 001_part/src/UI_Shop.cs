@@ -126,7 +126,7 @@ public class UI_Shop : MonoBehaviour {
         switch(shop_index) {
             // Each assignment is guarded, so the state changes only when it differs from the
             // current one.
-            case 0:
+            case TYPE_WEAPON:
                 if (btn_weapon_change.controlIsEnabled != false)
                     btn_weapon_change.controlIsEnabled = false;
                 if (btn_equip_change.controlIsEnabled != true)
@@ -141,7 +141,7 @@ public class UI_Shop : MonoBehaviour {
                 if (list_etc.gameObject.active != false)
                     list_etc.gameObject.SetActiveRecursively(false);
                 break;
-            case 1:
+            case TYPE_EQUIP:
                 if (btn_weapon_change.controlIsEnabled != true)
                     btn_weapon_change.controlIsEnabled = true;
                 if (btn_equip_change.controlIsEnabled != false)
@@ -156,7 +156,7 @@ public class UI_Shop : MonoBehaviour {
                 if (list_etc.gameObject.active != false)
                     list_etc.gameObject.SetActiveRecursively(false);
                 break;
-            case 2:
+            case TYPE_ETC:
                 if (btn_weapon_change.controlIsEnabled != true)
                     btn_weapon_change.controlIsEnabled = true;
                 if (btn_equip_change.controlIsEnabled != true)
@@ -186,17 +186,17 @@ public class UI_Shop : MonoBehaviour {
         Transform t_etc = list_etc.transform;
 
         switch(shop_index) {
-            case 0:
+            case TYPE_WEAPON:
                 set_Position(t_active_right, t_weapon, false);		//	무기
                 set_Position(t_deactive_right, t_equip, true);		//	장비
                 set_Position(t_deactive_right, t_etc, true);        //  소모품
                 break;
-            case 1:
+            case TYPE_EQUIP:
                 set_Position(t_deactive_right, t_weapon, true);
                 set_Position(t_active_right, t_equip, false);
                 set_Position(t_deactive_right, t_etc, true); 
                 break;
-            case 2:
+            case TYPE_ETC:
                 set_Position(t_deactive_right, t_weapon, true);
                 set_Position(t_deactive_right, t_equip, true);
                 set_Position(t_active_right, t_etc, false); 
@@ -236,7 +236,7 @@ public class UI_Shop : MonoBehaviour {
                 Transform t = list_weapon.CreateItem(item_sp_weapon, j).transform;
                 //..
                 Item_Weapon item = t.transform.Find("script").GetComponent<Item_Weapon>();
-                item.set_Weapon(st[i], 2);
+                item.set_Weapon(st[i], Item_Weapon.SHOP_TYPE_SP);
             }
         }
 
@@ -362,15 +362,15 @@ public class UI_Shop : MonoBehaviour {
 
     //	Tab Btn Processing
     public void btn_Weapon_Change() {
-        shop_index = 0;
+        shop_index = TYPE_WEAPON;
         UI_Main.instance.snd_check.Play();
     }
     public void btn_Equip_Change() {
-        shop_index = 1;
+        shop_index = TYPE_EQUIP;
         UI_Main.instance.snd_check.Play();
     }
     public void btn_Etc_Change() {
-        shop_index = 2;
+        shop_index = TYPE_ETC;
         UI_Main.instance.snd_check.Play();
     }
 

@@ -94,13 +94,13 @@ public class Info_Guild_Board : MonoBehaviour
 		
 		// A result of 0 means empty and 1 means over 50; any other result sends the text.
 		int reval = UI_Util.check_StringLen(input_notice.Text, 50);
-		if(reval == 0){	// len==0
+		if(reval == UI_Util.EMPTY){	// len==0
 			// Skip the popup if one is already showing, but still refuse to send.
 			if(UI_Popup.instance == null)	
 			UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_NOTICE_EMPTY"));
 			return;
 		}else
-		if(reval == 1){	// len>50
+		if(reval == UI_Util.OVER){	// len>50
 			if(UI_Popup.instance == null)	
 			UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_NOTICE_INPUT_OVER"));
 			return;
@@ -113,12 +113,12 @@ public class Info_Guild_Board : MonoBehaviour
 		
 	public void btn_New(){
 		int reval = UI_Util.check_StringLen(input_board_new.Text, 50);
-		if(reval == 0){	// len==0
+		if(reval == UI_Util.EMPTY){	// len==0
 			if(UI_Popup.instance == null)
 			UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_BOARD_EMPTY"));
 			return;
 		}else
-		if(reval == 1){	// len>50
+		if(reval == UI_Util.OVER){	// len>50
 			if(UI_Popup.instance == null)
 			UI_Popup.view(0, "--INFO--", Language.getStr("CLAN_BOARD_INPUT_OVER"));
 			return;

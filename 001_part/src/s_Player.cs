@@ -221,7 +221,7 @@ public class s_Player : MonoBehaviour
 		hit_time = Mathf.Max(0, hit_time - Time.deltaTime);
 		time_donthit = Mathf.Max(0, time_donthit - Time.deltaTime);
 
-		if(main.DEPTH == 200)
+		if(main.DEPTH == Main.DEPTH_GAME)
 		{
 			set_DestroyCheck();
 		}
@@ -265,11 +265,11 @@ public class s_Player : MonoBehaviour
 	public float get_RespawnTime()
 	{
 		float RESPAWN = 10f;
-		if(player_data.is_Special(7))
+		if(player_data.is_Special(Constant.SS_FAST_RESPAWN))
 		{
 			// The special ability multiplies the base 10 seconds, so a value below 1 shortens the
 			// wait.
-			RESPAWN *= player_data.get_SpecialAbility(7);
+			RESPAWN *= player_data.get_SpecialAbility(Constant.SS_FAST_RESPAWN);
 		}
 
 		return RESPAWN;
@@ -278,7 +278,7 @@ public class s_Player : MonoBehaviour
 	public float get_MaxHp()
 	{
 		// The HP skill adds a fraction of the base 100; for example, 0.2 gives a maximum of 120.
-		float addSkillHp = player_data.is_Special(5) ? SET_HP * player_data.get_SpecialAbility(5) : 0;
+		float addSkillHp = player_data.is_Special(Constant.SS_HP_UP) ? SET_HP * player_data.get_SpecialAbility(Constant.SS_HP_UP) : 0;
 
 		return SET_HP + addSkillHp;
 	}
@@ -359,11 +359,11 @@ public class s_Player : MonoBehaviour
 	private Transform get_RespawnTransform(Transform t_respawn)
 	{	
 		ST_ROOM room = UserData.instance.room_data;
-		int mode = room.TYPE;
+		int room_type = room.TYPE;
 		int myIndex = room.get_Index(player_data.id);
 		
 		//boss, save
-		if(mode == 1 || mode == 4)
+		if(room_type == ST_ROOM.TYPE_SINGLE || room_type == ST_ROOM.TYPE_PRACTICE)
 		{
 			// after the first respawn == random index
 			int i_respawn = 0;
@@ -398,7 +398,7 @@ public class s_Player : MonoBehaviour
 				nRespawn = Random.Range(0, 5);
 			}
 			
-			string team= get_Team() == 2 ? "b" : "r";
+			string team= get_Team() == Constant.TEAM_BLUE ? "b" : "r";
 			Transform r_point = t_respawn.Find(team + nRespawn);
 			respawn_count++;
 			return r_point;
@@ -493,12 +493,12 @@ public class s_Player : MonoBehaviour
 		
 		switch(room.MODE)
 		{
-			case 0:	set_ChangeWeapon(0, false);	break;
-			case 1:	set_ChangeWeapon(0, false);	break;
-			case 2: set_ChangeWeapon(1, false); break;
-			case 3: set_ChangeWeapon(1, false); break;
-			case 4: set_ChangeWeapon(2, false); break;
-			case 5: set_ChangeWeapon(2, false); break;
+			case ST_ROOM.MODE_NORMAL:	set_ChangeWeapon(0, false);	break;
+			case ST_ROOM.MODE_SNIPER:	set_ChangeWeapon(0, false);	break;
+			case ST_ROOM.MODE_SHOTGUN: set_ChangeWeapon(1, false); break;
+			case ST_ROOM.MODE_PISTOL: set_ChangeWeapon(1, false); break;
+			case ST_ROOM.MODE_KNIFE: set_ChangeWeapon(2, false); break;
+			case ST_ROOM.MODE_GRENADE: set_ChangeWeapon(2, false); break;
 		}
 	}
 	
@@ -615,7 +615,7 @@ public class s_Player : MonoBehaviour
 		{
 			addSkillBullet = w.BULLETS_CLIP_TOTAL;
 
-			if(player_data.is_Special(0)) // rifle
+			if(player_data.is_Special(Constant.SS_PRIMARY_BULLET_UP)) // rifle
 			{
 				addSkillBullet += w.BULLETS_CLIP_MAX;	
 			}
@@ -623,7 +623,7 @@ public class s_Player : MonoBehaviour
 		else if(w.type_slot == 1)
 		{
 			addSkillBullet = w.BULLETS_CLIP_TOTAL;
-			if(player_data.is_Special(1)) // machine
+			if(player_data.is_Special(Constant.SS_SECONDARY_BULLET_UP)) // machine
 			{
 				addSkillBullet += w.BULLETS_CLIP_MAX;
 			}
@@ -634,9 +634,9 @@ public class s_Player : MonoBehaviour
 		else if(w.type_slot == 3)
 		{
 			addSkillBullet = w.BULLETS_CLIP_TOTAL;
-			if(player_data.is_Special(3)) // grenade
+			if(player_data.is_Special(Constant.SS_GRENADE_B_UP)) // grenade
 			{
-				addSkillBullet += player_data.get_SpecialAbility(3);
+				addSkillBullet += player_data.get_SpecialAbility(Constant.SS_GRENADE_B_UP);
 			}
 		}
 
@@ -684,7 +684,7 @@ public class s_Player : MonoBehaviour
 	
 		switch(w.type_weapon)
 		{
-			case 3 :
+			case Constant.TYPE_PISTOL :
 				// This revolver ejects no shell.
 				if(w.name == "MR73")
 				{
@@ -693,13 +693,13 @@ public class s_Player : MonoBehaviour
 				shell = bshell[1];
 				shell.particleEmitter.localVelocity = new Vector3(0.5f, 5, 0);
 				break;
-			case 4 : 
+			case Constant.TYPE_SHOTGUN : 
 				shell = bshell[2]; 
 				shell.particleEmitter.localVelocity = new Vector3(2, 6, -2);
 				break;
 				
-			case 0:
-			case 1:
+			case Constant.TYPE_RIFLE:
+			case Constant.TYPE_MACHINE:
 				shell = bshell[0];
 				shell.particleEmitter.localVelocity = new Vector3(2, 6, -1);
 				break;
@@ -967,7 +967,7 @@ public class s_Player : MonoBehaviour
 
 				// In room types 2 and 3, hits on teammates play sound but deal no damage and show
 				// no blood.
-				bool fcheck = (room.TYPE == 2 || room.TYPE == 3) ? true : false;
+				bool fcheck = (room.TYPE == ST_ROOM.TYPE_TEAM || room.TYPE == ST_ROOM.TYPE_CLAN) ? true : false;
 
 				// few mode & enemy
 				if(fcheck && get_Team() == enemy.get_Team())
@@ -1112,8 +1112,8 @@ public class s_Player : MonoBehaviour
 		switch(w.type_weapon)
 		{
 			// Type 2 deals 20% more damage and type 4 deals half.
-			case 2: dmg *= 1.2f;	break;
-			case 4: dmg *= 0.5f;	break;
+			case Constant.TYPE_SNIPER: dmg *= 1.2f;	break;
+			case Constant.TYPE_SHOTGUN: dmg *= 0.5f;	break;
 		}
 
 		return dmg;
@@ -1133,7 +1133,7 @@ public class s_Player : MonoBehaviour
 
 	public bool is_Play()
 	{
-		if(!main.gameObject.active || main.DEPTH > 200)
+		if(!main.gameObject.active || main.DEPTH > Main.DEPTH_GAME)
 		{
 			return false;
 		}

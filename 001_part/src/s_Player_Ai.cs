@@ -107,7 +107,7 @@ public class s_Player_Ai : MonoBehaviour {
 			ST_WEAPON _Weapon = player.get_Weapon(_Select);
 			// Sniper-type weapons (type 2) slow the look input by 5x at zoom 1 and 10x at zoom 2;
 			// e.g. a drag of 10 becomes 2 or 1.
-			if(player.isPlayer == true && _Weapon.type_weapon == 2 )
+			if(player.isPlayer == true && _Weapon.type_weapon == Constant.TYPE_SNIPER )
 			{
 				if(UI_Control.instance.is_Zoom == 1)
 					control.btn_Sight = control.btn_Sight / 5;

@@ -246,9 +246,9 @@ public class s_Player_Info : MonoBehaviour {
 		if(st_room.is_TeamRoom() == false)
 			return;
 		
-		if(player.get_Team() == 2)
+		if(player.get_Team() == Constant.TEAM_BLUE)
 			CNT_TEAM_BLUE++;
-		if(player.get_Team() == 1)
+		if(player.get_Team() == Constant.TEAM_RED)
 			CNT_TEAM_RED++;
 	}
 

@@ -73,7 +73,7 @@ public class s_Player_Sniper : MonoBehaviour
 			// that never ran.
 			if(ANI_SHOT != null)
 				animation [ANI_SHOT].normalizedSpeed = 0;
-			depth = 0;
+			depth = DEPTH_NORMAL;
 			return;
 		}
 
