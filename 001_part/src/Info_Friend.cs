@@ -405,7 +405,7 @@ public class Info_Friend : MonoBehaviour {
 		if(pl == null)
 			return;
 
-        Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;
+        Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 		Item_Friend     item        = t_prefab.Find("script").GetComponent<Item_Friend>();
 		ST_PLAYER       target		= item.user;
 
@@ -458,7 +458,7 @@ public class Info_Friend : MonoBehaviour {
 			player.kakao_set_Data(p2[friend_cnt]);
 		}
 		else {
-			Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;
+			Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 			ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
 			player.kakao_set_Data(p1[friend_cnt - p2.Length]);
 		}
@@ -560,7 +560,7 @@ public class Info_Friend : MonoBehaviour {
 			return;
 		}
 
-		Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;
+		Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 		ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
 		player.kakao_set_Data(p2[friend_cnt]);
 		if(friend_cnt < p2.Length && p2[friend_cnt].codename == null) {

@@ -131,8 +131,8 @@ public class Info_Guild_Mark : MonoBehaviour
 	
 	public void btn_part1()
 	{
-		UIButton btn = (UIButton)list_part1.LastClickedControl.transform.GetComponent<UIButton>();
-		Item_Mark mark = (Item_Mark)btn.transform.parent.Find("script").GetComponent<Item_Mark>();
+		UIButton btn = list_part1.LastClickedControl.transform.GetComponent<UIButton>();
+		Item_Mark mark = btn.transform.parent.Find("script").GetComponent<Item_Mark>();
 		// Converts the one-based anim_index back to a zero-based mark.
 		mark_data.mark[0] = mark.anim_index-1;
 		
@@ -141,7 +141,7 @@ public class Info_Guild_Mark : MonoBehaviour
 		for(int i=0, cnt=list_part1.Count;i<cnt;i++)
 		{
 			UIListItemContainer item = (UIListItemContainer)list_part1.GetItem(i);
-			UIButton item_btn = (UIButton)item.transform.Find("btn").GetComponent<UIButton>();
+			UIButton item_btn = item.transform.Find("btn").GetComponent<UIButton>();
 			item_btn.controlIsEnabled = true;
 		}
 		
@@ -150,14 +150,14 @@ public class Info_Guild_Mark : MonoBehaviour
 	
 	public void btn_part2()
 	{
-		UIButton btn = (UIButton)list_part2.LastClickedControl.transform.GetComponent<UIButton>();
-		Item_Mark mark = (Item_Mark)btn.transform.parent.Find("script").GetComponent<Item_Mark>();
+		UIButton btn = list_part2.LastClickedControl.transform.GetComponent<UIButton>();
+		Item_Mark mark = btn.transform.parent.Find("script").GetComponent<Item_Mark>();
 		mark_data.mark[1] = mark.anim_index-1;
 		
 		for(int i=0, cnt=list_part2.Count;i<cnt;i++)
 		{
 			UIListItemContainer item = (UIListItemContainer)list_part2.GetItem(i);
-			UIButton item_btn = (UIButton)item.transform.Find("btn").GetComponent<UIButton>();
+			UIButton item_btn = item.transform.Find("btn").GetComponent<UIButton>();
 			item_btn.controlIsEnabled = true;
 		}
 		
@@ -166,14 +166,14 @@ public class Info_Guild_Mark : MonoBehaviour
 	
 	public void btn_part3()
 	{
-		UIButton btn = (UIButton)list_part3.LastClickedControl.transform.GetComponent<UIButton>();
-		Item_Mark mark = (Item_Mark)btn.transform.parent.Find("script").GetComponent<Item_Mark>();
+		UIButton btn = list_part3.LastClickedControl.transform.GetComponent<UIButton>();
+		Item_Mark mark = btn.transform.parent.Find("script").GetComponent<Item_Mark>();
 		mark_data.mark[2] = mark.anim_index-1;
 		
 		for(int i=0, cnt=list_part3.Count;i<cnt;i++)
 		{
 			UIListItemContainer item = (UIListItemContainer)list_part3.GetItem(i);
-			UIButton item_btn = (UIButton)item.transform.Find("btn").GetComponent<UIButton>();
+			UIButton item_btn = item.transform.Find("btn").GetComponent<UIButton>();
 			item_btn.controlIsEnabled = true;
 		}
 		

@@ -202,8 +202,8 @@ public class Info_Rank : MonoBehaviour {
 			
 			// Clamped at zero, so from the first page this reloads page one. The tab handlers
 			// reset start to 0 and call this to load the first page.
-			start = (int)Mathf.Max(0, start - LIST_NUM);
-			m.snd_check.Play();
+			start = Mathf.Max(0, start - LIST_NUM);
+			UI_Main.instance.snd_check.Play();
 			list_user.ScrollPosition = 0f;
 			list_clan.ScrollPosition = 0f;
 			// The active tab is the one whose button is disabled, so a disabled user button means

@@ -164,7 +164,7 @@ public class Item_Weapon : MonoBehaviour {
 			if (time_left >10000000)
 				txt_day.Text = Language.getStr("UNLIMITED");
 			else if (time_left > 84624)	//1day
-				txt_day.Text = (1 + time_left/(int)86400) + Language.getStr("Days");
+				txt_day.Text = (1 + time_left/86400) + Language.getStr("Days");
 			else if (time_left > 60*60)	//1hour
 				txt_day.Text = (time_left / 3600) + Language.getStr("Hour");
 			else

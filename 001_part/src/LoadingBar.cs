@@ -159,7 +159,7 @@ public class LoadingBar : MonoBehaviour {
         // only ever land at 9 or above.
         if (skillIndex < 9)
         {
-            PackedSprite ps = skill[skillIndex] as PackedSprite;
+            PackedSprite ps = skill[skillIndex];
             ps.transform.localPosition = new Vector3(ps.transform.localPosition.x, ps.transform.localPosition.y, -1000f);
 
         }

@@ -71,7 +71,7 @@ public static class MPNetwork
 		MP_NetworkReleaseBuffer(plainData);
 		
 		// encryptedDataSize + header(4byte) = read_size		
-		readSize = (int)encryptedData.Length;
+		readSize = encryptedData.Length;
 		
 		return 0;
 	}

@@ -567,7 +567,7 @@ public class UI_Friend : MonoBehaviour
 			// Only one row is built per frame, and the loop returns after its first pass. The
 			// source component is destroyed so the next frame picks up the next one, which spreads
 			// the row creation over several frames.
-			Transform t = ((IUIObject)list.CreateItem(prefab.gameObject)).transform;		
+			Transform t = list.CreateItem(prefab.gameObject).transform;		
 			Item_Friend item = t.Find("script").GetComponent<Item_Friend>();
 			
 			ST_PLAYER st = item.user;
@@ -633,9 +633,8 @@ public class UI_Friend : MonoBehaviour
 		if (components.Length <= friend_cnt) return;
 
 		// 리스트 표시
-		Transform t = ((IUIObject)list.CreateItem(prefab.gameObject)).transform;
-		ST_PLAYER st = t.GetComponent<ST_PLAYER>();
-		st.kakao_set_Data(components[friend_cnt]);
+		Transform t = list.CreateItem(prefab.gameObject).transform;
+		t.GetComponent<ST_PLAYER>().kakao_set_Data(components[friend_cnt]);
 
 		// 카카오 스크롤 초기화
 		if (components.Length > 6)

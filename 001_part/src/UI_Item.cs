@@ -45,7 +45,7 @@ public class UI_Item : MonoBehaviour
 			if (instance != null) return;
 			
 		    GameObject mg = (GameObject) GameObject.Instantiate(Resources.Load("panel/lobby_itembuy"));
-		    instance =(UI_Item) mg.transform.Find("script").GetComponent<UI_Item>() ;
+		    instance = mg.transform.Find("script").GetComponent<UI_Item>() ;
 
 			instance.init(isWeapon, select_id);
 			instance.panel.BringIn();
@@ -261,7 +261,7 @@ public class UI_Item : MonoBehaviour
 			// base length is rounded down.
 			int sp = d0.sp*(d1.days/d0.days);
 			int sp2 = d1.sp;
-			int n = (int)Mathf.RoundToInt((float)(sp2*100)/((float)sp) )-100;
+			int n = Mathf.RoundToInt((float)(sp2*100)/((float)sp) )-100;
 			if(n < 1000 && n > 0) {
 				data = "+"+n+"%";
 			}

@@ -127,7 +127,7 @@ public class UI_Lobby : MonoBehaviour
 		for(int i = 0; i < room_list.Count; ++i)
 		{
 			UIListItem item = (UIListItem)room_list.GetItem(i);
-			Item_Lobby item_data = (Item_Lobby)item.transform.Find("script").GetComponent<Item_Lobby>();
+			Item_Lobby item_data = item.transform.Find("script").GetComponent<Item_Lobby>();
 			item_data.st_room.init();
 		}
 	}
@@ -139,7 +139,7 @@ public class UI_Lobby : MonoBehaviour
 	{
 		UserData.instance.room_data.init();
 		UI_Main		ui_m = UI_Main.instance;
-		ST_ROOM 	room = (ST_ROOM)UserData.instance.room_data;
+		ST_ROOM 	room = UserData.instance.room_data;
 		
 		room.ID = room_key;
 		room.STATE = 0;
@@ -228,7 +228,7 @@ public class UI_Lobby : MonoBehaviour
 				UIListItem ui_item = item.GetComponent<UIListItem>();			
 				room_objects[i] = ui_item;
 				
-				Item_Lobby item_data = (Item_Lobby)item.Find("script").GetComponent<Item_Lobby>();
+				Item_Lobby item_data = item.Find("script").GetComponent<Item_Lobby>();
 				item_data.st_room.init();
 			}
 			
@@ -454,7 +454,7 @@ public class UI_Lobby : MonoBehaviour
 			// room ID.
 			if(item.transform.name == "" + _id)
 			{
-				return (Item_Lobby)item.transform.Find("script").GetComponent<Item_Lobby>();
+				return item.transform.Find("script").GetComponent<Item_Lobby>();
 			}
 		}
 		
@@ -472,7 +472,7 @@ public class UI_Lobby : MonoBehaviour
 		item.selected = false;
 		
 		
-		Item_Lobby item_data = (Item_Lobby)item.transform.Find("script").GetComponent<Item_Lobby>();
+		Item_Lobby item_data = item.transform.Find("script").GetComponent<Item_Lobby>();
 		int room_id = item_data.st_room.ID;
 		int type = item_data.st_room.TYPE;
 		

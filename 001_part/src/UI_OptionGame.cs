@@ -106,7 +106,7 @@ public class UI_OptionGame : MonoBehaviour {
 
         // Volume follows the slider live, not only on save.
         AudioListener.volume = slider_sound.Value;
-        UserData.instance.option.shooting_mode = (int)img_control.CurAnimIndex;
+        UserData.instance.option.shooting_mode = img_control.CurAnimIndex;
         UserData.instance.option.sound = slider_sound.Value;
         UserData.instance.option.speed = slider_speed.Value;
         UserData.instance.option.gyro = slider_gyro.Value;

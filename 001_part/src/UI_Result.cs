@@ -381,7 +381,7 @@ class Listing : System.IComparable
     {
         int result = 0;
         
-        Listing left = (Listing)this;
+        Listing left = this;
         Listing right = (Listing)b;
         
         if(right.kill > left.kill)  	  result = 1;
