@@ -401,11 +401,7 @@ public class Constant : Data
 	
 	public static string getAssetsFile2String(string fname)
 	{
-		string strHTML = null;
-		string data;
-	
-		data = AndroidLib.getAssetData(fname);
-		return (data);
+		return AndroidLib.getAssetData(fname);
 	}
 	
 	
@@ -443,11 +439,7 @@ public class Constant : Data
 	
 	public static string defaultDataFilePath()
 	{
-		string aPath = null;
-		
-		aPath = Application.persistentDataPath;
-		
-		return aPath;
+		return Application.persistentDataPath;
 	}
 	
 	public static int getWIFIlatency(int ping)

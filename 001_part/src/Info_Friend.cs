@@ -363,9 +363,7 @@ public class Info_Friend : MonoBehaviour {
 	}
 
 	public void btn_Exit() {
-		UI_Main obj_main = UI_Main.instance;
-		
-		obj_main.snd_check.Play();
+		UI_Main.instance.snd_check.Play();
 		view(false, 0);
 		UI_Lobby.view(true);
 	}

@@ -160,8 +160,7 @@ public class Info_Idcard : MonoBehaviour {
     //패널로 다시 돌아가기
     public void btn_Exit()
     {
-        UI_Main ui = UI_Main.instance;
-        ui.snd_check.Play();
+        UI_Main.instance.snd_check.Play();
         Info_Idcard.view(null);
 
         UI_Lobby.view(true);

@@ -195,8 +195,7 @@ public class Info_Letter : MonoBehaviour {
 	}
 	
 	public void btn_Exit(){
-		UI_Main ui = UI_Main.instance;
-		ui.snd_check.Play();
+		UI_Main.instance.snd_check.Play();
 			view(false);
 			UI_Lobby.view(true);
 	}

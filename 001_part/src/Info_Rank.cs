@@ -95,7 +95,6 @@ public class Info_Rank : MonoBehaviour {
 	/// to the hidden anchor.
 	/// </summary>
 	void set_Position(){
-		UI_Main m = UI_Main.instance;
 		switch(flag_req_list){
 		case TYPE_USER :
 			set_Position(t_active_right, t_user, false);
@@ -198,8 +197,6 @@ public class Info_Rank : MonoBehaviour {
 	}
 	public void btn_Up() {
 			if(instance == null) return;
-			UI_Main m = UI_Main.instance;
-			
 			// Clamped at zero, so from the first page this reloads page one. The tab handlers
 			// reset start to 0 and call this to load the first page.
 			start = Mathf.Max(0, start - LIST_NUM);
@@ -223,8 +220,7 @@ public class Info_Rank : MonoBehaviour {
 	//-------------------------------------------------------
 	public void btn_Down() {
 			if(instance == null) return;
-			UI_Main m = UI_Main.instance;
-			m.snd_check.Play();
+			UI_Main.instance.snd_check.Play();
 			list_user.ScrollPosition = 0f;
 			list_clan.ScrollPosition = 0f;
 			
@@ -245,7 +241,6 @@ public class Info_Rank : MonoBehaviour {
 	public void set_Receive(int flag, byte[] data) {
 		LoadingBar.view(false);
 		
-		UI_Main m = UI_Main.instance;
 		if(flag == 209){
 			int _start = Net.readInt(data, 0);
 			int cnt = Net.readInt(data, 4);
@@ -325,7 +320,6 @@ public class Info_Rank : MonoBehaviour {
 		}
 		else if(flag == 224){
             ST_PLAYER player = UserData.instance.my_data;
-			ST_GUILD clan = UserData.instance.my_clan;
 			
 			// Reply is matched to the clicked row by id; if the clicked row no longer has that id,
 			// the reply is dropped and the loading bar stays until its timeout.
@@ -446,8 +440,7 @@ public class Info_Rank : MonoBehaviour {
 	}
 	//-------------------------------------------------------
 	public void btn_Exit() {
-		UI_Main m = UI_Main.instance;
-		m.snd_check.Play();
+		UI_Main.instance.snd_check.Play();
 		view(false);
 		UI_Lobby.view(true);
 	}

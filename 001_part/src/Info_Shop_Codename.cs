@@ -35,8 +35,7 @@ public class Info_Shop_Codename : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        string str = UserData.instance.my_data.codename;
-        textfiled.Text = str;
+        textfiled.Text = UserData.instance.my_data.codename;
         // First users see a price of 0; everyone else sees SC_CODENAME.
         txt_price.Text = !UserData.instance.my_data.is_FirstUser() ? "" + Constant.SC_CODENAME : "0";
         txt_title.Text = Constant.TXT("TXT_CHANGE_CODENAME_TITLE");

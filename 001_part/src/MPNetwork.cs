@@ -78,8 +78,7 @@ public static class MPNetwork
 
 	public static int Decrypt(byte[] recvBuffer, int recvBufferSize, out byte[] recvPacket, out int recvPacketSize)
 	{
-		int ret = Decrypt(recvBuffer, recvBufferSize, 0, out recvPacket, out recvPacketSize);
-		return ret;
+		return Decrypt(recvBuffer, recvBufferSize, 0, out recvPacket, out recvPacketSize);
 	}
 
 

@@ -146,8 +146,7 @@ public class Net : MonoBehaviour {
             }
         }
 
-        string str = Encoding.UTF8.GetString(ary, ind, index);
-        return str;
+        return Encoding.UTF8.GetString(ary, ind, index);
     }
     /// <summary>
     /// Same as readString, since enc is UTF-8 too.
@@ -161,8 +160,7 @@ public class Net : MonoBehaviour {
             }
         }
 
-        string str = enc.GetString(ary, ind, index);
-        return str;
+        return enc.GetString(ary, ind, index);
     }
 
     // Use this for initialization

@@ -83,8 +83,7 @@ public class ST_EQUIP : MonoBehaviour
 	public string Name {
 		get {
 			// Language 1 chooses name_han; every other value falls back to name.
-			int idx = Constant.LANGUAGE;
-			switch (idx) {
+			switch (Constant.LANGUAGE) {
 				case 1: return this.name_han;
 				default: return this.name;
 			}

@@ -170,9 +170,7 @@ public class UI_Cash : MonoBehaviour
 			for (int i = 0; i < list_cash_weapon.Length; i++)
             {
                 // Index 0 is taken by the "CASH" row made above, so weapon rows start at 1.
-                int _icon = i + 1;
-                
-				Transform ctrl =list_weapon.CreateItem(item_weapon, _icon).transform;
+				Transform ctrl =list_weapon.CreateItem(item_weapon, i + 1).transform;
                 Item_Weapon item_weapon_ = ctrl.Find("script").GetComponent<Item_Weapon>();
 				item_weapon_.set_Weapon(list_cash_weapon[i], Item_Weapon.SHOP_TYPE_CASH);
             }
@@ -326,8 +324,7 @@ public class UI_Cash : MonoBehaviour
 			Info_Shop_Skill.view(wep);
 		}
 		
-        UI_Main _main_ = UI_Main.instance;
-        _main_.snd_equip.Play();
+        UI_Main.instance.snd_equip.Play();
    
         return;
     }

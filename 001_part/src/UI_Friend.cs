@@ -570,8 +570,7 @@ public class UI_Friend : MonoBehaviour
 			Transform t = list.CreateItem(prefab.gameObject).transform;		
 			Item_Friend item = t.Find("script").GetComponent<Item_Friend>();
 			
-			ST_PLAYER st = item.user;
-			set_Copy(comp, st);
+			set_Copy(comp, item.user);
 			
 			Destroy(comp);
 			

@@ -429,8 +429,7 @@ public class UI_Inventory: MonoBehaviour
         for (int i = 0; i < list.Count; i++)
         {
             Transform tgt = list.GetItem(i).transform;
-            ST_WEAPON data = tgt.GetComponent<ST_WEAPON>();
-            int item_id = data.id;
+            int item_id = tgt.GetComponent<ST_WEAPON>().id;
             // Items with a different tag from the clicked row are skipped.
             if (src.tag != tgt.tag)
             {
@@ -452,8 +451,7 @@ public class UI_Inventory: MonoBehaviour
         for (int i = 0; i < list.Count; i++)
         {
             Transform tgt = list.GetItem(i).transform;
-            ST_EQUIP data = tgt.GetComponent<ST_EQUIP>();
-            int item_id = data.id;
+            int item_id = tgt.GetComponent<ST_EQUIP>().id;
             if (src.tag != tgt.tag)
             {
                 continue;

@@ -221,8 +221,7 @@ public class UI_Main : MonoBehaviour {
 					// The inviter nick fills a fixed 20-byte field, with the room id at offset 20.
 					string invite_nick = Net.readString(data, 0, 20);
 					int rid = Net.readInt(data, 20);
-					string str = string.Format( Language.getStr("invite request"), invite_nick);
-					UI_Alarm.view(true, rid, str);
+					UI_Alarm.view(true, rid, string.Format( Language.getStr("invite request"), invite_nick));
 				}
 				break;
             }

@@ -109,8 +109,7 @@ public class UI_Popup : MonoBehaviour
 			Application.LoadLevel("Logo");
 			break;
 		case POPUP_BROWSER:		//	업데이트 하겠습니까?
-			string url1 = Constant.WWW_UPDATE_APP;
-			Application.OpenURL(url1);
+			Application.OpenURL(Constant.WWW_UPDATE_APP);
 			Application.Quit();
 			break;
 		case POPUP_QUIT:		//	게임을 종료 하시겠습니까?
@@ -118,8 +117,7 @@ public class UI_Popup : MonoBehaviour
 			Debug.Log("Application.Quit!!!!!!");
 			break;
 		case POPUP_STORERESET :		//	상점에 버전 업데이트를 해야합니다.
-			string url2 = "market://search?q=";
-			Application.OpenURL(url2);
+			Application.OpenURL("market://search?q=");
 			Application.Quit();
 			break;
 		}

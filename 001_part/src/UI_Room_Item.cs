@@ -80,8 +80,7 @@ public class UI_Room_Item : MonoBehaviour {
 	/// </summary>
 	int isHave( int _itemtype ) {
 
-		ST_PLAYER data = UserData.instance.my_data;
-		return data.get_Item( _itemtype );
+		return UserData.instance.my_data.get_Item( _itemtype );
 
 	}
 

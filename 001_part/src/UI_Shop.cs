@@ -232,8 +232,7 @@ public class UI_Shop : MonoBehaviour {
         if (list_weapon.Count == 0) {
             ST_WEAPON[] st = UserData.instance.get_ShopLIst_SpWeapon();
             for (int i = 0; i < st.Length; i++) {
-                int j = i;
-                Transform t = list_weapon.CreateItem(item_sp_weapon, j).transform;
+                Transform t = list_weapon.CreateItem(item_sp_weapon, i).transform;
                 //..
                 Item_Weapon item = t.transform.Find("script").GetComponent<Item_Weapon>();
                 item.set_Weapon(st[i], Item_Weapon.SHOP_TYPE_SP);
@@ -245,8 +244,7 @@ public class UI_Shop : MonoBehaviour {
         if (list_equip.Count == 0) {
             ST_EQUIP[] es = UserData.instance.get_ShopList_SpEquip();
             for (int i = 0; i < es.Length; i++) {
-                int j = i;
-                Transform t = list_equip.CreateItem(item_sp_equip, j).transform;
+                Transform t = list_equip.CreateItem(item_sp_equip, i).transform;
                 Item_Equip item = t.transform.Find("script").GetComponent<Item_Equip>();
                 item.set_Costume(es[i], true);
             }

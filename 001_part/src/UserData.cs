@@ -264,12 +264,10 @@ public class UserData : MonoBehaviour {
         return _item;
     }
     public ST_PRICE[] get_ShopList_CashEtc() {
-        ST_PRICE[] _item = price_cash_etc.GetComponents<ST_PRICE>();
-        return _item;
+        return price_cash_etc.GetComponents<ST_PRICE>();
     }
     public ST_PRICE[] get_ShopList_CashCharge() {
-        ST_PRICE[] _item = price_cash_item.GetComponents<ST_PRICE>();
-        return _item;
+        return price_cash_item.GetComponents<ST_PRICE>();
     }
 
     /// <summary>

@@ -1080,10 +1080,9 @@ public class s_Player : MonoBehaviour
 		if(tag == "HEAD")
 		{
 			int rand = Random.Range(0, 100);
-			int addd = (int)user.get_HeadshotAdd();
 
 			// 적중
-			if(rand > addd)
+			if(rand > (int)user.get_HeadshotAdd())
 			{
 				isHeadShot = true;
 			}
@@ -1153,10 +1152,7 @@ public class s_Player : MonoBehaviour
 	{
 		// Only the local player takes fall damage; other characters get their health from the
 		// network.
-		int my_id1 = Main.instance.get_Player().player_data.id;
-		int my_id2 = player_data.id;
-		
-		if(my_id1 != my_id2)
+		if(Main.instance.get_Player().player_data.id != player_data.id)
 		{
 			return;
 		}

@@ -42,8 +42,7 @@ public class s_Player_Ai : MonoBehaviour {
 		
 		// Half the equipment speed bonus is added to the base; e.g. a bonus of 4 gives 7 + 2 = 9
 		// units per second.
-		float _Key1 = player.player_data.get_SpeedAdd() / 2f;
-		set_SpeedMove(SPEED + _Key1);
+		set_SpeedMove(SPEED + player.player_data.get_SpeedAdd() / 2f);
 		set_SpeedJump(SPEED_JUMP);
 		// Only the touch handler is bound; command_Pc is kept for keyboard and mouse input but is
 		// not invoked here.

@@ -42,8 +42,7 @@ public class s_Player_Sight : MonoBehaviour
 			rigidbody.freezeRotation = true;
 		}
 		originalRotation = transform.localRotation;
-		Quaternion r = originalRotation * Quaternion.Euler (0, _rotation.x, 0);
-		transform.localRotation = r;
+		transform.localRotation = originalRotation * Quaternion.Euler (0, _rotation.x, 0);
 
 		_frame_angle = 0;
 	}
@@ -121,10 +120,8 @@ public class s_Player_Sight : MonoBehaviour
 		#region timing_sight
 		// Maps pitch onto the SIGHT clip: -70 gives 0.03 and 60 gives 0.73, so a level pitch of 0
 		// gives 0.03 + 70/130 * 0.7, about 0.41.
-		float m = _rotation.y;
 		float range = maximumY - minimumY;
-		float mx = m - minimumY;
-		float rate = mx / range;
+		float rate = (_rotation.y - minimumY) / range;
 		// 고각 / 저각
 		float s0 = 0f;
 		float s1 = 0.7f;
@@ -170,8 +167,7 @@ public class s_Player_Sight : MonoBehaviour
 		{
 			// Moves the camera halfway toward the hint point each frame, which smooths camera
 			// motion instead of snapping.
-			Vector3 pos = Vector3.Lerp(target_camera.position, hint_camera.position, 0.5f);
-			target_camera.position = pos;
+			target_camera.position = Vector3.Lerp(target_camera.position, hint_camera.position, 0.5f);
 			target_camera.localRotation = Quaternion.AngleAxis (_rotation.y, Vector3.left);
 		} 
 		else 

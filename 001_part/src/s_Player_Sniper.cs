@@ -104,8 +104,7 @@ public class s_Player_Sniper : MonoBehaviour
 
 				// Delay between shots in seconds; a speed_shot of 50 gives (100 - 50) * 0.02 = 1
 				// second.
-				float pp = (100 - cur_wp.speed_shot) * 0.02f;
-				time_shot = pp;
+				time_shot = (100 - cur_wp.speed_shot) * 0.02f;
 
 				OneShat();
 				// Restarting at zero replays the shot clip for every shot even if it is still
