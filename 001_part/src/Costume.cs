@@ -14,18 +14,18 @@ public class Costume {
 	public int	limit_rank;
 	
 	/// <summary>
-	/// Arguments are positional, and vh is kept as the same array, not copied.
+	/// Arguments are positional, and _mesh_id is kept as the same array, not copied.
 	/// </summary>
-	public Costume(int sort, int vaa, int vb, string vc, string vcc, float vd, int ve, int vf, int[] vh, int _special, int limit){
+	public Costume(int sort, int _id, int _type, string _name, string _name_han, float _speed, int _head_decrease, int _defense, int[] _mesh_id, int _special, int limit){
 		sorting = sort;
-		id = vaa;
-		type = vb;
-		name = vc;
-		name_han = vcc;
-		speed = vd;
-		head_decrease = ve;
-		defense = vf;
-		mesh_id  = vh;
+		id = _id;
+		type = _type;
+		name = _name;
+		name_han = _name_han;
+		speed = _speed;
+		head_decrease = _head_decrease;
+		defense = _defense;
+		mesh_id  = _mesh_id;
 		special = _special;
 		limit_rank = limit;
 	}

@@ -12,19 +12,19 @@ public class Grade {
 	/// <summary>
 	/// This form stores only two names, so getName needs LANGUAGE 0 or 1 for such grades.
 	/// </summary>
-	public Grade(int a, int b, string name_eng, string name_han, int d)
+	public Grade(int _index, int _score, string name_eng, string name_han, int _sub_class)
 	{
-		index = a;
-		score = b;
+		index = _index;
+		score = _score;
 		rank = new string[] { name_eng, name_han};
-		sub_class = d;
+		sub_class = _sub_class;
 	}
-	public Grade(int a, int b, string name_eng, string name_han, string name_lang1, string name_lang2, string name_lang3, string name_lang4, string name_lang5, int d)
+	public Grade(int _index, int _score, string name_eng, string name_han, string name_lang1, string name_lang2, string name_lang3, string name_lang4, string name_lang5, int _sub_class)
 	{
-		index = a;
-		score = b;
+		index = _index;
+		score = _score;
 		rank = new string[] { name_eng, name_han, name_lang1, name_lang2, name_lang3, name_lang4, name_lang5};
-		sub_class = d;
+		sub_class = _sub_class;
 	}
 	
 	public string getName()

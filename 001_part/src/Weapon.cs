@@ -23,30 +23,26 @@ public class Weapon {
 	public float durablity ;
 	public int limit_rank ;
 
-	/// <summary>
-	/// Argument order differs from field order: z is the clip max and e the current clip count, so
-	/// swapping them silently mixes up the values.
-	/// </summary>
-	public Weapon(int sort, int aa, string a, int c, int d, int z, int e, int f, float g, float h, float j, float k, float l, float m, float n, float o, int limit)
+	public Weapon(int sort, int _id, string _name, int _type_slot, int _type_weapon, int _clip_max, int _clip_cnt, int _clip_total, float _speed_shot, float _speed_reload, float _damage_min, float _damage_max, float _speed_aim, float _aim_init, float _speed_add, float _durablity, int limit)
 	{
 		sorting = sort;
-		id = aa;
-		name = a;
-		type_slot = c;
-		type_weapon = d;
-		bullets_clip_max = z;
+		id = _id;
+		name = _name;
+		type_slot = _type_slot;
+		type_weapon = _type_weapon;
+		bullets_clip_max = _clip_max;
 		// Clip count goes through set_Bullets in every copy path, so any rule added there applies
 		// to construction, copying and init alike.
-		set_Bullets(e);
-		bullets_clip_total = f;
-		speed_shot = g;
-		speed_reload = h;
-		damage_min = j;
-		damage_max = k;
-		speed_aim = l;
-		aim_init = m;
-		speed_add = n;
-		durablity = o;
+		set_Bullets(_clip_cnt);
+		bullets_clip_total = _clip_total;
+		speed_shot = _speed_shot;
+		speed_reload = _speed_reload;
+		damage_min = _damage_min;
+		damage_max = _damage_max;
+		speed_aim = _speed_aim;
+		aim_init = _aim_init;
+		speed_add = _speed_add;
+		durablity = _durablity;
 		limit_rank = limit;
 	}
 
