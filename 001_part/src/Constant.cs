@@ -341,11 +341,11 @@ public class Constant : Data
 			break;
 		}
 		
-		foreach(ST_PRICE temp in st_price)
+		foreach(ST_PRICE price in st_price)
 		{
-			if(price_code == temp.id)
+			if(price_code == price.id)
 			{
-				return temp;
+				return price;
 			}
 		}
 		
@@ -515,7 +515,7 @@ public class Constant : Data
 			if(bShow && !bshowAd)
 			{
 				string value = (string)Constant.SERVERCONFIG.AD_VAL[0];
-				string __location = (string)Constant.SERVERCONFIG.AD_VAL[1];
+				string location_mode = (string)Constant.SERVERCONFIG.AD_VAL[1];
 				
 				// An AD_VAL[0] of "0" turns ads off once the player owns any cash item. Nothing
 				// here sets SHOWAD back to true.
@@ -528,7 +528,7 @@ public class Constant : Data
 				
 				// AD_VAL[1] sets the mode: 0 skips location 1, 1 skips location 0, 2 allows every
 				// location, and 3 allows only location 2. It must parse as an int.
-				switch(int.Parse(__location))
+				switch(int.Parse(location_mode))
 				{
 				case 0:
 					{

@@ -75,9 +75,9 @@ public class DownLoad : MonoBehaviour {
 			if(Constant.DEV_MODE>0){
 				Debug.Log("VERSION:"+www_ver.text);
 			}
-			string msg = null;
-			msg = www_ver.text;
-			if(msg == null || msg.Length < 10 )
+			string config_text = null;
+			config_text = www_ver.text;
+			if(config_text == null || config_text.Length < 10 )
 			{	
 				if(Constant.DEV_MODE > 0){
 					Debug.Log("VERSION 1");
@@ -90,7 +90,7 @@ public class DownLoad : MonoBehaviour {
 
 			Constant.SERVERCONFIG = null;
 			Constant.SERVERCONFIG = new SPServiceConfig();
-			Constant.SERVERCONFIG.setConfig(msg,"AN");
+			Constant.SERVERCONFIG.setConfig(config_text,"AN");
 
 			Constant.WWW_UPDATE_APP = Constant.SERVERCONFIG.MARKET_URL;
 			Constant.TIME_PLAY = (int)Constant.SERVERCONFIG.PLAY_TIME;
@@ -279,10 +279,10 @@ public class DownLoad : MonoBehaviour {
 		fs.Close();
 		fs = null;
 
-		Texture2D tmp = new Texture2D(1,1); 
-		tmp.LoadImage(imageData);
+		Texture2D texture = new Texture2D(1,1); 
+		texture.LoadImage(imageData);
 		
-		return tmp;
+		return texture;
 
 	}
 

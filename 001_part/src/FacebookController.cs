@@ -221,22 +221,22 @@ public class FacebookController : MonoBehaviour {
 	{
 		count = 0;
 		
-		Dictionary<string, string> countryValues = new Dictionary<string, string>();
-		countryValues.Add("message", message);
+		Dictionary<string, string> dialogParams = new Dictionary<string, string>();
+		dialogParams.Add("message", message);
 		// There is no "to" entry, so the dialog lets the player pick the recipients.
-		FacebookAndroid.showDialog  ("apprequests", countryValues);
+		FacebookAndroid.showDialog  ("apprequests", dialogParams);
 	}
 	
 	// You can ask the user to use the game (monkey millions).
 	public void fbook_toSend(string message ,string uid)
 	{
 		count = 0;
-		Dictionary<string, string> countryValues = new Dictionary<string, string>();
-		countryValues.Add("message", message);
+		Dictionary<string, string> dialogParams = new Dictionary<string, string>();
+		dialogParams.Add("message", message);
 		// "to" limits the request to the single given user id.
-		countryValues.Add("to", uid);
+		dialogParams.Add("to", uid);
 		 
-		FacebookAndroid.showDialog  ("apprequests", countryValues);
+		FacebookAndroid.showDialog  ("apprequests", dialogParams);
 	}
 	
 	private void fbook_cbLogin(string message) {

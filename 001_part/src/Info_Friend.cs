@@ -441,27 +441,27 @@ public class Info_Friend : MonoBehaviour {
 		if(Time.frameCount % 1 != 0)
 			return;
 
-		ST_PLAYER[] p1  = UserData.instance.kakao_list.GetComponents<ST_PLAYER>();
-		ST_PLAYER[] p2  = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
+		ST_PLAYER[] kakao_players  = UserData.instance.kakao_list.GetComponents<ST_PLAYER>();
+		ST_PLAYER[] app_players  = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
 
-		// friend_cnt counts rows already built across both arrays; p2 entries come first, then p1
-		// entries indexed from friend_cnt - p2.Length.
-		if(p1.Length + p2.Length <= friend_cnt)	{
+		// friend_cnt counts rows already built across both arrays; app_players entries come first,
+		// then kakao_players entries indexed from friend_cnt - app_players.Length.
+		if(kakao_players.Length + app_players.Length <= friend_cnt)	{
 			return;
 		}
 
-		if(friend_cnt < p2.Length) {
-			Transform       t_prefab    = (Transform)list.CreateItem(prefab_friend.gameObject).transform;
+		if(friend_cnt < app_players.Length) {
+			Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 			ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
-			player.kakao_set_Data(p2[friend_cnt]);
+			player.kakao_set_Data(app_players[friend_cnt]);
 		}
 		else {
 			Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 			ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
-			player.kakao_set_Data(p1[friend_cnt - p2.Length]);
+			player.kakao_set_Data(kakao_players[friend_cnt - app_players.Length]);
 		}
 
-		if(p1.Length + p2.Length > MAX_FRIEND_ITEM)
+		if(kakao_players.Length + app_players.Length > MAX_FRIEND_ITEM)
 			scroll_kakao.slider.gameObject.SetActiveRecursively(true);		
 		friend_cnt++;
 	}
@@ -550,22 +550,22 @@ public class Info_Friend : MonoBehaviour {
 		if(Time.frameCount % 1 != 0)
 			return;
 
-		ST_PLAYER[] p1  = UserData.instance.kakao_list.GetComponents<ST_PLAYER>();
-		ST_PLAYER[] p2  = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
+		ST_PLAYER[] kakao_players  = UserData.instance.kakao_list.GetComponents<ST_PLAYER>();
+		ST_PLAYER[] app_players  = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
 
 		// One row is added per frame until every entry of kakao_app_list has a row.
-		if(p2.Length <= friend_cnt) {
+		if(app_players.Length <= friend_cnt) {
 			return;
 		}
 
 		Transform       t_prefab    = list.CreateItem(prefab_friend.gameObject).transform;
 		ST_PLAYER       player      = t_prefab.GetComponent<ST_PLAYER>();
-		player.kakao_set_Data(p2[friend_cnt]);
-		if(friend_cnt < p2.Length && p2[friend_cnt].codename == null) {
+		player.kakao_set_Data(app_players[friend_cnt]);
+		if(friend_cnt < app_players.Length && app_players[friend_cnt].codename == null) {
 
 		}
 
-		if(p2.Length > MAX_FRIEND_ITEM)
+		if(app_players.Length > MAX_FRIEND_ITEM)
 			scroll_kakao.slider.gameObject.SetActiveRecursively(true);		
 		friend_cnt++;
 	}

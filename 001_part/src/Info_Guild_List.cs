@@ -195,26 +195,26 @@ public class Info_Guild_List : MonoBehaviour
 			
 			Info_Guild_List_Class.view(true);
 			
-			Info_Guild_List_Class instance = Info_Guild_List_Class.instance;
+			Info_Guild_List_Class class_panel = Info_Guild_List_Class.instance;
 			
 			// Grade 3 allows only promotion and grade 2 only demotion. Other grades leave both
 			// buttons as the prefab set them.
 			if(script.member_grade == ST_GUILD.CLASS_MEMBER)
 			{
-				instance.btn_manager.controlIsEnabled = true;
-				instance.btn_normal.controlIsEnabled = false;
+				class_panel.btn_manager.controlIsEnabled = true;
+				class_panel.btn_normal.controlIsEnabled = false;
 			}
 			else if(script.member_grade == ST_GUILD.CLASS_SUBMASTER)
 			{
-				instance.btn_manager.controlIsEnabled = false;
-				instance.btn_normal.controlIsEnabled = true;
+				class_panel.btn_manager.controlIsEnabled = false;
+				class_panel.btn_normal.controlIsEnabled = true;
 			}
 			
-			instance.user_key = script.player_info.id;
-			instance.txt_codename.Text	= script.txt_codename.Text;
-			instance.txt_class.Text		= script.txt_class.Text;
+			class_panel.user_key = script.player_info.id;
+			class_panel.txt_codename.Text	= script.txt_codename.Text;
+			class_panel.txt_class.Text		= script.txt_class.Text;
 			
-			instance.rank.PlayAnim(UserData.instance.my_data.get_Rank(script.player_info.score));
+			class_panel.rank.PlayAnim(UserData.instance.my_data.get_Rank(script.player_info.score));
 		}
 		else
 		{
@@ -247,10 +247,10 @@ public class Info_Guild_List : MonoBehaviour
 	/// </summary>
 	public void set_Receive_ConnectInfo(string user, int status, string status_info)
 	{
-		UIScrollList _l = _list;
-		for(int i=0, cnt = _l.Count;i<cnt;i++)
+		UIScrollList list = _list;
+		for(int i=0, cnt = list.Count;i<cnt;i++)
 		{
-			UIListItemContainer item = (UIListItemContainer)_l.GetItem(i);
+			UIListItemContainer item = (UIListItemContainer)list.GetItem(i);
 			ST_PLAYER player_info = item.GetComponent<ST_PLAYER>();
 			
 			if(player_info == null)

@@ -71,10 +71,10 @@ public class Info_Guild_List_Class : MonoBehaviour
 	public void popup_Select(IUIObject obj)
 	{
 		UI_Main main = UI_Main.instance;
-		UIBtnChangePanel _obj = (UIBtnChangePanel)obj;
+		UIBtnChangePanel btn = (UIBtnChangePanel)obj;
 
 		// Only the button named "yes" sends the removal. The popup closes on either choice.
-		if(_obj.name == "yes")
+		if(btn.name == "yes")
 		{
 			UI_Main.instance.snd_yes.Play();
 			UserData userData = UserData.instance;
@@ -99,11 +99,11 @@ public class Info_Guild_List_Class : MonoBehaviour
 			int grade = Net.readInt(data, 12);
 			
 			// Requires the member list panel to be open.
-			UIScrollList _l = Info_Guild_List.instance._list;
+			UIScrollList member_list = Info_Guild_List.instance._list;
 			
-			for(int i=0;i<_l.Count;i++)
+			for(int i=0;i<member_list.Count;i++)
 			{
-				UIListItemContainer item = (UIListItemContainer)_l.GetItem(i);
+				UIListItemContainer item = (UIListItemContainer)member_list.GetItem(i);
 				Item_Member script = item.transform.Find("script").GetComponent<Item_Member>();
 				
 				if(script.player_info.id == target_id)
@@ -113,7 +113,7 @@ public class Info_Guild_List_Class : MonoBehaviour
 					// Removal also sends the removed member a letter and posts a chat notice. Both
 					// use this panel's codename.
 					case 0:
-						_l.RemoveItem(item, true);
+						member_list.RemoveItem(item, true);
 
 						set_LetterRemove();
 						set_ChattingSend(txt_codename.Text, Language.getStr("CLAN_REMOVE"));

@@ -81,10 +81,10 @@ public class Info_Letter : MonoBehaviour {
 	============================================================= */
 	public void set_Check(int _id){
 		for(int i=0; i<list.Count; ++i){
-			UIListItemContainer tt = (UIListItemContainer)list.GetItem(i);
-			ST_LETTER temp = tt.GetComponent<ST_LETTER>();
-			if(_id==temp.id){
-				temp.check = 1;
+			UIListItemContainer container = (UIListItemContainer)list.GetItem(i);
+			ST_LETTER letter = container.GetComponent<ST_LETTER>();
+			if(_id==letter.id){
+				letter.check = 1;
 				break;
 			}
 		}
@@ -93,9 +93,9 @@ public class Info_Letter : MonoBehaviour {
 	public void set_Delete(int _id){
 
 			for(int i=0; i<list.Count; ++i){
-				UIListItemContainer tt = (UIListItemContainer)list.GetItem(i);
-				ST_LETTER temp = tt.GetComponent<ST_LETTER>();
-				if(_id==temp.id){
+				UIListItemContainer container = (UIListItemContainer)list.GetItem(i);
+				ST_LETTER letter = container.GetComponent<ST_LETTER>();
+				if(_id==letter.id){
 				// The matching entry is removed and the search stops, so only the first item with
 				// that id goes.
 				list.RemoveItem(i, true);
@@ -116,8 +116,8 @@ public class Info_Letter : MonoBehaviour {
 		UI_Main.instance.snd_equip.Play();
 		MessageError.view(false, null);
 		// The clicked control sits inside the list item, so its parent carries the letter data.
-		Transform button = list.LastClickedControl.transform.parent;
-		ST_LETTER letter = button.GetComponent<ST_LETTER>();
+		Transform row = list.LastClickedControl.transform.parent;
+		ST_LETTER letter = row.GetComponent<ST_LETTER>();
 		UserData.instance.net.send_Letter_Detail(letter);
 	}
 	
@@ -147,13 +147,13 @@ public class Info_Letter : MonoBehaviour {
 						for(int i=0; i<data.Length/size; ++i){
 							int rp = i*size;
 							GameObject unit = (GameObject)Instantiate(item.gameObject);
-							ST_LETTER temp = unit.GetComponent<ST_LETTER>();
-							temp.id = Net.readInt(data,rp); 			// 편지 DB.id
-							temp.type = Net.readInt(data,rp+4);			// 타입 (편지=1, 선물=2)
-							temp.sender = Net.readStringU(data,rp+8,20); 	// 보낸 사람
-							temp.check = Net.readInt(data,rp+28);
-							Debug.Log("== Letter list:"+temp.check);
-							temp.date = Net.readStringU(data, rp+32, 10);
+							ST_LETTER letter = unit.GetComponent<ST_LETTER>();
+							letter.id = Net.readInt(data,rp); 			// 편지 DB.id
+							letter.type = Net.readInt(data,rp+4);			// 타입 (편지=1, 선물=2)
+							letter.sender = Net.readStringU(data,rp+8,20); 	// 보낸 사람
+							letter.check = Net.readInt(data,rp+28);
+							Debug.Log("== Letter list:"+letter.check);
+							letter.date = Net.readStringU(data, rp+32, 10);
 							list.AddItem(unit);
 						}
 						

@@ -119,12 +119,12 @@ public class Info_Letter_Gift : MonoBehaviour
     {
         UIButton btn = (UIButton)obj;
         string name = btn.gameObject.name;
-		string d = ""+s_let.data;
-        if (d.Length < 1 && name.Equals("0"))
+		string digits = ""+s_let.data;
+        if (digits.Length < 1 && name.Equals("0"))
             return;
         // At most 7 digits, so the largest amount is 9999999. Each press appends a digit, e.g. 123
         // then "4" gives 1234.
-        if (d.Length < 7)
+        if (digits.Length < 7)
         {
             s_let.data = s_let.data * 10 + int.Parse(name);
 

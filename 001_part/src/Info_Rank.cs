@@ -205,9 +205,9 @@ public class Info_Rank : MonoBehaviour {
 			list_clan.ScrollPosition = 0f;
 			// The active tab is the one whose button is disabled, so a disabled user button means
 			// the user list is showing; otherwise the clan list is paged.
-			bool flag = (!btn_list_user.controlIsEnabled) ? true : false;
+			bool is_user_tab = (!btn_list_user.controlIsEnabled) ? true : false;
 			
-			if(flag){
+			if(is_user_tab){
 				set_Clear_User();
 				UserData.instance.net.send_ListRankUser(start, LIST_NUM);
 			}
@@ -227,9 +227,9 @@ public class Info_Rank : MonoBehaviour {
 			// start is not advanced here; it only moves when a non-empty reply arrives in
 			// set_Receive, so a request past the end cannot push the offset beyond the data.
 			int new_start = start + LIST_NUM;
-			bool flag = (!btn_list_user.controlIsEnabled) ? true : false;
+			bool is_user_tab = (!btn_list_user.controlIsEnabled) ? true : false;
 			
-			if(flag){
+			if(is_user_tab){
 				UserData.instance.net.send_ListRankUser(new_start, LIST_NUM);
 			}
 			else {
@@ -268,18 +268,18 @@ public class Info_Rank : MonoBehaviour {
 					
 
 				
-				ST_PLAYER aa = ui.GetComponent<ST_PLAYER>();
+				ST_PLAYER player = ui.GetComponent<ST_PLAYER>();
 				// Rank is 1-based and counted from the page offset the server echoed, e.g. start
 				// 20, i 3 gives rank 24.
-				aa.rank = _start+1+i;
-				aa.id = Net.readInt(data, idx);
-				aa.codename = Net.readStringU(data, (idx+4), 20);
-				aa.guild_mark[0] = Net.readByte(data, idx + 24);
-				aa.guild_mark[1] = Net.readByte(data, idx + 25);
-				aa.guild_mark[2] = Net.readByte(data, idx + 26);
-				aa.guild_mark[3] = Net.readByte(data, idx + 27);
-				aa.guild_name = Net.readStringU(data, idx+28, 20);
-				aa.score = Net.readInt(data, idx+48);
+				player.rank = _start+1+i;
+				player.id = Net.readInt(data, idx);
+				player.codename = Net.readStringU(data, (idx+4), 20);
+				player.guild_mark[0] = Net.readByte(data, idx + 24);
+				player.guild_mark[1] = Net.readByte(data, idx + 25);
+				player.guild_mark[2] = Net.readByte(data, idx + 26);
+				player.guild_mark[3] = Net.readByte(data, idx + 27);
+				player.guild_name = Net.readStringU(data, idx+28, 20);
+				player.score = Net.readInt(data, idx+48);
 			}
 	
 			LoadingBar.view(false);
@@ -305,16 +305,16 @@ public class Info_Rank : MonoBehaviour {
 				// Each clan record is 32 bytes after the 8-byte header: id at 0, four mark bytes
 				// at 4, name at 8 (20 bytes), point at 28. Record 3 starts at 8 + 3*32 = 104.
 				int idx = 8 + i * 32;
-				ST_GUILD bb = ui.GetComponent<ST_GUILD>();
-				bb.rank = _start+1+i;
-				bb.id = Net.readInt(data, idx);
-				bb.mark[0] = Net.readByte(data, idx + 4);
-				bb.mark[1] = Net.readByte(data, idx + 5);
-				bb.mark[2] = Net.readByte(data, idx + 6);
-				bb.mark[3] = Net.readByte(data, idx + 7);
-				bb.name_clan = Net.readStringU(data, idx+8, 20);
-				bb.point = Net.readInt(data, idx+28);
-				Debug.Log("=========== SCORE:"+bb.point);
+				ST_GUILD clan = ui.GetComponent<ST_GUILD>();
+				clan.rank = _start+1+i;
+				clan.id = Net.readInt(data, idx);
+				clan.mark[0] = Net.readByte(data, idx + 4);
+				clan.mark[1] = Net.readByte(data, idx + 5);
+				clan.mark[2] = Net.readByte(data, idx + 6);
+				clan.mark[3] = Net.readByte(data, idx + 7);
+				clan.name_clan = Net.readStringU(data, idx+8, 20);
+				clan.point = Net.readInt(data, idx+28);
+				Debug.Log("=========== SCORE:"+clan.point);
 			}
 			LoadingBar.view(false);
 		}
@@ -336,8 +336,8 @@ public class Info_Rank : MonoBehaviour {
 			LoadingBar.view(false);
 		}
 		else if(flag == 177){
-			int key2 = Net.readInt(data, 0);
-			ST_GUILD clan = get_ClanItem(key2);
+			int key = Net.readInt(data, 0);
+			ST_GUILD clan = get_ClanItem(key);
 			if(clan == null) return;
 			clan.set_ClanInfo(data);
 			

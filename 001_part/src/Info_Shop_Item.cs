@@ -58,8 +58,8 @@ public class Info_Shop_Item : MonoBehaviour
         // so the items animate out before it goes.
         StartCoroutine(set_Close());
 		
-		for(int tem_i = 0; tem_i < panel_item.Length ; tem_i++)
-			panel_item[tem_i].BringIn();
+		for(int i = 0; i < panel_item.Length ; i++)
+			panel_item[i].BringIn();
 
         StartCoroutine(set_CloseItem());
 	}
@@ -68,9 +68,9 @@ public class Info_Shop_Item : MonoBehaviour
     {
         yield return new WaitForSeconds(2.0f);
 
-        int tem = 0;
-        while (tem < panel_item.Length)
-            panel_item[tem++].Dismiss();
+        int i = 0;
+        while (i < panel_item.Length)
+            panel_item[i++].Dismiss();
     }
 
     IEnumerator set_Close()
@@ -87,17 +87,17 @@ public class Info_Shop_Item : MonoBehaviour
 	/// </summary>
 	public void set_Item(int[] ary)
 	{
-        int tem_k = 0;
+        int slot = 0;
 		shop_icon_ani ani = shop_icon_ani.item_bullet_primary;
-		for(int tem_i = 0 ; tem_i < ary.Length ; tem_i++)
+		for(int i = 0 ; i < ary.Length ; i++)
 		{
-			int tem_val = ary[tem_i];
+			int count = ary[i];
 			
-			if(tem_val > 0)
+			if(count > 0)
 			{
-				txt_item[tem_k].Text = "" + tem_val;
+				txt_item[slot].Text = "" + count;
 				
-				switch(tem_i)
+				switch(i)
 				{
 					case 2 : ani = shop_icon_ani.item_exp_up			; break;
 					case 3 : ani = shop_icon_ani.item_grenade_plus		; break;
@@ -110,8 +110,8 @@ public class Info_Shop_Item : MonoBehaviour
 					case 8 : ani = shop_icon_ani.item_teamkill			; break;																														
 				}
 				
-				img_item[tem_k].PlayAnim((int)ani);
-                tem_k++;
+				img_item[slot].PlayAnim((int)ani);
+                slot++;
 			}
 		}
 	}

@@ -52,9 +52,9 @@ public class Info_Shop_ItemBuy : MonoBehaviour
                 Debug.Log("[RCV] PK_ITEM_GAME !!");
                 {
                     int[] ary = new int[9];
-                    for (int tem_i = 0 ; tem_i < 9 ; tem_i++)
+                    for (int i = 0 ; i < 9 ; i++)
                     {
-                        ary[tem_i] = Net.readInt(data, tem_i * 4);
+                        ary[i] = Net.readInt(data, i * 4);
                     }
                     
                     Info_Shop_Item.view(ary);

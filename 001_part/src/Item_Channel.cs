@@ -19,9 +19,9 @@ public class Item_Channel : MonoBehaviour {
 		// Integer math: 37 of 50 users gives 74%, so 3 birds. 80% or more caps at 4.
 		int birdCount = Mathf.Min ( 4, per / 20 );
 
-		int name = int.Parse(this.item.name);
+		int index = int.Parse(this.item.name);
 		this.img_bar.PlayAnim (birdCount);
-		this.img_back.PlayAnim (name%3);
+		this.img_back.PlayAnim (index%3);
 
 		this.text_limit.Text = "";
 		// Both limits at zero means no rank range, so the limit text stays empty.

@@ -31,12 +31,12 @@ public class Item_Equip : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-        ST_EQUIP tem_st_e = st_e;
-        if (tem_st_e == null) return;
+        ST_EQUIP equip = st_e;
+        if (equip == null) return;
 
 		
-		img_icon.PlayAnim(tem_st_e.name);
-        img_back.PlayAnim(tem_st_e.type);
+		img_icon.PlayAnim(equip.name);
+        img_back.PlayAnim(equip.type);
 		
         // Shop rows show the sold-out mark. Inventory rows show the in-use check instead.
         if (_isShop)
@@ -52,16 +52,16 @@ public class Item_Equip : MonoBehaviour {
 
 		// Values are truncated toward zero. Speed 0.25 gives "+2", head_decrease 10 gives "9%",
 		// and defense 7 gives "6%".
-		string value1 = "+"+get_Speed(tem_st_e.speed);
-		string value2 = get_HeadShot(tem_st_e.head_decrease)*3 + "%";
-		string value3 = get_Defense(tem_st_e.defense)*3 + "%";
+		string value1 = "+"+get_Speed(equip.speed);
+		string value2 = get_HeadShot(equip.head_decrease)*3 + "%";
+		string value3 = get_Defense(equip.defense)*3 + "%";
  
 		// Text is assigned only when it changes, so it is not rebuilt every frame.
 		if(text_speed.Text != value1)	text_speed.Text = value1;
 		if(text_head.Text != value2)	text_head.Text = value2;
 		if(text_defense.Text != value3) text_defense.Text = value3;
 
-        int aniType = tem_st_e.sell_type;
+        int aniType = equip.sell_type;
         // A sell_type above 3 shows frame 0.
         if (aniType > 3) aniType = 0;
 
@@ -70,7 +70,7 @@ public class Item_Equip : MonoBehaviour {
             img_new.PlayAnim(aniType);
 
         // Prices are keyed by equip id times 10, e.g. id 1234 is looked up as 12340.
-        ST_PRICE cost = UserData.instance.get_Price(tem_st_e.id * 10);
+        ST_PRICE cost = UserData.instance.get_Price(equip.id * 10);
         // With no price, or a level of 0 or less, "OFF" is shown; otherwise the level frame plays.
         if (cost == null || cost.item_level <= 0)
         {

@@ -41,9 +41,9 @@ public class Item_Lobby : MonoBehaviour
         // instead of "make".
         if (type > 0)     // 방정보
         {
-            string str = "" + id;
-            if (txt_name.Text != str)
-                txt_name.Text = str;
+            string id_text = "" + id;
+            if (txt_name.Text != id_text)
+                txt_name.Text = id_text;
 
 
             int ind_anim = 0;

@@ -474,27 +474,27 @@ public class Main : MonoBehaviour {
 				
 				string name_target= pa.codename;
 				string name_killer= pk.codename;
-				string col_t= "[#ffffff]";
-				string col_k= "[#ff0000]";
+				string col_killer= "[#ffffff]";
+				string col_target= "[#ff0000]";
 				 
 				// In team rooms the killer shows red only if on the other team, and the target
 				// shows white only if on my team.
 				if (room.is_TeamRoom( )) {
 					if (room.get_Team (st_my.id) != room.get_Team (id_killer)) {
-						col_t= "[#ff0000]";
+						col_killer= "[#ff0000]";
 					}
 					if (room.get_Team (st_my.id) == room.get_Team (id_target)) {
-						col_k= "[#ffffff]";
+						col_target= "[#ffffff]";
 					}
 				}
 				
 				switch (code) {
 				case 0:
 				case 2:
-					Message.set_Message (weapon, name_killer, name_target, col_t, col_k, false);
+					Message.set_Message (weapon, name_killer, name_target, col_killer, col_target, false);
 					break;
 				case 1:
-					Message.set_Message (weapon, name_killer, name_target, col_t, col_k, true);
+					Message.set_Message (weapon, name_killer, name_target, col_killer, col_target, true);
 					break;
 				case 4:
 					Message.set_Message(name_killer + " TEAMKILL " + name_target, "[#ffcc33]");
@@ -506,8 +506,8 @@ public class Main : MonoBehaviour {
 				
 				// play sound
 				// for killed deadman
-				int team_killed= room.get_Team(id_killer);
-				int team_killer= room.get_Team(id_target);
+				int team_of_killer= room.get_Team(id_killer);
+				int team_of_target= room.get_Team(id_target);
 					
 				// Voice cues play only for room types 2 and 3.
 				if (room.TYPE == ST_ROOM.TYPE_TEAM || room.TYPE == ST_ROOM.TYPE_CLAN) {
@@ -516,12 +516,12 @@ public class Main : MonoBehaviour {
 							UI_Control.instance.play_SoundVoice ("sound/game/sorry");
 						}
 					}
-					if (id_target != st_my.id && team_killer == room.get_Team(st_my.id)) {
+					if (id_target != st_my.id && team_of_target == room.get_Team(st_my.id)) {
 						UI_Control.instance.play_SoundVoice ("sound/game/mandown");
 					}
 					
 					// for killer player 
-					if (team_killed== room.get_Team(st_my.id) && team_killer!= team_killed) {
+					if (team_of_killer== room.get_Team(st_my.id) && team_of_target!= team_of_killer) {
 						UI_Control.instance.play_SoundVoice ("sound/game/enemydown");
 					} 
 				}
@@ -1038,10 +1038,10 @@ public class Main : MonoBehaviour {
 	}
 	
 	public Transform get_KnifeTransform (Transform t_player) {
-		Transform ary_weapon= t_player.Find (str_weapon_folder);
-		int childs= ary_weapon.GetChildCount ();
+		Transform t_weapon_folder= t_player.Find (str_weapon_folder);
+		int childs= t_weapon_folder.GetChildCount ();
 		for (int i = 0; i < childs; i ++) {
-			Transform trans_child= ary_weapon.GetChild (i);
+			Transform trans_child= t_weapon_folder.GetChild (i);
 			ST_WEAPON weap= UserData.get_WeaponName( trans_child.name );
 			// Weapon type 5 marks the knife; only the first one found is returned.
 			if (weap.type_weapon== Constant.TYPE_KNIFE) {		// Knife..
@@ -1053,13 +1053,13 @@ public class Main : MonoBehaviour {
 	}
 	
 	public void _set_WeaponOptimize (Transform t_player, int[] ary) {
-		Transform	ary_weapon= t_player.Find (str_weapon_folder);
-		int			childs= ary_weapon.GetChildCount ();
+		Transform	t_weapon_folder= t_player.Find (str_weapon_folder);
+		int			childs= t_weapon_folder.GetChildCount ();
 		// Children are copied first because DestroyImmediate in the loop below would shift child
 		// indices.
 		Transform[] ary_child= new Transform[childs];
 		for (int i = 0; i < childs; i ++) {
-			ary_child[i]= ary_weapon.GetChild (i);
+			ary_child[i]= t_weapon_folder.GetChild (i);
 		}
 		
 		for (int k= 0; k < ary_child.Length; k ++) {

@@ -50,8 +50,8 @@ public class Menu_Title : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        GameObject ff = (GameObject)GameObject.Instantiate(Resources.Load("Lib/FacebookControl"));
-        ff.name = "FacebookControl";
+        GameObject facebook = (GameObject)GameObject.Instantiate(Resources.Load("Lib/FacebookControl"));
+        facebook.name = "FacebookControl";
         txt_touch.Text = Language.getStr("TXT_TOUCH_TO_SCREEN");
         
         PackedSprite sprTORMERIX = panel.transform.Find ("tormerix").GetComponent<PackedSprite>();
@@ -93,15 +93,15 @@ public class Menu_Title : MonoBehaviour
     /// </summary>
     System.Collections.IEnumerator trueEventInfo()
     {
-        WWW autoLogin = new WWW(Constant.WWW_PROMOTION);
-        yield return autoLogin;
-        if(autoLogin.error != null) {
+        WWW request = new WWW(Constant.WWW_PROMOTION);
+        yield return request;
+        if(request.error != null) {
             USE_PROMOTION = false;
             LoadingBar.view(false);
         } else {
-            if(autoLogin.bytes.Length > 0) {
+            if(request.bytes.Length > 0) {
                 try {
-                    Dictionary<string, object> dict = RMiniJSON.Json.Deserialize(autoLogin.text.Trim()) as Dictionary<string, object>;
+                    Dictionary<string, object> dict = RMiniJSON.Json.Deserialize(request.text.Trim()) as Dictionary<string, object>;
                     if(dict == null) {
                         USE_PROMOTION = false;
                     } else { // 필수
@@ -127,15 +127,15 @@ public class Menu_Title : MonoBehaviour
                 {
                     USE_PROMOTION = false;
                     LoadingBar.view(false);
-                    autoLogin.Dispose();
+                    request.Dispose();
                     throw;
                 }
             } else {
                 LoadingBar.view(false);
             }
         }
-        autoLogin.Dispose();
-        autoLogin = null;
+        request.Dispose();
+        request = null;
     }
     
     /// <summary>
@@ -143,21 +143,21 @@ public class Menu_Title : MonoBehaviour
     /// </summary>
     System.Collections.IEnumerator trueHEvent()
     {
-        WWW autoLogin = new WWW(USE_PROMOTION_URL_IMG);
-        yield return autoLogin;
+        WWW request = new WWW(USE_PROMOTION_URL_IMG);
+        yield return request;
         try
         {
-            if(autoLogin.error != null) {
-                Debug.Log("==============trueHEvent:"+autoLogin.error);
-                autoLogin.Dispose();
-                autoLogin = null;
+            if(request.error != null) {
+                Debug.Log("==============trueHEvent:"+request.error);
+                request.Dispose();
+                request = null;
                 USE_PROMOTION = false;
             } else {
-                if(autoLogin.texture != null) {
-                    PROMOTION_TEXTURE = autoLogin.texture;
+                if(request.texture != null) {
+                    PROMOTION_TEXTURE = request.texture;
                     Debug.Log("==============trueHEvent:"+PROMOTION_TEXTURE);
-                    autoLogin.Dispose();
-                    autoLogin = null;                
+                    request.Dispose();
+                    request = null;                
                 }
             }
         }
@@ -377,18 +377,18 @@ public class Menu_Title : MonoBehaviour
     /// <summary>
     /// Friends from Facebook are never marked blocked or invited and have no friend name.
     /// </summary>
-    void setPlayerFacebook(ST_PLAYER player, Hashtable friends, bool isDownlaod)
+    void setPlayerFacebook(ST_PLAYER player, Hashtable friend, bool isDownload)
     {
-        string _profile_image_url = (string)friends["url"];
-        string _name = (string)friends["name"];
-        string _id = (string)friends["id"];
+        string _profile_image_url = (string)friend["url"];
+        string _name = (string)friend["name"];
+        string _id = (string)friend["id"];
         player.kakao_url		 = _profile_image_url;
         player.kakao_name		 = _name;
         player.kakao_id		 = _id;
 
         player.kakao_friend_name = null;
         player.kakao_blocked	 = false;
-        player.kakao_is_download = isDownlaod;
+        player.kakao_is_download = isDownload;
         player.kakao_is_invite	 = false;
     }
     void setUp_FacebookUserList()
@@ -601,18 +601,18 @@ public class Menu_Title : MonoBehaviour
         Debug.Log("set_Guest ==  KakaoID:"+Constant.get_KakaoID());
         StartCoroutine(set_Lobby());
     }
-    void setPlayerGuest(ST_PLAYER player, Hashtable friends, bool isDownlaod)
+    void setPlayerGuest(ST_PLAYER player, Hashtable friend, bool isDownload)
     {
-        string _profile_image_url = (string)friends["url"];
-        string _name = (string)friends["name"];
-        string _id = (string)friends["id"];
+        string _profile_image_url = (string)friend["url"];
+        string _name = (string)friend["name"];
+        string _id = (string)friend["id"];
         player.kakao_url		 = _profile_image_url;
         player.kakao_name		 = _name;
         player.kakao_id		 = _id;
 
         player.kakao_friend_name = null;
         player.kakao_blocked	 = false;
-        player.kakao_is_download = isDownlaod;
+        player.kakao_is_download = isDownload;
         player.kakao_is_invite	 = false;
     }
 

@@ -33,26 +33,26 @@ public class Message : MonoBehaviour {
 	{
 		
 		GameObject child = (GameObject)Instantiate(Resources.Load("panel/message"));
-		Message obj=child.transform.Find("script").GetComponent<Message>();
+		Message message=child.transform.Find("script").GetComponent<Message>();
 		
-		obj.weapon_jd	 = wid;
-		obj.str_a		 = text_atk;
-		obj.str_b		 = text_def;
-		obj.is_headshot  = is_head;
+		message.weapon_jd	 = wid;
+		message.str_a		 = text_atk;
+		message.str_b		 = text_def;
+		message.is_headshot  = is_head;
 
 		if(text_def == null)
 		{
-			obj.text_A.Text = color1+text_atk;
-			obj.text_B.Text = color1+text_atk;
+			message.text_A.Text = color1+text_atk;
+			message.text_B.Text = color1+text_atk;
 		}
 		else
 		{
-			obj.text_A.Text = color1+text_atk+"                "+color2+text_def;
-			obj.text_B.Text = color1+text_atk+"                "+color2+text_def;
+			message.text_A.Text = color1+text_atk+"                "+color2+text_def;
+			message.text_B.Text = color1+text_atk+"                "+color2+text_def;
 		}
 		
-		list.Add(obj);
-		obj.panel.BringIn();
+		list.Add(message);
+		message.panel.BringIn();
 	}
 
 	void Update ()  
@@ -69,7 +69,7 @@ public class Message : MonoBehaviour {
 		if ( weapon_jd > 0)
 		{
 			
-			ST_WEAPON wepon = UserData.get_WeaponId( weapon_jd );
+			ST_WEAPON weapon = UserData.get_WeaponId( weapon_jd );
 			
 			// Ids with ten-thousands digit 1 (10000-19999) use icon_sp; any other positive id uses
 			// icon_cash.
@@ -77,13 +77,13 @@ public class Message : MonoBehaviour {
 			{  
 				icon_cash.active = false;
 				icon_sp.active = true;
-				icon_sp.PlayAnim( icon_sp.GetStateIndex( wepon.name ) );
+				icon_sp.PlayAnim( icon_sp.GetStateIndex( weapon.name ) );
 				
 			}else
 			{
 				icon_sp.active = false;
 				icon_cash.active = true;
-				icon_cash.PlayAnim( icon_cash.GetStateIndex( wepon.name ) );
+				icon_cash.PlayAnim( icon_cash.GetStateIndex( weapon.name ) );
 			}
 			img_head.PlayAnim( is_headshot ? "HEAD":"OFF" );
 		}else

@@ -642,64 +642,64 @@ public class Net : MonoBehaviour {
     //플레이어 정보 전달
     public void send_Game(s_Player player) {
         s_Player_Info info = player.info;
-        PlayerBuffer buffer = player.state;
-        if (info == null || buffer == null) {
+        PlayerBuffer state = player.state;
+        if (info == null || state == null) {
             return;
         }
         // A player exactly at the origin is never sent.
-        if (buffer.info_position == Vector3.zero) {
+        if (state.info_position == Vector3.zero) {
             return;
         }
         // The offsets below total 46 bytes, matching PK_PLAY_LEN.
-        byte[] _buffer = new byte[PK_PLAY_LEN];
+        byte[] buffer = new byte[PK_PLAY_LEN];
         int ind = 0;
 
-        writeInt(_buffer, ind, player.player_data.id);
+        writeInt(buffer, ind, player.player_data.id);
         ind += 4;//4
-        writeFloat(_buffer, ind, buffer.into_hp);
+        writeFloat(buffer, ind, state.into_hp);
         ind += 4;//8
-        writeVector3(_buffer, ind, buffer.info_position);
+        writeVector3(buffer, ind, state.info_position);
         ind += 12;//20
-        writeVector2(_buffer, ind, buffer.info_sight);
+        writeVector2(buffer, ind, state.info_sight);
         ind += 8;//28
-        writeBool(_buffer, ind, buffer.btn_Stand);
+        writeBool(buffer, ind, state.btn_Stand);
         ind += 1;//29
-        writeBool(_buffer, ind, buffer.btn_Jump);
+        writeBool(buffer, ind, state.btn_Jump);
         ind += 1;//30
-        writeBool(_buffer, ind, buffer.btn_Fire);
+        writeBool(buffer, ind, state.btn_Fire);
         ind += 1;//31
-        writeBool(_buffer, ind, buffer.btn_Throw);
+        writeBool(buffer, ind, state.btn_Throw);
         ind += 1;//32
-        writeBool(_buffer, ind, buffer.btn_Reload);
+        writeBool(buffer, ind, state.btn_Reload);
         ind += 1;//33
-        writeBool(_buffer, ind, buffer.btn_Run);
+        writeBool(buffer, ind, state.btn_Run);
         ind += 1;//34
         // Byte fields keep only the low 8 bits, so counts over 255 wrap.
-        writeByte(_buffer, ind, buffer.sel_weapon);
+        writeByte(buffer, ind, state.sel_weapon);
         ind += 1;//35
-        writeByte(_buffer, ind, buffer.BULLETS_W1);
+        writeByte(buffer, ind, state.BULLETS_W1);
         ind += 1;//36
-        writeByte(_buffer, ind, buffer.BULLETS_W2);
+        writeByte(buffer, ind, state.BULLETS_W2);
         ind += 1;//37
-        writeByte(_buffer, ind, buffer.isKnife); //칼
+        writeByte(buffer, ind, state.isKnife); //칼
         ind += 1;//38
-        writeByte(_buffer, ind, info.CNT_KILL);
+        writeByte(buffer, ind, info.CNT_KILL);
         ind += 1;//39
-        writeByte(_buffer, ind, info.CNT_DEATH);
+        writeByte(buffer, ind, info.CNT_DEATH);
         ind += 1;//40
-        writeByte(_buffer, ind, info.CNT_TEAM_RED);
+        writeByte(buffer, ind, info.CNT_TEAM_RED);
         ind += 1;//41
-        writeByte(_buffer, ind, info.CNT_TEAM_BLUE);
+        writeByte(buffer, ind, info.CNT_TEAM_BLUE);
         ind += 1;//42
 
         // Without a main reference, the last 4 bytes stay zero instead of holding the play time.
         if (player.main != null) {
-            writeFloat(_buffer, ind, UI_Control.instance.PLAY_TIME);
+            writeFloat(buffer, ind, UI_Control.instance.PLAY_TIME);
             ind += 4;//46
         }
 
 
-        write(PK_PLAY, _buffer);
+        write(PK_PLAY, buffer);
     }
     //------------------------------
     //게임스코어
@@ -773,15 +773,15 @@ public class Net : MonoBehaviour {
     //------------------------------
     //카카오 친구추가. 
     public void send_KakaoAdd() {
-        ST_PLAYER[] pl = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
-        if (pl == null || pl.Length == 0) {
+        ST_PLAYER[] friends = UserData.instance.kakao_app_list.GetComponents<ST_PLAYER>();
+        if (friends == null || friends.Length == 0) {
             return;
         }
         // 8 bytes per friend. long.Parse throws on an id that is not a plain integer, and nothing
         // is sent then.
-        byte[] buffer = new byte[8 * pl.Length];/// 8
-        for (int i = 0; i < pl.Length; i++) {
-            long kakao_id = long.Parse(pl[i].kakao_id);
+        byte[] buffer = new byte[8 * friends.Length];/// 8
+        for (int i = 0; i < friends.Length; i++) {
+            long kakao_id = long.Parse(friends[i].kakao_id);
             writeLong(buffer, i * 8, kakao_id);
         }
         write(PK_KAKAO_ADD, buffer);
@@ -1140,9 +1140,9 @@ public class Net : MonoBehaviour {
         // this call returns 0.
         int ret = 0;
         if (rcv_list.Count > 0) {
-            byte[] temp = (byte[])rcv_list[0];
-            if (temp != null) {
-                ret = readShort(temp, 4);
+            byte[] packet = (byte[])rcv_list[0];
+            if (packet != null) {
+                ret = readShort(packet, 4);
             }
             else {
                 rcv_list.RemoveAt(0);
@@ -1151,13 +1151,13 @@ public class Net : MonoBehaviour {
 
         //공지채널 일때
         if (ret == PK_NOTICE_CHANNEL) {
-            byte[] temp = get_ReceiveData();
-            Notice.view(true, readStringU(temp, 0, temp.Length), 20f);
+            byte[] payload = get_ReceiveData();
+            Notice.view(true, readStringU(payload, 0, payload.Length), 20f);
         }
         //유저정보  요청이 응답온것이면 (id 확인)
         if (ret == PK_USERINFO) {
-            byte[] temp = (byte[])rcv_list[0];
-            int id = Net.readInt(temp, 6);
+            byte[] packet = (byte[])rcv_list[0];
+            int id = Net.readInt(packet, 6);
             del_RequestInfo(id);
         }
 
@@ -1167,21 +1167,21 @@ public class Net : MonoBehaviour {
     public int _Ptype;
     public byte[] get_ReceiveData() {
         if (rcv_list.Count > 0) {
-            byte[] temp = (byte[])rcv_list[0];
+            byte[] packet = (byte[])rcv_list[0];
             // The length field counts the 6 header bytes, so the payload is length minus 6.
             // Example: length 10 gives 4 bytes copied from offset 6.
-            int length = readShort(temp, HEADER_SIZE - 2);
+            int length = readShort(packet, HEADER_SIZE - 2);
             int copylen = length - HEADER_SIZE - 2 - 0;
             // Keeps the size and the low type byte of the largest packet seen so far.
             if (length > _Pcount) {
                 _Pcount = length;
-                _Ptype = temp[4];
+                _Ptype = packet[4];
             }
             byte[] ret = null;
             // A packet with no payload is still removed but yields null.
             if (copylen > 0) {
                 ret = new byte[copylen];
-                Array.Copy(temp, HEADER_SIZE + 2, ret, 0, copylen);
+                Array.Copy(packet, HEADER_SIZE + 2, ret, 0, copylen);
             }
             rcv_list.RemoveAt(0);
             return ret;

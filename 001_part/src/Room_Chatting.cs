@@ -54,15 +54,15 @@ public class Room_Chatting : MonoBehaviour {
     }
 	void Start () 
 	{
-        NetChat c = script_chat; ST_PLAYER data = UserData.instance.my_data;
+        NetChat chat = script_chat; ST_PLAYER data = UserData.instance.my_data;
         UserData.instance.room_data.init();
-        if (c.Connect())
+        if (chat.Connect())
         {
             // Login is announced first, then clan and room settings, only when the connection
             // succeeds.
-            c.send_Chat("L", data.codename, data.guild_name);
-            c.send_SettingClan();
-            c.send_SettingRoom();
+            chat.send_Chat("L", data.codename, data.guild_name);
+            chat.send_SettingClan();
+            chat.send_SettingRoom();
 
             list.SetValueChangedDelegate(btn_SelectList);
             // Touch on the back button and list stays off while collapsed; btn_Active turns it on.
@@ -118,11 +118,11 @@ public class Room_Chatting : MonoBehaviour {
                 break;
         }
 
-        NetChat c = script_chat;
+        NetChat chat = script_chat;
         // Only one received message is consumed per frame, so a burst drains over several frames.
-        if (c.rcv_list.Count > 0)
+        if (chat.rcv_list.Count > 0)
         {
-            string[] data = c.get_ReceiveData();
+            string[] data = chat.get_ReceiveData();
 
             // Admin chat and operator notices are handled before the type checks, so they are
             // shown whatever the current mode and never reach the mode-based branch below.
@@ -203,38 +203,38 @@ public class Room_Chatting : MonoBehaviour {
             return;
         }
         
-        int mode = 0;
+        int status = 0;
         string room_name = "Loading...";
         if (data[0] == "LOGOUT")
         {
             room_name = Constant.TXT("TXT_ROOM_CHAT_00", "로그아웃");
-            mode = 0;
+            status = 0;
         }
         else if (data[0] == UserData.instance.channel.ch_name)
         {
             room_name = (data[1].Equals("0") == true) ? Constant.TXT("TXT_ROOM_CHAT_01", "대기실") : string.Format(Constant.TXT("TXT_ROOM_CHAT_03", "{0} 번방"), data[1]);
             // Status codes passed on: 0 logged out, 1 another channel, 2 this channel's lobby, 3 a
             // numbered room in this channel.
-            mode = (data[1] == "0") ? 2 : 3;
+            status = (data[1] == "0") ? 2 : 3;
         }
         else if (data[0] != UserData.instance.channel.ch_name)
         {
             room_name = (data[1] == "0") ? string.Format(Constant.TXT("TXT_ROOM_CHAT_02", "{0} 대기실"), data[0]) : string.Format(Constant.TXT("TXT_ROOM_CHAT_04", "{0} {1} 번방"), data[0], data[1]);
-            mode = 1;
+            status = 1;
         }
 
         // Only the first open friend or guild view gets the update, in this order of precedence.
         if (Info_Friend.instance != null)
         {
-            Info_Friend.instance.set_Receive_ConnectInfo(nick, mode, room_name);
+            Info_Friend.instance.set_Receive_ConnectInfo(nick, status, room_name);
         }
         else if (UI_Friend.instance != null)
         {
-            UI_Friend.instance.set_Receive_ConnectInfo(nick, mode, room_name);
+            UI_Friend.instance.set_Receive_ConnectInfo(nick, status, room_name);
         }
         else if (Info_Guild_List.instance != null)
         {
-            Info_Guild_List.instance.set_Receive_ConnectInfo(nick, mode, room_name);
+            Info_Guild_List.instance.set_Receive_ConnectInfo(nick, status, room_name);
         }
     }
     

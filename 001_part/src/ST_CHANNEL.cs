@@ -15,12 +15,12 @@ public class ST_CHANNEL : MonoBehaviour
 	/// _name may be "name#min#max"; the limits are set only when all three parts are present,
 	/// otherwise they keep their old values.
 	/// </summary>
-	public void set (string _name, string ip, int port, int uesr, int max) {
+	public void set (string _name, string ip, int port, int user, int max) {
 		string[] cp_name = _name.Split('#');
 		ch_name = cp_name[0];
 		this.ip = ip;
 		this.port 	= port;
-		this.connect_user = uesr;
+		this.connect_user = user;
 		this.connect_max  = max;
 		
 		if (cp_name.Length == 3) {

@@ -282,13 +282,13 @@ public class Tutorial : MonoBehaviour {
 		// Comparing against panel_ref rebuilds the hint only when the step changes, not every
 		// frame.
 		if(np != null && np != panel_ref) {
-			SpriteText tt = np.transform.Find(path+"txt_tltle").GetComponent<SpriteText>();
-			SpriteText ii = np.transform.Find(path+"txt_info").GetComponent<SpriteText>();
+			SpriteText title = np.transform.Find(path+"txt_tltle").GetComponent<SpriteText>();
+			SpriteText info = np.transform.Find(path+"txt_info").GetComponent<SpriteText>();
 			// Each step text must hold a title and info part separated by '|', because index 1 is
 			// read.
 			string[] tooltip = m_title.Split('|');
-			tt.Text = tooltip[0];
-			ii.Text = tooltip[1];
+			title.Text = tooltip[0];
+			info.Text = tooltip[1];
 			
 			if(panel_display != null) panel_display.Dismiss();
 			

@@ -313,15 +313,15 @@ public class UI_Cash : MonoBehaviour
         }
 
 
-		ST_PRICE wep = _control.GetComponent<ST_PRICE>();
+		ST_PRICE price = _control.GetComponent<ST_PRICE>();
 
         // bomb item
-        if ( wep.id % 1000 < 100){
-            Info_Shop_Bomb.view(wep);
+        if ( price.id % 1000 < 100){
+            Info_Shop_Bomb.view(price);
         }
         // skill item
-        else if ( wep.id % 1000 < 200) {
-			Info_Shop_Skill.view(wep);
+        else if ( price.id % 1000 < 200) {
+			Info_Shop_Skill.view(price);
 		}
 		
         UI_Main.instance.snd_equip.Play();

@@ -195,20 +195,20 @@ public class UI_Control : MonoBehaviour
 
 	void display_Name()
 	{
-		bool flag = true;
+		bool isValid = true;
 		s_Player player = get_Player();
 
-		if(flag == true && player == null) flag = false;
-		if(flag == true && camera_game == null) 
+		if(isValid == true && player == null) isValid = false;
+		if(isValid == true && camera_game == null) 
 		{
 			if(player.get_Camera() == null)
 				return;
 
 			camera_game = get_Player().get_Camera().GetComponent<Camera>();
 		}
-		if(flag == true && camera_game == null) flag = false;
+		if(isValid == true && camera_game == null) isValid = false;
 
-		if(flag == false) return;
+		if(isValid == false) return;
 
 		RaycastHit hit;
 		Vector3 dir = camera_game.transform.forward;
@@ -268,11 +268,11 @@ public class UI_Control : MonoBehaviour
 			if(isDevMode == false)
 				if(p_team != my_team) continue;
 
-			Transform player = p_data.t_player.GetComponent<s_Player>().get_Camera();
+			Transform t_camera = p_data.t_player.GetComponent<s_Player>().get_Camera();
 
-			if(player == null) continue;
+			if(t_camera == null) continue;
 
-			Vector3 pos = camera_game.WorldToViewportPoint(player.position);
+			Vector3 pos = camera_game.WorldToViewportPoint(t_camera.position);
 			// A negative viewport z means the player is behind the camera, so no label is placed.
 			if(pos.z < 0) continue;
 
@@ -322,7 +322,7 @@ public class UI_Control : MonoBehaviour
 		ST_WEAPON weapon = player.get_Weapon(0);
 		Camera camera = player.get_Camera().camera;
 
-		float num = Mathf.RoundToInt(camera.fieldOfView);
+		float fov = Mathf.RoundToInt(camera.fieldOfView);
 
 		int weapon_select = get_Player().get_WeaponSelect();
 		// Death drops any zoom so the view eases back to normal.
@@ -345,16 +345,16 @@ public class UI_Control : MonoBehaviour
 			camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, 60, 0.2f);
 		}
 
-		num = Mathf.RoundToInt(camera.fieldOfView);
+		fov = Mathf.RoundToInt(camera.fieldOfView);
 
-		sniper_back.renderer.enabled = (num < 60) ? true : false;
-		sniper_aim.renderer.enabled = (num < 60) ? true : false;
+		sniper_back.renderer.enabled = (fov < 60) ? true : false;
+		sniper_aim.renderer.enabled = (fov < 60) ? true : false;
 
 		if(sniper_back.renderer.enabled == true)
 		{
 			// Alpha fades the scope in as the view narrows, e.g. FOV 45 gives (60 - 45) / 30 =
 			// 0.5, and FOV 30 or narrower gives 1.
-			float f = Mathf.Min(1, (60 - num) / 30); //alpha
+			float f = Mathf.Min(1, (60 - fov) / 30); //alpha
 			sniper_back.SetColor(new Color(sniper_back.color.r, sniper_back.color.g, sniper_back.color.b, f));
 			sniper_aim.SetColor(new Color(sniper_back.color.r, sniper_back.color.g, sniper_back.color.b, f));
 		}
@@ -411,13 +411,13 @@ public class UI_Control : MonoBehaviour
 		s_Player player = get_Player();
 		if(player == null) return;
 
-		float time = player.get_HitTime();
-		if(time > 0)
+		float hit_time = player.get_HitTime();
+		if(hit_time > 0)
 		{
 			UI_Hit.renderer.enabled = true;
 
 			float angle = -player.get_Hit_Angle();
-			UI_Hit.SetColor(new Color(UI_Hit.color.r, UI_Hit.color.g, UI_Hit.color.b, time));
+			UI_Hit.SetColor(new Color(UI_Hit.color.r, UI_Hit.color.g, UI_Hit.color.b, hit_time));
 			UI_Hit.transform.localRotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		}
 		else
@@ -430,13 +430,13 @@ public class UI_Control : MonoBehaviour
 	}
 
 	int display_hp;
-	public void set_HpAmount(float num)
+	public void set_HpAmount(float hp)
 	{
-		if(display_hp != (int)num)
+		if(display_hp != (int)hp)
 		{
-			display_hp = (int)num;
+			display_hp = (int)hp;
 			// A fractional health above zero shows as 1 rather than 0.
-			if(display_hp == 0 && num > 0)
+			if(display_hp == 0 && hp > 0)
 				display_hp = 1;
 			string str = string.Empty + display_hp;
 			if(str != btn_hp.Text)
@@ -524,11 +524,11 @@ public class UI_Control : MonoBehaviour
 	/// </summary>
 	public void _set_ButtonCollider(UIButton btn)
 	{
-		bool flag = btn.controlIsEnabled;
+		bool isEnabled = btn.controlIsEnabled;
 		BoxCollider bv = btn.GetComponent<BoxCollider>();
 		if(bv == null) return;
 
-		if(flag == true)
+		if(isEnabled == true)
 		{
 			if(bv.enabled == false)
 			{
@@ -680,11 +680,11 @@ public class UI_Control : MonoBehaviour
 		}
 	}
 
-	public void set_Grenade(int num)
+	public void set_Grenade(int count)
 	{
-		if(display_grenade != num)
+		if(display_grenade != count)
 		{
-			display_grenade = num;
+			display_grenade = count;
 			string s = string.Empty + display_grenade;
 			if(btn_grenade.Text != s)
 			{
@@ -757,41 +757,41 @@ public class UI_Control : MonoBehaviour
 		int m_rank = UserData.instance.my_data.get_Rank();
 		// Delay before auto fire grows with rank and is capped at 0.3 s, e.g. rank 0 gives 0.05 s,
 		// rank 10 gives 0.2 s, rank 17 or above gives 0.3 s.
-		float time = 0.05f + m_rank * 0.015f;
+		float delay = 0.05f + m_rank * 0.015f;
 		
-		if(time > 0.3f) time = 0.3f;
+		if(delay > 0.3f) delay = 0.3f;
 
 		// aim_cnt counts how long the crosshair has stayed red on a named target, so auto fire
 		// only starts after the target is held for the delay.
-		bool isFlag = (ray_text.Text != string.Empty && ray_text.color == Color.red && aim_cnt > time) ? true : false;
+		bool isAutoFire = (ray_text.Text != string.Empty && ray_text.color == Color.red && aim_cnt > delay) ? true : false;
 
 		if(Main.instance.DEPTH != Main.DEPTH_GAME)
 		{
 			joystick_r.tapCount = 0;
 			btn_fire.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 			btn_shot.SetControlState(UIButton.CONTROL_STATE.NORMAL);
-			isFlag = false;
+			isAutoFire = false;
 		}
 
-		if(isFlag == true && ray_enemy != null)
+		if(isAutoFire == true && ray_enemy != null)
 		{
 			if(ray_enemy.HP <= 0)
-				isFlag = false;
+				isAutoFire = false;
 		}
 
 		ST_WEAPON w_data = get_Player().get_Weapon();
 		// Auto fire never applies to weapon type 2 or to types above 3.
 		if(w_data.type_weapon == Constant.TYPE_SNIPER || w_data.type_weapon > 3)
 		{
-			isFlag = false;
+			isAutoFire = false;
 		}
 
 		if(room.MODE == ST_ROOM.MODE_GRENADE)
 		{
-			isFlag = false;
+			isAutoFire = false;
 		}
 
-		return isFlag;
+		return isAutoFire;
 	}
 
 	public void set_ClearFire()
@@ -816,25 +816,25 @@ public class UI_Control : MonoBehaviour
 	public void btn_Weapon(IUIObject obj)
 	{
 		UIButton btn = (UIButton)obj;
-		int num = 0;
+		int slot = 0;
 		if(btn.name == "btn_weapon1")
 		{
-			num = 0;
+			slot = 0;
 		}
 		else if(btn.name == "btn_weapon2")
 		{
-			num = 1;
+			slot = 1;
 		}
 		else if(btn.name == "btn_weapon3")
 		{
-			num = 2;
+			slot = 2;
 		}
 
 		int sel = get_Player().get_WeaponSelect();
 		// Pressing the slot already in use reloads instead of switching.
-		if(num != sel)
+		if(slot != sel)
 		{
-			get_Player().set_ChangeWeapon(num, true);
+			get_Player().set_ChangeWeapon(slot, true);
 		}
 		else
 		{

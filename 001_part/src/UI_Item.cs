@@ -72,18 +72,18 @@ public class UI_Item : MonoBehaviour
 	{
 		for(int i=0; i<btn.Length; i++)
 		{
-			Transform obj = btn[i].transform;
+			Transform t_btn = btn[i].transform;
 			// The price id is the item id times 10 plus the option index, so item 10003 with
 			// option 2 uses price 100032.
 			ST_PRICE data = Constant.get_DataPrice(id*10 + i);
 			ST_PRICE price = btn[i].gameObject.AddComponent<ST_PRICE>();
 			price.set(data);
-			obj.Find("icon").GetComponent<PackedSprite>().PlayAnim("SP");
-			obj.Find("img_back").GetComponent<PackedSprite>().PlayAnim(i);
-			obj.Find("txt_price").GetComponent<SpriteText>().Text = ""+price.sp;
-			obj.Find("txt_sell").GetComponent<SpriteText>().Text = "";
+			t_btn.Find("icon").GetComponent<PackedSprite>().PlayAnim("SP");
+			t_btn.Find("img_back").GetComponent<PackedSprite>().PlayAnim(i);
+			t_btn.Find("txt_price").GetComponent<SpriteText>().Text = ""+price.sp;
+			t_btn.Find("txt_sell").GetComponent<SpriteText>().Text = "";
 			// The first option is the base price, so only the later options show a discount.
-			obj.Find("txt_sale").GetComponent<SpriteText>().Text = i>0? get_Sale(false, price.game_id, i):"";
+			t_btn.Find("txt_sale").GetComponent<SpriteText>().Text = i>0? get_Sale(false, price.game_id, i):"";
 
 			btn[i].SetValueChangedDelegate(btn_Select);
 		}
@@ -95,14 +95,14 @@ public class UI_Item : MonoBehaviour
 	void set_Screen(int id)
 	{
 		// Ids in the 10000 range are weapons and everything else is treated as an outfit.
-		bool isType = id/10000 == 1? true:false;
+		bool isWeapon = id/10000 == 1? true:false;
 		
-		t_weapon.gameObject.SetActiveRecursively(isType);
-		t_equip.gameObject.SetActiveRecursively(!isType);
+		t_weapon.gameObject.SetActiveRecursively(isWeapon);
+		t_equip.gameObject.SetActiveRecursively(!isWeapon);
 
         #region CHECK LEVEL
 
-        if(isType){
+        if(isWeapon){
             set_Weapon(UserData.get_WeaponId(id));
         }
         else{
@@ -132,7 +132,7 @@ public class UI_Item : MonoBehaviour
 
         #region SET LEVEL ICON
 
-		if(isType) 
+		if(isWeapon) 
         {
             ST_WEAPON item = UserData.get_WeaponId(id);
             img_back_main.PlayAnim(item.type_slot);

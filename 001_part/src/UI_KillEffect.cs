@@ -72,7 +72,7 @@ public class UI_KillEffect : MonoBehaviour
 
 	}
 
-	void set_Flag(int flag)
+	void set_Flag(int type)
 	{
 		combo2.gameObject.active = false;
 		combo3.gameObject.active = false;
@@ -80,7 +80,7 @@ public class UI_KillEffect : MonoBehaviour
 		grenade.gameObject.active = false;
 		headshot.gameObject.active = false;
 
-		switch(flag)
+		switch(type)
 		{
 			case COMBO2:   
 				combo2.gameObject.active = true;

@@ -25,9 +25,9 @@ public class UI_Main : MonoBehaviour {
 		if(!UI_Login.is_PushRegist())
 		{
 			// Created only when push registration has not happened yet.
-			GameObject temp_obj = (GameObject)GameObject.Instantiate(Resources.Load("Lib/SolvilorGCM"));
+			GameObject temp_gcm = (GameObject)GameObject.Instantiate(Resources.Load("Lib/SolvilorGCM"));
 			// Instantiate appends "(Clone)" to the name. Renaming gives each helper a fixed name.
-			temp_obj.name = "SolvilorGCM";
+			temp_gcm.name = "SolvilorGCM";
 		}
 		
 		GameObject temp_fb = (GameObject)GameObject.Instantiate(Resources.Load("Lib/FacebookControl"));

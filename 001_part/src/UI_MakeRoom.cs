@@ -134,7 +134,7 @@ public class UI_MakeRoom : MonoBehaviour
 
     void Start()
     {
-        bool isTemp = false;
+        bool isNew = false;
 
         panel.BringIn();
 
@@ -149,16 +149,16 @@ public class UI_MakeRoom : MonoBehaviour
 
             Item_Map item_script = item.transform.Find("script").GetComponent<Item_Map>();
 
-            isTemp = false;
+            isNew = false;
             for (int j = 0; j < Constant.SC_NEW_MAP_LIST.Length; ++j)
             {
                 if (Constant.SC_OPEN_MAP_LIST[i] == Constant.SC_NEW_MAP_LIST[j])
                 {
-                    isTemp = true;
+                    isNew = true;
                 }
             }
 
-            item_script.init(Constant.SC_OPEN_MAP_LIST[i],isTemp);
+            item_script.init(Constant.SC_OPEN_MAP_LIST[i],isNew);
         }
 
         // The random entry is always appended after the open maps.
@@ -188,11 +188,11 @@ public class UI_MakeRoom : MonoBehaviour
     {
         if (flag == P2PMSG.ROOM_RANDOM_MAKE)
         {
-            int i = Net.readInt(data, 0);
-            if (i > 0)
+            int room_id = Net.readInt(data, 0);
+            if (room_id > 0)
             {
                 this.make_type = UI_MakeRoom.TYPE_MAKE;
-                this.room_id = i;
+                this.room_id = room_id;
                 btn_Make();
             }
         }

@@ -93,16 +93,16 @@ public class UI_Result : MonoBehaviour {
 	{
 		ST_PLAYER player = UserData.instance.room_data.get_Data(id);
 		
-		Transform list = t_main[ind];
+		Transform row = t_main[ind];
 		// An id of 0 marks an empty row, which is hidden.
 		if(id == 0)
 		{
-			if(list.gameObject.active)
-				list.gameObject.SetActiveRecursively(false);
+			if(row.gameObject.active)
+				row.gameObject.SetActiveRecursively(false);
 			return;
 		}
 		
-		if(!list.gameObject.active) list.gameObject.SetActiveRecursively(true);
+		if(!row.gameObject.active) row.gameObject.SetActiveRecursively(true);
 		
 		if(player == null) return;
 		s_Player_Info info = get_GameInfo(player.id);

@@ -213,11 +213,11 @@ public class UI_Shop : MonoBehaviour {
             }
         }
         else {
-            float _d = Vector3.Distance(src.position, tgt.position);
+            float dist = Vector3.Distance(src.position, tgt.position);
 
             // Each frame moves 20% of the remaining gap and stops within 1 unit. A 100-unit gap
             // becomes 80, then 64, and so on.
-            if (_d > 1f) {
+            if (dist > 1f) {
                 tgt.position = Vector3.Lerp(tgt.position, src.position, 0.2f);
             }
         }

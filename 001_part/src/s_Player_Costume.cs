@@ -138,10 +138,10 @@ public class s_Player_Costume : MonoBehaviour {
 		// texture is kept.
 		if(_tex == null || _tex.name != texture)
 		{	
-			Texture b = null;
-			 b = DownLoad.get_Texture("E_Costume/" + texture);
-			if(b != null)
-				m.renderer.material.mainTexture = b;
+			Texture downloaded = null;
+			 downloaded = DownLoad.get_Texture("E_Costume/" + texture);
+			if(downloaded != null)
+				m.renderer.material.mainTexture = downloaded;
 		}
 		
 		m.useLightProbes = true;

@@ -42,32 +42,32 @@ public class s_Player_Move : MonoBehaviour {
 		float f_x = Mathf.Abs(fx);
 		float f_z = Mathf.Abs(fz);
 
-		int animal = 0;
+		int ani_index = 0;
 		bool down = fdown;
 		// Inputs under 0.11 on both axes count as standing still.
 		float EPSILON = 0.11f;
 		float f_value = 0f;
 		if (down) {
 			if(f_x < EPSILON && f_z < EPSILON) {
-				animal = D_STOP;
+				ani_index = D_STOP;
 			} else {
 				// While crouched there is no backward or right clip, so the signed value below
 				// drives those clips in reverse.
-				animal = f_z >= f_x? D_FOWARD: D_LEFT;
+				ani_index = f_z >= f_x? D_FOWARD: D_LEFT;
 			}
 		} else {
 			if(f_x < EPSILON && f_z < EPSILON) {
-				animal = M_STOP;
+				ani_index = M_STOP;
 			} else {
 				if (f_z >= f_x) {
-					animal = fz > 0? M_FOWARD:M_BACKWARD;
+					ani_index = fz > 0? M_FOWARD:M_BACKWARD;
 				} else {
-					animal = fx > 0? M_RIGHT:M_LEFT;
+					ani_index = fx > 0? M_RIGHT:M_LEFT;
 				}
 			}
 		}
 
-		switch(animal) {
+		switch(ani_index) {
 		case M_STOP:
 		case D_STOP:
 			f_value = 1f;
@@ -90,9 +90,9 @@ public class s_Player_Move : MonoBehaviour {
 			break;
 		}
 
-		string st_ani = ARY_ANI[animal];
+		string st_ani = ARY_ANI[ani_index];
 		float change = 1;
-		switch(animal) {
+		switch(ani_index) {
 		case M_FOWARD:
 		case M_STOP:
 			change = 6f;

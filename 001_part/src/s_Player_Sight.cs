@@ -200,9 +200,9 @@ public class s_Player_Sight : MonoBehaviour
 		addy = v;
 	}
 	// 각종 사대 포대 반동
-	public void set_Shake(float ind)
+	public void set_Shake(float amount)
 	{
-		amount_shake = ind;
+		amount_shake = amount;
 	}
 
 	public void set_Sight(Vector2 v_sight)
