@@ -105,10 +105,17 @@ public static class Client
 			p.ErrorDataReceived += (_, d) => { lock (output) output.AppendLine(d.Data); };
 			p.BeginOutputReadLine();
 			p.BeginErrorReadLine();
+			var lines = (c.script.Replace("\t", "") + "\nquit\n").Split('\n').Select(l => l.Trim()).ToList();
+			int first = lines.IndexOf("sync") < 0 ? lines.Count : lines.IndexOf("sync"), fed = 0;
+			// the lines before the first `sync` go in at once, so that the script's first waits start with the program
+			foreach (string line in lines.Take(first))
+			{
+				p.StandardInput.WriteLine(line);
+				if (line.Length > 0 && !line.StartsWith("#")) fed++;
+			}
 			var feed = Task.Run(() =>
 			{
-				int fed = 0;
-				foreach (string line in (c.script.Replace("\t", "") + "\nquit\n").Split('\n').Select(l => l.Trim()))
+				foreach (string line in lines.Skip(first))
 				{
 					bool sync = line == "sync";
 					// `wait 0` begins once the wait before it is over
