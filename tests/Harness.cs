@@ -106,7 +106,8 @@ public static class Client
 			p.BeginOutputReadLine();
 			p.BeginErrorReadLine();
 			var lines = (c.script.Replace("\t", "") + "\nquit\n").Split('\n').Select(l => l.Trim()).ToList();
-			int first = lines.IndexOf("sync") < 0 ? lines.Count : lines.IndexOf("sync"), fed = 0;
+			int first = lines.IndexOf("sync"), fed = 0;
+			if (first < 0) first = lines.Count;
 			// the lines before the first `sync` go in at once, so that the script's first waits start with the program
 			foreach (string line in lines.Take(first))
 			{
